@@ -1,0 +1,273 @@
+using UnityEngine;
+
+/// <summary>
+/// 该代码仅负责炸弹的生成与发射，位于角色身上
+/// 需要与  CharacterSystem_MoreBasicAction搭配使用
+/// 执行顺序:Awake-->Fire-->Bomb Initialize-->Cease
+/// </summary>
+[RequireComponent(typeof(CharacterSystem))]
+public class CirnoBomb : MonoBehaviour, IBombBase 
+{
+	Unit playerUnit;
+
+	PlayerSystem playerSystem;
+
+	CharacterSystem characterSystem;
+
+	/// <summary>
+	/// Set by the first Fire of a press and cleared by Cease; it keeps aiming to one pass per
+	/// press.
+	/// </summary>
+	bool OnBomb = false;
+
+	Vector3 hitPoint;
+
+	float xLength;
+
+	//是否瞬间发出，false为否，true为是
+	//这种机制依赖于Update()，所以尽量不要使用coroutine
+	bool isInstant = true;
+    //the time between pressing attack button and releasing bullet
+    [Header("===BOMB属性===")]
+    public float firePrepareTime = 0.2f;
+    //Timer of fire delay
+    float timer = float.MaxValue;
+    //射击炸弹的仰角
+    public float upAngel = 40;
+    //最大炸弹距离
+    public float maxBombDistance = 5f;
+    //最远距离运动时的y轴最小速度（为了保证落地时间大于等于1秒）
+    public float minL = 3;
+    //射击炸弹的y轴速度
+    public float yv = 5;
+    [Header("===BOMB伤害属性===")]
+    public float damageValue = 50;
+    public DamageType damageType = DamageType.Ranged;
+    public float damageForce = 800;
+
+    [Header("===其他属性===")]
+	public UnityEngine.Object bombCrosshair;
+
+	Effect handEffectL;
+
+	Effect handEffectR;
+
+	public float handEffectSmoothStopTime = 1;
+	
+
+	[Header("===声音设置===")]
+	public AudioSource shootSound;
+
+	void Awake()
+	{
+		playerUnit = GetComponentInParent<Unit>();
+
+		playerSystem = GetComponentInParent<PlayerSystem>();
+
+		characterSystem = GetComponent<CharacterSystem>();
+	}
+
+	/// <summary>
+	/// Counts in fixed steps, so firePrepareTime is measured in physics time. Starting at
+	/// float.MaxValue means no delay is pending before the first Fire.
+	/// </summary>
+	void FixedUpdate()
+	{
+		//timer
+		timer += Time.fixedDeltaTime;
+	}
+
+	public void Fire()
+	{
+		if(OnBomb == false)
+		{
+			OnBomb = true;
+
+			isInstant = true;
+
+			//重置timer
+			timer = 0;
+
+			//检测对标点
+			Ray aimRay;
+
+			//使用键鼠
+			if(PlayerInputsManager.instance.isUsingJoystick == false)
+			{
+				//使用射线法检测对准点
+				//射线方向
+				aimRay = Camera.main.ScreenPointToRay(Input.mousePosition);
+			}
+			//使用手柄
+			else
+			{
+				Vector3 AimRayDirection;
+
+				PlayerInputs tmpPlayerInputs = PlayerInputsManager.instance.playerInputs;
+
+				// A centred stick falls straight down at 0.6 of the range in front, e.g. 3 when
+				// maxBombDistance is 5.
+				if(tmpPlayerInputs.Aim.X == 0 && tmpPlayerInputs.Aim.Y == 0)
+				{
+					aimRay = new Ray(transform.position + (transform.forward * maxBombDistance * 0.6f) + new Vector3(0, 100f, 0), Vector3.down);
+				}
+				else
+				{
+					// 炸弹吊篮瞄准使用相机角度-》相机瞄准角度等于瞄准角 + 相机角度
+					float CamAim = tmpPlayerInputs.Aim.Angle + Camera.main.transform.rotation.eulerAngles.y;
+
+					// The y of 100 lifts the ray start high above the ground. The z of 1 becomes
+					// the horizontal offset after rotation by the stick angle plus the camera yaw.
+					AimRayDirection = new Vector3(0, 100f, 1f);
+
+					AimRayDirection = Quaternion.Euler(0, CamAim, 0) * AimRayDirection;
+
+					aimRay = new Ray(transform.position + maxBombDistance * 0.6f * AimRayDirection, Vector3.down);
+				}
+			}
+
+			RaycastHit hit;
+			// Only layer 28 is tested. If it is missed, the aim point is projected onto the plane
+			// at the character's height.
+			if (Physics.Raycast(aimRay, out hit, float.MaxValue, 1 << 28))
+			{
+				hitPoint = aimRay.GetPoint(hit.distance);
+			}
+			else
+			{
+				//射向视角中心，返回投影点
+				Plane aimPlane = new Plane(Vector3.up, transform.position.y);
+				float tmpFloat;
+				aimPlane.Raycast(aimRay, out tmpFloat);
+				hitPoint = aimRay.GetPoint(tmpFloat);
+			}
+
+			//检测射弹距离
+			Vector3 x1 = new Vector3(playerUnit.attachPoints.shootPoint.position.x, 0, playerUnit.attachPoints.shootPoint.position.z);
+			Vector3 x2 = new Vector3(hitPoint.x, 0, hitPoint.z);
+			//求出炸弹落点距离玩家的距离
+			xLength = Vector3.Distance(x1, x2);
+			
+			// An out-of-range target is pulled back to exactly maxBombDistance horizontally, then
+			// dropped again from height 100 to find the ground.
+			if(xLength > maxBombDistance)
+			{
+				hitPoint = Vector3.Lerp(x1, x2, maxBombDistance / xLength);
+				hitPoint.y = 100f;
+				aimRay = new Ray(hitPoint, Vector3.down);
+
+				if (Physics.Raycast(aimRay, out hit, float.MaxValue, 1 << 28))
+				{
+					hitPoint = aimRay.GetPoint(hit.distance);
+				}
+				else
+				{
+					//射向视角中心，返回投影点
+					Plane aimPlane = new Plane(Vector3.up, transform.position.y);
+					float tmpFloat;
+					aimPlane.Raycast(aimRay, out tmpFloat);
+					hitPoint = aimRay.GetPoint(tmpFloat);
+				}
+
+				xLength = maxBombDistance;
+			}
+
+			
+			// With yv 5 and gravity -9.81 the flight to the top takes about 0.51 s and the peak is
+			// about 1.27 above the shoot point; higher targets are lowered to that.
+			float flyTime = yv / (-Physics.gravity.y);
+			float maxFlyYDistance = yv * 0.5f * flyTime;
+			if(hitPoint.y - playerUnit.attachPoints.shootPoint.position.y > maxFlyYDistance)
+			{
+				hitPoint.y = playerUnit.attachPoints.shootPoint.position.y + maxFlyYDistance;
+			}
+
+			//调整角色朝向
+			Vector3 characterLookAt = x2 - characterSystem.transform.position;
+			characterLookAt.y = 0;
+			characterSystem.targetRotation = Quaternion.LookRotation(characterLookAt);
+
+			//播放手部特效
+			handEffectL = EffectSystem.CreateEffect(EffectType.CirnoBombFire, playerUnit.attachPoints.leftWeapon.position, playerUnit.attachPoints.leftWeapon.rotation).GetComponent<Effect>();
+			handEffectL.attachToTarget = playerUnit.attachPoints.leftWeapon;
+			handEffectR = EffectSystem.CreateEffect(EffectType.CirnoBombFire, playerUnit.attachPoints.rightWeapon.position, playerUnit.attachPoints.rightWeapon.rotation).GetComponent<Effect>();
+			handEffectR.attachToTarget = playerUnit.attachPoints.rightWeapon;
+
+
+		}
+
+		//一段延时
+		if(timer < firePrepareTime)
+		{
+
+		}
+		//生成炸弹子弹
+		else if(isInstant != false)
+		{
+			isInstant = false;
+
+            Vector3 tempVector3 = hitPoint - transform.position;
+            tempVector3.y = 0;
+            Bullet b1 = BulletSystem.CreateBullet(
+                playerUnit,
+				BulletType.BulletCirnoBomb,
+				playerUnit.attachPoints.shootPoint.position,
+                Quaternion.LookRotation(tempVector3),
+                true,
+                false);
+			
+			b1.SetBulletDamage(damageValue, damageType, damageForce);
+
+
+			float tempx = Vector3.Distance(new Vector3(playerUnit.attachPoints.shootPoint.position.x, 0.5f, playerUnit.attachPoints.shootPoint.position.z), new Vector3(hitPoint.x, 0.5f, hitPoint.z));
+			// The horizontal distance is capped again because it is measured at height 0.5 from
+			// the possibly re-cast hitPoint.
+			if(tempx > maxBombDistance)
+			{
+				tempx = maxBombDistance;
+			}
+
+			float tempyv1 = playerUnit.attachPoints.shootPoint.position.y - hitPoint.y;
+
+			UtilityFunctions.SetVelocity(minL, yv, upAngel, tempyv1, tempx, b1);
+
+			// The bomb count drops once per launch; no lower bound is checked here.
+			playerSystem.currentBomb--;
+
+			//如果存在炸弹瞄准物
+			if(bombCrosshair)
+			{
+				GameObject tempGameObject = Instantiate(bombCrosshair,hitPoint, Quaternion.LookRotation(Vector3.down)) as GameObject;
+				// The marker is sized from the damage radius, so it shows the blast area.
+				tempGameObject.GetComponent<Projector>().orthographicSize = b1.damageRadius;
+
+				b1.GetComponent<BulletBombCrosshair>().bombCrosshair = tempGameObject;
+			}
+
+			//播放音效
+			if(shootSound)
+			{
+				AudioManager.instance.AudioPlay(playerUnit.attachPoints.shootPoint.gameObject, shootSound);
+			}
+		}
+	}
+
+	/// <summary>
+	/// This re-enables aiming for the next press and fades out the hand effects created by Fire.
+	/// </summary>
+	public void Cease()
+	{
+		OnBomb = false;
+
+		//特效消失
+		if(handEffectL)
+		{
+			handEffectL.StopSmoothly(handEffectSmoothStopTime);
+		}
+
+		if(handEffectR)
+		{
+			handEffectR.StopSmoothly(handEffectSmoothStopTime);
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UI_Location : MonoBehaviour
+{
+    public Text title;
+    public Text subTitle;
+    public CanvasGroup thisCanvasGroup;
+
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+
+    /// <summary>
+    /// Fades in over 0.3s, slides the title from -50 and the subtitle from 50 to 0 over 0.5s, then
+    /// fades out after 2.5s.
+    /// </summary>
+    public void ShowLocation(){
+        thisCanvasGroup.DOFade(1, 0.3f);
+        Vector3 _temp = title.rectTransform.anchoredPosition;
+        Vector3 _temp2 = subTitle.rectTransform.anchoredPosition;
+        _temp.x = -50;
+        _temp2.x = 50;
+        title.rectTransform.anchoredPosition = _temp;
+        subTitle.rectTransform.anchoredPosition = _temp2;
+
+        title.rectTransform.DOAnchorPosX(0, 0.5f);
+        subTitle.rectTransform.DOAnchorPosX(0, 0.5f);
+
+        // A repeat call within 2.5s queues another hide, and the earlier one still fires.
+        Invoke("HideLocation",2.5f);
+    }
+
+    public void HideLocation(){
+        thisCanvasGroup.DOFade(0, 0.3f);
+    }
+}
