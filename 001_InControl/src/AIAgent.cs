@@ -165,7 +165,7 @@ public class AIAgent : MonoBehaviour
     /// <summary>
     /// 播放动画
     /// </summary>
-    public void AnimCrossFade(AiAnimState state, float transitTime, float startTime)
+    public void AnimCrossFade(AiAnimState state, float transitTime, float startTime = 0f)
     {
         AnimCrossFade(animNameHashList[(int)state], transitTime, startTime);
     }
@@ -216,7 +216,7 @@ public class AIAgent : MonoBehaviour
     /// <summary>
     /// 播放动画
     /// </summary>
-    public void AnimCrossFade(int hash, float transitTime, float startTime)
+    public void AnimCrossFade(int hash, float transitTime, float startTime = 0f)
     {
         thisAnimator.CrossFade(hash, transitTime, 0, startTime);
     }

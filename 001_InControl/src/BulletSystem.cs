@@ -44,8 +44,10 @@ public class BulletSystem : MonoBehaviour
     /// Pops a pooled bullet, sets owner and faction layer, then activates it last so OnEnable sees
     /// the final position, rotation and owner.
     /// </summary>
-    public static Bullet CreateBullet(Unit owner, BulletType type, Vector3 inPos, Quaternion inRot, bool damageEnemyOnly, bool hitOnlyObjects = false)
+    public static Bullet CreateBullet(Unit owner, BulletType type, Vector3 inPos, Quaternion inRot, bool isMine = true, bool hasEffect = false)
     {
+        // The bomb scripts pass these two by the names isMine and hasEffect.
+        bool damageEnemyOnly = isMine, hitOnlyObjects = hasEffect;
         // Relies on bulletSystemList being ordered so that index equals (int)type.
         GameObject bullet = instance.bulletSystemList[(int)type].objectPool.Pop(type);
         bullet.transform.position = inPos;
@@ -54,6 +56,7 @@ public class BulletSystem : MonoBehaviour
         thisBullet.ownerUnit = owner;
         thisBullet.bulletType = type;
         thisBullet.damageEnemyOnly = damageEnemyOnly;
+        ShootGunList.Join(thisBullet.GetComponent<BulletShotGun>(), owner);
 
         // Object-only bullets take a separate layer and skip the owner collision ignore, so owner
         // may not be needed on this path.

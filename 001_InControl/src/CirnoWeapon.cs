@@ -18,6 +18,7 @@ public class CirnoWeapon : MonoBehaviour, IWeaponBase
     [Header("===声音设置===")]
     public AudioSource[] shootSound;
 
+    public static class CirnoUpgrade { public const int UpgradeOne = 0, UpgradeTwo = 1, UpgradeThree = 2; }
     /// <summary>
     /// Range limits only the inspector; any level outside 0 to 2 set from code falls to the default
     /// branch and gets level 0 values.

@@ -10,7 +10,7 @@ public class CrazyStatus : UnitStatus
 	public CrazyStatus(Unit unit, float duration, Unit attacker) : base(unit, duration, attacker)
 	{
 		// Crazy also sets Stop; the laser and other skills read the Crazy flag to hit allies too.
-		this.AttribMask = 1 << (int)UnitStatusAttrib.Stop | 1 << (int)UnitStatusAttrib.Crazy;
+		this.AttribMask = (uint)(UnitStatusAttrib.Stop | UnitStatusAttrib.Crazy);
 		agent = unit.GetComponent<AIAgent>();
 		overhead = unit.attachPoints.overhead;
 	}

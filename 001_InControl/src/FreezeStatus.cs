@@ -9,7 +9,7 @@ public class FreezeStatus : UnitStatus
 	public FreezeStatus(Unit unit, float duration, Unit attacker) : base(unit, duration, attacker)
 	{
 		// Sets Immobile and Stop; AI animation is frozen by zero animator speed until exit.
-		this.AttribMask = 1 << (int)UnitStatusAttrib.Immobile | 1 << (int)UnitStatusAttrib.Stop;
+		this.AttribMask = (uint)(UnitStatusAttrib.Immobile | UnitStatusAttrib.Stop);
 		chest = unit.GetComponent<UnitAttachPoints>().chest;
 		agent = unit.GetComponent<AIAgent>();
 	}

@@ -8,9 +8,9 @@ public class KnockbackStatus : UnitStatus
 	private Rigidbody rigidbody;
 	private NavMeshAgent navMeshAgent;
 
-	public KnockbackStatus(Unit unit, float forwardSpeed, float upSpeed, Vector3 direction, float duration, Unit attacker) : base(unit, duration, attacker)
+	public KnockbackStatus(Unit unit, float forwardSpeed, float upSpeed, Vector3 direction, float duration, Unit attacker = null) : base(unit, duration, attacker)
 	{
-		this.AttribMask = 1 << (int)UnitStatusAttrib.Mobile | 1 << (int)UnitStatusAttrib.Stop;
+		this.AttribMask = (uint)(UnitStatusAttrib.Mobile | UnitStatusAttrib.Stop);
 		this.forwardSpeed = forwardSpeed;
 		this.upSpeed = upSpeed;
 		// Flattens direction to the ground plane; vertical motion comes only from upSpeed.

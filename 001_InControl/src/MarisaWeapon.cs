@@ -12,6 +12,7 @@ public class MarisaWeapon : MonoBehaviour, IWeaponBase
 
     public float ammoPerShoot1 = 20f;//每次发射消耗的弹药量
 
+    public static class MarisaUpgrade { public const int UpgradeOne = 0, UpgradeTwo = 1, UpgradeThree = 2; }
     [Range(0, 2)]
     [Header("===小伞的升级===")]
     public int upgradelevel_1 = 0;

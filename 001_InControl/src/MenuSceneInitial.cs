@@ -3,8 +3,8 @@ using UnityEngine.EventSystems;
 using DG.Tweening;
 
 /// <summary>
-/// Chooses which menu panels appear when the scene opens, from the two state fields set before
-/// Start runs.
+/// Chooses which menu panels appear when the scene opens, from the two state fields that Start
+/// copies from PlayerData (set through menuInitState).
 /// </summary>
 public class MenuSceneInitial : MonoBehaviour
 {
@@ -36,6 +36,9 @@ public class MenuSceneInitial : MonoBehaviour
     /// </summary>
     void Start()
     {
+        menuState = PlayerData.menuState;
+        mapState = PlayerData.mapState;
+        level = PlayerData.menuInitLevel;
         switch (menuState)
         {
             case MenuState.ShowMap:

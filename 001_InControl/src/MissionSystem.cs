@@ -99,7 +99,7 @@ public class MissionSystem : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (gameState == GameState.START)
+        if (gameState == GameState.RUN)
         {
             gameTimer += Time.deltaTime;
         }

@@ -1,4 +1,5 @@
 using InControl;
+using DG.Tweening;
 
 public class PlayerInputs : PlayerActionSet
 {

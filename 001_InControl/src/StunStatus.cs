@@ -11,7 +11,7 @@ public class StunStatus : UnitStatus
     /// Reads the overhead attach point here, so the unit must have attachPoints set up before a
     /// stun is created.
     /// </summary>
-    public StunStatus(Unit unit, float duration, Unit attacker) :
+    public StunStatus(Unit unit, float duration, Unit attacker = null) :
         base(unit, duration, attacker)
     {
         AttribMask = (uint)(UnitStatusAttrib.Stun | UnitStatusAttrib.InDOT);

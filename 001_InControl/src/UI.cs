@@ -318,7 +318,7 @@ public class UI_Mission : MonoBehaviour
     //新任务来临时
     void NewMissionStart()
     {
-        if (missionSystem.gameState == GameState.PlayerActivate || missionSystem.gameState == GameState.Pause)
+        if (missionSystem.gameState == GameState.RUN || missionSystem.gameState == GameState.Pause)
         {
             title.text = missionSystem.missionList[missionPtr].missionName;
             missionText.text = missionSystem.missionList[missionPtr].message;

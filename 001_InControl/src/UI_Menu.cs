@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.SceneManagement;
 using System.Text.RegularExpressions; 
 
 /// <summary>
@@ -49,6 +50,25 @@ public class UI_Menu : MonoBehaviour
         // The original text is kept as a template so that each confirm starts from the unreplaced
         // placeholder.
         tpl = confirmContent.text;
+        menuButton.onClick.AddListener(ShowContent);
+        resumeButton.onClick.AddListener(ShowContent);
+        restartButton.onClick.AddListener(ShowConfirm(0));
+        missionButton.onClick.AddListener(ShowConfirm(1));
+        exitButton.onClick.AddListener(ShowConfirm(2));
+        exitNoButton.onClick.AddListener(ShowExitConfirm);
+        exitYesButton.onClick.AddListener(DoConfirmed);
+    }
+
+    /// <summary>
+    /// Yes on the confirm dialog: reloads the level, goes to the fortress (Level0) or to the menu,
+    /// the first scene of the build. Time runs again in the scene that follows.
+    /// </summary>
+    void DoConfirmed()
+    {
+        Time.timeScale = 1;
+        if (modalState == 0) SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
+        else if (modalState == 1) SceneManager.LoadScene("Level0");
+        else SceneManager.LoadScene(0);
     }
 
     /*0-重新游戏   1-传送回要塞   2-回到主菜单*/

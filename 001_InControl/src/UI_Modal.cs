@@ -8,7 +8,7 @@ using DG.Tweening;
 /// </summary>
 public class UI_Modal : MonoBehaviour
 {
-    public delegate void AddBtnClickAudio(Button[] btn);
+    public delegate void AddBtnClickAudio(params Button[] btn);
 
     public Text title;
     public Text content;

@@ -235,13 +235,13 @@ public class UI_Store : MonoBehaviour
                         if (isMain)
                         {
                             mainCh = tmpType;
-                            // Assigns the integer cost to both the main spend and mainAmmo. In the
-                            // sub branch, subAmmo is not assigned.
-                            mainAmmo = _costPoint[0] = GetChCost(tmpType);
+                            mainAmmo = GetChAmmo(tmpType);
+                            _costPoint[0] = GetChCost(tmpType);
                         }
                         else
                         {
                             subCh = tmpType;
+                            subAmmo = GetChAmmo(tmpType);
                             _costPoint[1] = GetChCost(tmpType);
                         }
 
@@ -534,6 +534,8 @@ public class UITextParse : MonoBehaviour
 public class UI_TutorialPage : MonoBehaviour
 {
     public List<GameObject> pageList;
+    public GameObject DialogueType1;
+    public GameObject DialogueType2;
     int i;
     bool enableControlSaved = true;
     float timeScaleSaved = 1f;
@@ -583,8 +585,8 @@ public class UI_TutorialPage : MonoBehaviour
 
     public void StartPage()
     {
-        // Does nothing outside BeginScene, so no state is saved and the page stays hidden.
-        if (MissionSystem.instance().gameState == MissionSystem.GameState.BeginScene)
+        // Does nothing outside RUN, so no state is saved and the page stays hidden.
+        if (MissionSystem.instance().gameState == GameState.RUN)
         {
             enableControlSaved = PlayerSystem.instance.enableControl;
             PlayerSystem.instance.enableControl = false;

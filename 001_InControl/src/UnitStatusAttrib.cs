@@ -18,5 +18,9 @@ public enum UnitStatusAttrib : uint
 	InterruptivePush = 0x40u,
 	Push = 0x80u,
 	Poison = 0x100u,
-	Crazy = 0x200u
+	Crazy = 0x200u,
+	Stop = 0x400u,
+	Immobile = 0x800u,
+	Mobile = 0x1000u,
+	InDOT = 0x2000u
 }

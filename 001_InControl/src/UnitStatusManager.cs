@@ -204,7 +204,10 @@ public class UnitStatusManager : MonoBehaviour
                     //在OnExit里有删除操作不?有的话不再删除
                     if (allStatuses.Contains(node.Value))
                     {
+                        LinkedListNode<UnitStatus> next = node.Next;
                         allStatuses.Remove(node);
+                        node = next;
+                        continue;
                     }
                 }
 

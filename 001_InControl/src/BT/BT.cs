@@ -1412,7 +1412,7 @@ namespace BT
         /// The skill is only used when its condition is met. Otherwise the sequence fails and the
         /// parent selector tries the next branch.
         /// </summary>
-        public UseConditionedSkill(AIAgent agent, int skillIndex) : base(agent)
+        public UseConditionedSkill(AIAgent agent, int skillIndex = 0) : base(agent)
         {
             AddSubTask(new SkillCondition(agent, skillIndex));
             AddSubTask(new UseSkill(agent, skillIndex));
@@ -1426,7 +1426,7 @@ namespace BT
     {
         private int skillIndex;
 
-        public IsSkillChanneling(AIAgent agent, int skillIndex) : base(agent)
+        public IsSkillChanneling(AIAgent agent, int skillIndex = 0) : base(agent)
         {
             this.skillIndex = skillIndex;
         }

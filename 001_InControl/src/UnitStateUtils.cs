@@ -1,0 +1,4 @@
+// Unit.cs imports this namespace; nothing in the game declares anything in it.
+namespace UnitStateUtils
+{
+}

@@ -1,0 +1,4 @@
+public partial class UVScroller_water
+{
+    public float scrollSpeed;
+}

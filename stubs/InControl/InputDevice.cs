@@ -1,0 +1,26 @@
+// Stand-in for InControl (not its code): InputDevice, a named device holding InputControls by type.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace InControl
+{
+    public class InputDevice
+    {
+        readonly SortedDictionary<InputControlType, InputControl> controls = new SortedDictionary<InputControlType, InputControl>();
+
+        public InputDevice(string name, bool isKnown = true) { Name = name; IsKnown = isKnown; }
+
+        public string Name { get; set; }
+        public bool IsKnown { get; }
+        public IEnumerable<InputControl> Controls => controls.Values;
+        internal bool AnyControlIsPressed => controls.Values.Any(c => c.IsPressed);
+
+        public InputControl GetControl(InputControlType type)
+        {
+            if (!controls.TryGetValue(type, out InputControl c)) controls[type] = c = new InputControl(type);
+            return c;
+        }
+
+        internal void Commit() { foreach (var c in controls.Values) c.Commit(); }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.EventSystems (not Unity's code): IPointerClickHandler, a handler interface that ExecuteEvents sends to.
+namespace UnityEngine.EventSystems
+{
+    public interface IPointerClickHandler : IEventSystemHandler
+    {
+        void OnPointerClick(PointerEventData eventData);
+    }
+}

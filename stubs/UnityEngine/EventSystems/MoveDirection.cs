@@ -1,0 +1,5 @@
+// Stand-in for UnityEngine.EventSystems (not Unity's code): MoveDirection, the direction of a navigation move.
+namespace UnityEngine.EventSystems
+{
+    public enum MoveDirection { Left, Up, Right, Down, None }
+}
