@@ -61,6 +61,8 @@ public class Whirlwind : ChannelSkill
 
         thisUnit = GetComponent<Unit>();
         thisAgent = GetComponent<AIAgent>();
+        // Exits run on every pause, order or stun, spun or not; they restore this type.
+        unitTypeSaved = thisUnit.unitType;
 
         animId1 = Animator.StringToHash(animStateName1);
         animId2 = Animator.StringToHash(animStateName2);
