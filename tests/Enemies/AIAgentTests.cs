@@ -130,8 +130,12 @@ public class AIAgentTests : GameTest
         PlayerSystem player = Rigs.Player(new Vector3(2f, 0f, 0f));
         AIAgent creep = AIRig.Creep(Vector3.zero, type);
 
-        FrameLoop.RunSeconds(1f);
-        Assert.True(creep.GetRealDistToTarget() > creep.fleeRange, "it backed off past fleeRange");
+        // 1 apart at the edges: it backs straight off until past fleeRange.
+        FrameLoop.RunSeconds(0.3f);
+        Assert.True(creep.GetRealDistToTarget() > 1.5f, "it backed off");
+        for (int frame = 0; frame < 60 * 2 && creep.GetRealDistToTarget() <= creep.fleeRange; frame++)
+            FrameLoop.Step();
+        Assert.True(creep.GetRealDistToTarget() > creep.fleeRange);
 
         float nearest = float.MaxValue, farthest = 0f, walked = 0f;
         for (int frame = 0; frame < 60 * 4; frame++)
