@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class PauseMenuTests : GameTest
+{
+    UI_Menu menu;
+    readonly List<string> loads = new List<string>();
+
+    /// <summary>A level's pause menu with its confirm dialog.</summary>
+    void Level()
+    {
+        loads.Add(SceneManager.GetActiveScene().name);
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        GameObject root = SettingsRig.Root("UI_Menu");
+        menu = root.AddComponent<UI_Menu>();
+        foreach (var f in typeof(UI_Menu).GetFields())
+            if (f.FieldType == typeof(Button)) f.SetValue(menu, SettingsRig.Button(root, f.Name));
+        menu.areaObj = new GameObject("Area");
+        menu.areaObj.transform.SetParent(root.transform, false);
+        menu.areaObj.SetActive(false);
+        menu.menuArea = menu.areaObj.AddComponent<CanvasGroup>();
+        menu.exitMask = new GameObject("ExitMask");
+        menu.exitMask.transform.SetParent(root.transform, false);
+        menu.exitPanel = SettingsRig.Add<RectTransform>(root, "ExitPanel");
+        menu.exitPanel.gameObject.AddComponent<CanvasGroup>();
+        menu.exitPanel.gameObject.AddComponent<UI_SetSelected>().target = menu.exitNoButton.gameObject;
+        menu.exitPanel.gameObject.SetActive(false);
+        menu.confirmContent = SettingsRig.Text(root, "Confirm", "确定要{{action}}吗？");
+        root.SetActive(true);
+    }
+
+    void Choose(Button choice, string confirm, bool yes)
+    {
+        choice.onClick.Invoke();
+        FrameLoop.RunSeconds(0.3f);
+        Assert.Equal("确定要" + confirm + "吗？", menu.confirmContent.text);
+        Assert.True(menu.exitPanel.gameObject.activeSelf);
+        Assert.False(menu.menuArea.interactable);
+        (yes ? menu.exitYesButton : menu.exitNoButton).onClick.Invoke();
+        FrameLoop.RunSeconds(0.3f);
+    }
+
+    [Fact]
+    public void EachChoiceAsksForConfirmationThenReloadsGoesToTheFortressOrToTheMenu()
+    {
+        SceneManager.buildScenes = new List<string> { "Menu", "Level0", "Level1-1" };
+        SceneManager.Register("Menu", () => loads.Add("Menu"));
+        SceneManager.Register("Level0", Level);
+        SceneManager.Register("Level1-1", Level);
+        SceneManager.LoadScene("Level1-1");
+        FrameLoop.Step();
+
+        menu.menuButton.onClick.Invoke();
+        Assert.True(menu.areaObj.activeSelf);
+        Choose(menu.restartButton, "重新游戏", yes: false);
+        Assert.False(menu.exitPanel.gameObject.activeSelf);
+        Assert.True(menu.menuArea.interactable);
+        Assert.Equal(new[] { "Level1-1" }, loads);
+
+        UI_Menu first = menu;
+        Time.timeScale = 0f;
+        Choose(menu.restartButton, "重新游戏", yes: true);
+        Assert.False(first);
+        Assert.Equal(1f, Time.timeScale);
+        Choose(menu.missionButton, "传送回要塞", yes: true);
+        Choose(menu.exitButton, "回到主菜单", yes: true);
+        Assert.Equal(new[] { "Level1-1", "Level1-1", "Level0", "Menu" }, loads);
+    }
+}
