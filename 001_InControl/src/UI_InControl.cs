@@ -187,5 +187,6 @@ public class UI_InControl : MonoBehaviour
             dataNode.InnerText = saveData;
             xmlDoc.Save(filePath);
         }
+        StringUtility.SetDict();
     }
 }

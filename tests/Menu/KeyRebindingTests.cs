@@ -101,6 +101,27 @@ public class KeyRebindingTests : GameTest, IDisposable
         Assert.Equal(3, Inputs.Melee.Bindings.Count);
     }
 
+    [Fact]
+    public void KeyHintsShowTheBindingsThatBackSaved()
+    {
+        UI_InControl screen = KeySettings();
+        Text Hint()
+        {
+            GameObject go = new GameObject("Hint");
+            go.SetActive(false);
+            go.AddComponent<Text>().text = "按%Dash%冲刺";
+            go.AddComponent<UITextParse>();
+            go.SetActive(true);
+            return go.GetComponent<Text>();
+        }
+        Assert.Equal("按<color=orange>空格键</color>冲刺", Hint().text);
+
+        screen.dash.onClick.Invoke();
+        Press(KeyCode.X);
+        screen.backButton.onClick.Invoke();
+        Assert.Equal("按<color=orange>X</color>冲刺", Hint().text);
+    }
+
     [Theory]
     [InlineData(KeyButton.KeyButtonCode.SUBMIT, KeyCode.Return)]
     [InlineData(KeyButton.KeyButtonCode.CANCEL, KeyCode.Escape)]

@@ -51,13 +51,15 @@ public static class SettingsRig
         return new GameObject("PlayerInputsManager").AddComponent<PlayerInputsManager>();
     }
 
-    /// <summary>A config.xml as a first start writes it: default bindings, volumes 100.</summary>
+    /// <summary>A config.xml as a first start writes it (default bindings, volumes 100), and key hints
+    /// that show the default bindings.</summary>
     public static void FreshConfig()
     {
         if (File.Exists(ConfigFile)) File.Delete(ConfigFile);
         if (!PlayerInputsManager.instance) Inputs();
         PlayerInputsManager.instance.playerInputs.Reset();
         PlayerData.CreateSettingXml();
+        StringUtility.SetDict();
     }
 
     public static AudioManager Audio()
