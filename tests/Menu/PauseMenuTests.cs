@@ -16,20 +16,7 @@ public class PauseMenuTests : GameTest
         loads.Add(SceneManager.GetActiveScene().name);
         new GameObject("EventSystem").AddComponent<EventSystem>();
         GameObject root = SettingsRig.Root("UI_Menu");
-        menu = root.AddComponent<UI_Menu>();
-        foreach (var f in typeof(UI_Menu).GetFields())
-            if (f.FieldType == typeof(Button)) f.SetValue(menu, SettingsRig.Button(root, f.Name));
-        menu.areaObj = new GameObject("Area");
-        menu.areaObj.transform.SetParent(root.transform, false);
-        menu.areaObj.SetActive(false);
-        menu.menuArea = menu.areaObj.AddComponent<CanvasGroup>();
-        menu.exitMask = new GameObject("ExitMask");
-        menu.exitMask.transform.SetParent(root.transform, false);
-        menu.exitPanel = SettingsRig.Add<RectTransform>(root, "ExitPanel");
-        menu.exitPanel.gameObject.AddComponent<CanvasGroup>();
-        menu.exitPanel.gameObject.AddComponent<UI_SetSelected>().target = menu.exitNoButton.gameObject;
-        menu.exitPanel.gameObject.SetActive(false);
-        menu.confirmContent = SettingsRig.Text(root, "Confirm", "确定要{{action}}吗？");
+        menu = SettingsRig.PauseMenu(root);
         root.SetActive(true);
     }
 

@@ -87,4 +87,23 @@ public static class SettingsRig
         bgm.loop.loop = true;
         return bgm;
     }
+
+    /// <summary>A level's pause menu (UI_Menu on root): its buttons, the menu area (closed) and the
+    /// confirm dialog (hidden) whose text holds the {{action}} placeholder.</summary>
+    public static UI_Menu PauseMenu(GameObject root)
+    {
+        UI_Menu menu = root.AddComponent<UI_Menu>();
+        foreach (var f in typeof(UI_Menu).GetFields())
+            if (f.FieldType == typeof(Button)) f.SetValue(menu, Button(root, f.Name));
+        menu.menuArea = Add<CanvasGroup>(root, "Area");
+        menu.areaObj = menu.menuArea.gameObject;
+        menu.areaObj.SetActive(false);
+        menu.exitMask = Add<RectTransform>(root, "ExitMask").gameObject;
+        menu.exitPanel = Add<RectTransform>(root, "ExitPanel");
+        menu.exitPanel.gameObject.AddComponent<CanvasGroup>();
+        menu.exitPanel.gameObject.AddComponent<UI_SetSelected>().target = menu.exitNoButton.gameObject;
+        menu.exitPanel.gameObject.SetActive(false);
+        menu.confirmContent = Text(root, "Confirm", "确定要{{action}}吗？");
+        return menu;
+    }
 }
