@@ -79,6 +79,7 @@ namespace UnityEngine
             Time._frameCount = 0; Time.timeScale = 1f; fixedAccumulator = 0f;
             DG.Tweening.DOTween.KillAll();
             Input.ResetAll();
+            SceneManagement.SceneManager.Reset();
         }
 
         // Destroys now every object that is not kept by DontDestroyOnLoad (a scene change).

@@ -15,6 +15,9 @@ namespace UnityEngine.SceneManagement
         public static List<string> buildScenes = new List<string>();
         public static void Register(string name, Action setup) { setups[name] = setup; }
 
+        // Part of FrameLoop.Reset: no load left pending and no scene active.
+        internal static void Reset() { pending.Clear(); activeName = null; }
+
         // Asynchronous loads finish at the start of the next frame whose operation allows activation.
         static SceneManager()
         {
