@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static MenuSceneRig;
+
+/// <summary>M6: the map picks an unlocked level, the store picks characters within the points and starts it.</summary>
+public class MapStoreTests : GameTest
+{
+    /// <summary>The menu opened on the map after a won level, as MissionSystem leaves it (level index progress - 1 selected).</summary>
+    static MenuSceneRig OpenMap(int progress, float points)
+    {
+        NewSave();
+        PlayerData.LevelProgress = progress;
+        SaveLoad.SetLevelProgress();
+        PlayerData.Point = points;
+        SaveLoad.SetPoint();
+        PlayerData.allowCharacterList = new List<CharacterType> { CharacterType.TENSHI, CharacterType.MYSTIA, CharacterType.CIRNO, CharacterType.REISEN };
+        PlayerData.menuInitState = progress;
+        MenuSceneRig m = LoadMenu();
+        FrameLoop.Step();
+        return m;
+    }
+
+    /// <summary>Opens the change list for the main (or sub) character and returns its items by type.</summary>
+    static Dictionary<CharacterType, UI_Store_Item> ChangeList(MenuSceneRig m, bool main)
+    {
+        Click(main ? m.store.mainChangeButton : m.store.subChangeButton);
+        FrameLoop.RunSeconds(0.4f);
+        return m.store.changePanelContent.GetComponentsInChildren<UI_Store_Item>()
+            .Where(i => i != m.store.itemTpl)
+            .ToDictionary(i => m.store.iconMap.First(c => c.sprite == i.icon.sprite).type);
+    }
+
+    [Fact]
+    public void LockedLevelCannotBePicked()
+    {
+        MenuSceneRig m = OpenMap(2, 0);
+        Assert.Equal("Level1-2", m.loading.levelToLoad);
+        Assert.False(m.map.buttons[0].gameObject.activeSelf);
+        Assert.False(m.map.buttons[3].gameObject.activeSelf);
+
+        Click(m.map.buttons[3]);
+        Assert.Equal("Level1-2", m.loading.levelToLoad);
+        Assert.Equal(1, m.loading.nowSelectedLevel);
+
+        Click(m.map.buttons[2]);
+        Assert.Equal("Level1-3", m.loading.levelToLoad);
+        Assert.Equal("Level1-3", m.info.levelTitle.text);
+        Assert.False(m.store.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void StoreRefusesACharacterThePointsCannotPayFor()
+    {
+        MenuSceneRig m = OpenMap(3, 50);
+        Click(m.map.buttons[2]);            // the level already selected: a second pick opens the store
+        FrameLoop.Step();
+        Assert.True(m.store.gameObject.activeSelf);
+        Assert.Equal("50", m.store.point.text);
+
+        var items = ChangeList(m, true);
+        Assert.Equal(new[] { CharacterType.CIRNO, CharacterType.REISEN }, items.Keys.OrderBy(t => t));
+        Assert.False(items[CharacterType.REISEN].button.interactable);
+        Click(items[CharacterType.REISEN].button);
+        Assert.Equal(CharacterType.TENSHI, m.store.mainCh);
+
+        Click(items[CharacterType.CIRNO].button);
+        Assert.Equal(CharacterType.CIRNO, m.store.mainCh);
+        Assert.Equal("50<color=#ff0000ff> - 30</color>", m.store.point.text);
+    }
+}
