@@ -16,7 +16,7 @@ public class MapStoreTests : GameTest
         SaveLoad.SetLevelProgress();
         PlayerData.Point = points;
         SaveLoad.SetPoint();
-        PlayerData.allowCharacterList = new List<CharacterType> { CharacterType.TENSHI, CharacterType.MYSTIA, CharacterType.CIRNO, CharacterType.REISEN };
+        PlayerData.allowCharacterList = new List<CharacterType> { CharacterType.MARISA, CharacterType.BYAKUREN, CharacterType.CIRNO, CharacterType.REISEN };
         PlayerData.menuInitState = progress;
         MenuSceneRig m = LoadMenu();
         FrameLoop.Step();
@@ -31,6 +31,72 @@ public class MapStoreTests : GameTest
         return m.store.changePanelContent.GetComponentsInChildren<UI_Store_Item>()
             .Where(i => i != m.store.itemTpl)
             .ToDictionary(i => m.store.iconMap.First(c => c.sprite == i.icon.sprite).type);
+    }
+
+    [Fact]
+    public void StartingSpendsThePointsAndStartsTheLevelWithTheChosenCharacters()
+    {
+        PlayerSystem player = null;
+        MenuSceneRig m = OpenMap(3, 100);
+        SceneManager.Register("Level1-3", () =>
+        {
+            player = LevelRig.Player();
+            LevelRig.Initialization();
+        });
+        Click(m.map.buttons[2]);
+        FrameLoop.Step();
+        Click(ChangeList(m, true)[CharacterType.BYAKUREN].button);
+        FrameLoop.RunSeconds(0.4f);
+        Click(ChangeList(m, false)[CharacterType.CIRNO].button);   // held when the store opened: free, keeps its ammo
+        FrameLoop.RunSeconds(0.4f);
+        Assert.Equal("100<color=#ff0000ff> - 30</color>", m.store.point.text);
+
+        Click(m.store.startButton);
+        Assert.Equal(70f, PlayerData.Point);
+        Assert.Contains("<point>70</point>", SaveXml);
+        FrameLoop.RunSeconds(1.2f);
+        Assert.Equal("Level1-3", SceneManager.GetActiveScene().name);
+        Assert.Equal(CharacterType.BYAKUREN, player.currentChar);
+        Assert.Equal(CharacterType.CIRNO, player.secondChar);
+        Assert.Equal(40f, player.GetCurrCharacter().thisWeapon.CurrentAmmo);
+        Assert.Equal(50f, player.GetSecondCharacter().thisWeapon.CurrentAmmo);
+    }
+
+    [Fact]
+    public void LakeOpensTheMapOnTheNewestLevelAndBackGivesControlBack()
+    {
+        NewSave();
+        PlayerData.LevelProgress = 6;
+        PlayerData.menuInitState = 0;
+        PlayerSystem player = LevelRig.Player();
+        UI_MapContent content = null;
+        MenuSceneRig m = Build(s =>
+        {
+            Add<TransportLake>(s.root.transform, "Lake");
+            content = Panel<UI_MapContent>(s.root.transform);
+            content.extraElements = s.extras;
+            content.uiMap = s.map;
+            content.infoPanel = s.info;
+            content.canvasMap = s.worldMap.GetComponent<CanvasGroup>();
+            content.backButton = Btn(s.worldMap.transform, "BackToGame");
+            content.gameUiCamera = new GameObject("GameUiCamera");
+            content.gameUiCanvasGroup = Add<CanvasGroup>(s.root.transform, "GameUi");
+        });
+        FrameLoop.Step();
+
+        TransportLake.instance.UseLake();
+        FrameLoop.RunSeconds(0.3f);
+        Assert.False(player.enableControl);
+        Assert.False(content.gameUiCamera.activeSelf);
+        Assert.True(content.canvasMap.interactable);
+        Assert.Same(m.map.buttons[3].gameObject, UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject);
+        Assert.Equal("Level2-1", m.loading.levelToLoad);
+
+        Click(content.backButton);
+        FrameLoop.RunSeconds(0.3f);
+        Assert.True(player.enableControl);
+        Assert.True(content.gameUiCamera.activeSelf);
+        Assert.False(content.canvasMap.gameObject.activeSelf);
     }
 
     [Fact]
@@ -61,13 +127,13 @@ public class MapStoreTests : GameTest
         Assert.Equal("50", m.store.point.text);
 
         var items = ChangeList(m, true);
-        Assert.Equal(new[] { CharacterType.CIRNO, CharacterType.REISEN }, items.Keys.OrderBy(t => t));
+        Assert.Equal(new[] { CharacterType.BYAKUREN, CharacterType.REISEN }, items.Keys.OrderBy(t => t));
         Assert.False(items[CharacterType.REISEN].button.interactable);
         Click(items[CharacterType.REISEN].button);
-        Assert.Equal(CharacterType.TENSHI, m.store.mainCh);
-
-        Click(items[CharacterType.CIRNO].button);
         Assert.Equal(CharacterType.CIRNO, m.store.mainCh);
+
+        Click(items[CharacterType.BYAKUREN].button);
+        Assert.Equal(CharacterType.BYAKUREN, m.store.mainCh);
         Assert.Equal("50<color=#ff0000ff> - 30</color>", m.store.point.text);
     }
 }

@@ -65,4 +65,15 @@ public class MenuOpeningTests : GameTest
         Assert.Equal(1, PlayerData.LevelProgress);
         Assert.Contains("levelProgress=\"1\"", SaveXml);
     }
+
+    [Fact]
+    public void WinningTheLastLevelOpensTheEndingCredits()
+    {
+        NewSave();
+        MenuSceneRig m = PlayToMenu(null, 5, -1);
+        Assert.True(Playing(m.credits, "Show") && Interactable(m.credits));
+        Assert.True(m.credits.creditAnimator.GetCurrentAnimatorStateInfo(0).IsName("CreditRoll"));
+        Assert.True(Playing(m.mainPanel, "Hide") && Playing(m.extras, "Hide") && Playing(m.logo, "LogoToLeft"));
+        Assert.False(Interactable(m.worldMap));
+    }
 }

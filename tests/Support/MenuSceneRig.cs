@@ -58,7 +58,8 @@ public class MenuSceneRig
         UnityEngine.SceneManagement.SceneManager.buildScenes = list;
     }
 
-    public static MenuSceneRig Build()
+    /// <summary>Builds the scene; <paramref name="more"/> adds objects of a scene that also holds these (before any Awake).</summary>
+    public static MenuSceneRig Build(System.Action<MenuSceneRig> more = null)
     {
         var m = new MenuSceneRig();
         m.root = new GameObject("MenuScene");
@@ -72,7 +73,7 @@ public class MenuSceneRig
             m.stages.levelList.Add(new LevelInfo
             {
                 sceneName = scene, levelName = scene, checkPieceId = new int[0],
-                mainCharacter = CharacterType.TENSHI, mainAmmo = 50, subCharacter = CharacterType.MYSTIA, subAmmo = 30,
+                mainCharacter = CharacterType.CIRNO, mainAmmo = 50, subCharacter = CharacterType.MARISA, subAmmo = 30,
             });
         AudioManager audio = Add<AudioManager>(r, "AudioManager");
         audio.masterMixer = new AudioMixer();
@@ -172,6 +173,7 @@ public class MenuSceneRig
         m.initial.extraElement = m.extras;
         m.initial.creditPanel = m.credits;
 
+        if (more != null) more(m);
         m.root.SetActive(true);
         return m;
     }
@@ -203,8 +205,8 @@ public class MenuSceneRig
         s.uiAudioCtl = mapAudio;
         s.iconMap = new[]
         {
-            Icon(CharacterType.TENSHI, 0, 50), Icon(CharacterType.MYSTIA, 0, 30),
-            Icon(CharacterType.CIRNO, 30, 40), Icon(CharacterType.REISEN, 80, 60),
+            Icon(CharacterType.CIRNO, 20, 50), Icon(CharacterType.MARISA, 20, 30),
+            Icon(CharacterType.BYAKUREN, 30, 40), Icon(CharacterType.REISEN, 80, 60),
         };
         return s;
     }
