@@ -10,13 +10,26 @@ public class KogasaSystemTests : GameTest
     HubMenuRig hub;
     PlayerSystem player;
 
-    /// <summary>The hub at level start (player, LevelInitialization) with the Kogasa screen, then opened.</summary>
+    /// <summary>
+    /// The player at level start with the team the store left (characters whose weapons fire here:
+    /// the stand-in TenshiWeapon, PlayerData's default main, has no ammo for LevelInitialization).
+    /// </summary>
+    static PlayerSystem LevelStart()
+    {
+        PlayerData.LevelInitCh[0] = CharacterType.CIRNO;
+        PlayerData.LevelInitCh[1] = CharacterType.MARISA;
+        PlayerSystem p = LevelRig.Player();
+        LevelRig.Initialization();
+        return p;
+    }
+
+    /// <summary>The hub at level start with the Kogasa screen, then opened.</summary>
     void Open(float points)
     {
         NewSave();
         PlayerData.Point = points;
         SaveLoad.SetPoint();
-        player = LevelRig.Player();
+        player = LevelStart();
         hub = HubMenuRig.Build((h, screen) =>
         {
             kogasa = screen.gameObject.AddComponent<UI_KogasaSystem>();
@@ -49,7 +62,6 @@ public class KogasaSystemTests : GameTest
             for (int i = 0; i < kogasa.contentActiveList.Length; i++)
                 kogasa.contentActiveList[i].chType = (CharacterType)i;
         });
-        LevelRig.Initialization();
         FrameLoop.Step();
         kogasa.gameObject.SetActive(true);   // the hub's trigger opens the screen
         FrameLoop.RunSeconds(0.3f);
@@ -118,8 +130,7 @@ public class KogasaSystemTests : GameTest
         PlayerData.KogasaSystemSaveData[5, 0] = 1;   // Utsuho
         SaveLoad.SetKogasaSystemData();
         PlayerData.LoadSaveData();
-        player = LevelRig.Player();
-        LevelRig.Initialization();
+        player = LevelStart();
 
         T Weapon<T>(CharacterType t) => player.CharacterList.Find(c => c.characterType == t).character.GetComponent<T>();
         Assert.Equal(CirnoWeapon.CirnoUpgrade.UpgradeThree, Weapon<CirnoWeapon>(CharacterType.CIRNO).upgradelevel_1);
