@@ -53,7 +53,7 @@ namespace UnityEngine
                 Time.inFixedStep = true;
                 try
                 {
-                    foreach (MonoBehaviour mb in Live()) Send(mb, "FixedUpdate");
+                    foreach (MonoBehaviour mb in Live()) if (mb._enabled && mb.gameObject.activeInHierarchy) Send(mb, "FixedUpdate");
                     FixedStepped?.Invoke(Time.fixedDeltaTime);
                     ResumeRoutines(r => r.waitingOn is WaitForFixedUpdate);
                 }
@@ -61,11 +61,11 @@ namespace UnityEngine
             }
 
             RunStarts();
-            foreach (MonoBehaviour mb in Live()) Send(mb, "Update");
+            foreach (MonoBehaviour mb in Live()) if (mb._enabled && mb.gameObject.activeInHierarchy) Send(mb, "Update");
             RunInvokes();
             ResumeRoutines(r => r.frame != Time.frameCount && (r.waitingOn == null || r.waitingOn is WaitForSeconds || r.waitingOn is Coroutine || r.waitingOn is IEnumerator || HasIsDone(r.waitingOn)));
             Updated?.Invoke();
-            foreach (MonoBehaviour mb in Live()) Send(mb, "LateUpdate");
+            foreach (MonoBehaviour mb in Live()) if (mb._enabled && mb.gameObject.activeInHierarchy) Send(mb, "LateUpdate");
             ResumeRoutines(r => r.waitingOn is WaitForEndOfFrame);
             RunDestroys();
         }
@@ -89,6 +89,7 @@ namespace UnityEngine
             Time._levelLoadTime = Time._time;
         }
 
+        // Each call checks again, so a behaviour disabled or deactivated earlier in the same pass gets no message, as in Unity.
         static MonoBehaviour[] Live()
         {
             behaviours.RemoveAll(b => b.destroyed);
