@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -291,21 +290,8 @@ static class Program
 
     static void Open()
     {
-        foreach (GameObject go in scene) Serialized(go);
         foreach (GameObject go in scene.ToArray()) go.SetActive(true);
         scene.Clear();
-    }
-
-    // Unity's scene data holds no null array or list in a serialized field: the ones the host leaves unset are empty.
-    static void Serialized(GameObject go)
-    {
-        foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
-            foreach (FieldInfo f in mb.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
-            {
-                if (f.GetValue(mb) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
-                if (f.FieldType.IsArray) f.SetValue(mb, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-                else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(mb, Activator.CreateInstance(f.FieldType));
-            }
     }
 
     static void Body(Unit unit, bool kinematic)
@@ -353,7 +339,6 @@ static class Program
         bullet.hitEffect = new[] { EffectType.HitLarge };
         bullet.gameObject.AddComponent<SphereCollider>().radius = 0.3f;
         bullet.gameObject.AddComponent<Rigidbody>();
-        Serialized(bullet.gameObject);
         return bullet.gameObject;
     }
 

@@ -77,6 +77,7 @@ namespace UnityEngine
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.gameObject = this;
+            ObjectCloner.InitSerialized(c);
             components.Add(c);
             foreach (object attr in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {

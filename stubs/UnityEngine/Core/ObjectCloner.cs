@@ -109,6 +109,28 @@ namespace UnityEngine
             return result;
         }
 
+        // Unity's serialization leaves no serialized string, array, list or [Serializable] object of a game
+        // component null: a new component starts with empty ones, as one loaded from a scene does.
+        internal static void InitSerialized(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (Type t = obj.GetType(); t != null && !IsStub(t) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Fields))
+                {
+                    Type ft = f.FieldType;
+                    if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized || f.GetValue(obj) != null) continue;
+                    if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(ft) || typeof(Object).IsAssignableFrom(ft)) continue;
+                    if (ft == typeof(string)) f.SetValue(obj, "");
+                    else if (ft.IsArray) f.SetValue(obj, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsClass && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object value = Activator.CreateInstance(ft);
+                        if (!ft.IsGenericType) InitSerialized(value, depth + 1);
+                        f.SetValue(obj, value);
+                    }
+                }
+        }
+
         // For a copied asset (Material, AudioMixer...): its lists and dictionaries get their own copies.
         internal static void CopyCollections(Object copy)
         {
