@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Mystia's Kogasa upgrade levels, set by PlayerData.LoadKogasaSystem.
+/// Mystia's weapon (BasicWeapon, shooting BulletMystiaBasic); its Kogasa upgrade levels are set by
+/// PlayerData.LoadKogasaSystem.
 /// </summary>
-public class MystiaWeapon : MonoBehaviour
+public class MystiaWeapon : BasicWeapon
 {
     public enum MystiaUpgrade
     {
@@ -11,6 +12,8 @@ public class MystiaWeapon : MonoBehaviour
         UpgradeTwo,
         UpgradeThree
     }
+
+    protected override BulletType bulletType { get { return BulletType.BulletMystiaBasic; } }
 
     [Header("===小伞的升级===")]
     public MystiaUpgrade upgradelevel_1;

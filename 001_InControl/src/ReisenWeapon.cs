@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Reisen's Kogasa upgrade levels, set by PlayerData.LoadKogasaSystem.
+/// Reisen's weapon (BasicWeapon, shooting BulletReisenBasic); its Kogasa upgrade levels are set by
+/// PlayerData.LoadKogasaSystem.
 /// </summary>
-public class ReisenWeapon : MonoBehaviour
+public class ReisenWeapon : BasicWeapon
 {
     public enum ReisenUpgrade
     {
@@ -11,6 +12,8 @@ public class ReisenWeapon : MonoBehaviour
         UpgradeTwo,
         UpgradeThree
     }
+
+    protected override BulletType bulletType { get { return BulletType.BulletReisenBasic; } }
 
     [Header("===小伞的升级===")]
     public ReisenUpgrade upgradelevel_1;

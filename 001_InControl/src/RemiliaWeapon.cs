@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Remilia's Kogasa upgrade levels, set by PlayerData.LoadKogasaSystem.
+/// Remilia's weapon (BasicWeapon, shooting BulletRemliaBasic); its Kogasa upgrade levels are set by
+/// PlayerData.LoadKogasaSystem.
 /// </summary>
-public class RemiliaWeapon : MonoBehaviour
+public class RemiliaWeapon : BasicWeapon
 {
     public enum RemiliaUpgrade
     {
@@ -11,6 +12,8 @@ public class RemiliaWeapon : MonoBehaviour
         UpgradeTwo,
         UpgradeThree
     }
+
+    protected override BulletType bulletType { get { return BulletType.BulletRemliaBasic; } }
 
     [Header("===小伞的升级===")]
     public RemiliaUpgrade upgradelevel_1;

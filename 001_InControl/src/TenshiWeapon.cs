@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Tenshi's weapon (CharacterSystem.thisWeapon): one BulletTenshiSpread per cooldown while ammo
-/// lasts. Its Kogasa upgrade levels are set by PlayerData.LoadKogasaSystem.
+/// Tenshi's weapon (BasicWeapon, shooting BulletTenshiSpread); its Kogasa upgrade levels are set by
+/// PlayerData.LoadKogasaSystem.
 /// </summary>
-public class TenshiWeapon : MonoBehaviour, IWeaponBase
+public class TenshiWeapon : BasicWeapon
 {
     public enum TenshiUpgrade
     {
@@ -13,57 +13,9 @@ public class TenshiWeapon : MonoBehaviour, IWeaponBase
         UpgradeThree
     }
 
+    protected override BulletType bulletType { get { return BulletType.BulletTenshiSpread; } }
+
     [Header("===小伞的升级===")]
     public TenshiUpgrade upgradelevel_1;
     public TenshiUpgrade upgradelevel_2;
-
-    [Header("===弹药参数===")]
-    public float maxAmmo = 100f;
-    public float currentAmmo = 100f;
-    public float ammoPerShoot = 1f;
-
-    [Header("===武器属性===")]
-    public float coolDownTime = 0.5f;
-    public float damageValue = 10f;
-    public DamageType damageType = DamageType.Ranged;
-    public float damageForce = 300f;
-
-    private Unit playerUnit;
-    private bool onFire;
-    private float coolDownTimer;
-
-    public float MaxAmmo { get { return maxAmmo; } }
-    public float CurrentAmmo { get { return currentAmmo; } set { currentAmmo = value; } }
-    public float AmmoPerShoot { get { return ammoPerShoot; } }
-
-    void Awake()
-    {
-        playerUnit = GetComponentInParent<Unit>();
-    }
-
-    void FixedUpdate()
-    {
-        coolDownTimer -= Time.fixedDeltaTime;
-    }
-
-    public bool Fire()
-    {
-        onFire = true;
-        if (coolDownTimer >= 0 || currentAmmo < ammoPerShoot)
-        {
-            return false;
-        }
-        coolDownTimer = coolDownTime;
-        currentAmmo -= ammoPerShoot;
-        Bullet bullet = BulletSystem.CreateBullet(playerUnit, BulletType.BulletTenshiSpread, playerUnit.attachPoints.shootPoint.position, playerUnit.transform.rotation, true);
-        bullet.SetBulletDamage(damageValue, damageType, damageForce);
-        return true;
-    }
-
-    public bool Cease()
-    {
-        bool wasFiring = onFire;
-        onFire = false;
-        return wasFiring;
-    }
 }

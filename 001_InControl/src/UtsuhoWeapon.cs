@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Utsuho's Kogasa upgrade levels, set by PlayerData.LoadKogasaSystem.
+/// Utsuho's weapon (BasicWeapon, shooting BulletUtsuho); its Kogasa upgrade levels are set by
+/// PlayerData.LoadKogasaSystem.
 /// </summary>
-public class UtsuhoWeapon : MonoBehaviour
+public class UtsuhoWeapon : BasicWeapon
 {
     public enum UtsuhoUpgrade
     {
@@ -11,6 +12,8 @@ public class UtsuhoWeapon : MonoBehaviour
         UpgradeTwo,
         UpgradeThree
     }
+
+    protected override BulletType bulletType { get { return BulletType.BulletUtsuho; } }
 
     [Header("===小伞的升级===")]
     public UtsuhoUpgrade upgradelevel_1;
