@@ -10,10 +10,7 @@ public class KogasaSystemTests : GameTest
     HubMenuRig hub;
     PlayerSystem player;
 
-    /// <summary>
-    /// The player at level start with the team the store left (characters whose weapons fire here:
-    /// the stand-in TenshiWeapon, PlayerData's default main, has no ammo for LevelInitialization).
-    /// </summary>
+    /// <summary>The player at level start with the team the store left.</summary>
     static PlayerSystem LevelStart()
     {
         PlayerData.LevelInitCh[0] = CharacterType.CIRNO;
