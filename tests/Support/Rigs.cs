@@ -116,9 +116,10 @@ public static class Rigs
 
     /// <summary>
     /// A creep as a level places it: Unit (CREEP, layer 9) with collider, rigidbody, NavMeshAgent,
-    /// Animator, AIAgent of aiType and a SkillSet holding one melee NormalAttack (skill 0).
+    /// Animator, AIAgent of aiType and a SkillSet holding one melee NormalAttack (skill 0), plus
+    /// the extra parts given (e.g. UnitDeath, ItemDrop; their fields may be set before the next frame).
     /// </summary>
-    public static AIAgent Enemy(Vector3 position, AiType aiType = AiType.Normal)
+    public static AIAgent Enemy(Vector3 position, AiType aiType = AiType.Normal, params Type[] parts)
     {
         GameObject go = Inactive("Enemy");
         go.layer = CreepLayer;
@@ -144,6 +145,7 @@ public static class Rigs
         attack.attackPossibleRange = 1.5f;
         attack.attackDamageRange = 2f;
         attack.attackStopRange = 3f;
+        foreach (Type part in parts) go.AddComponent(part);
         Activate(go);
         return agent;
     }
@@ -166,6 +168,21 @@ public static class Rigs
         go.transform.SetParent(holder.transform, false);
         foreach (Type c in components) go.AddComponent(c);
         Serialized(go);
+        return go;
+    }
+
+    /// <summary>
+    /// A power-up prefab: trigger collider on the power-up layer, rigidbody, a light, PowerUp.
+    /// </summary>
+    public static GameObject PowerUpPrefab(PowerUpType type, float value = 1f)
+    {
+        GameObject go = Prefab(type.ToString(), typeof(SphereCollider), typeof(Rigidbody), typeof(PowerUp));
+        go.layer = PowerUpLayer;
+        go.GetComponent<SphereCollider>().isTrigger = true;
+        PowerUp pu = go.GetComponent<PowerUp>();
+        pu.type = type;
+        pu.value = value;
+        Child<Light>(go.transform, "Light");
         return go;
     }
 
