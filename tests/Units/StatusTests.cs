@@ -1,0 +1,151 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class StatusTests : GameTest
+{
+    /// <summary>U2: each status, added to a creep as bullets and skills add it, shows its effect
+    /// at once and undoes it when its time is up.</summary>
+    [Theory]
+    [InlineData("Stun")]
+    [InlineData("Freeze")]
+    [InlineData("Slow")]
+    [InlineData("Crazy")]
+    [InlineData("Knockback")]
+    [InlineData("Poison")]
+    [InlineData("PulledIn")]
+    public void EachStatusAppliesAndWearsOff(string kind)
+    {
+        AIAgent agent = Creep();
+        Unit unit = agent.thisUnit;
+        float speed = agent.thisNavMeshAgent.speed;
+        UnitStatus status;
+        UnitStatusAttrib attrib;
+        Func<bool> on, off = () => true;
+        switch (kind)
+        {
+            case "Stun":
+                status = new StunStatus(unit, 0.5f);
+                attrib = UnitStatusAttrib.Stun;
+                on = () => Shown(EffectType.Stunned, unit.attachPoints.overhead);
+                off = () => !Shown(EffectType.Stunned, unit.attachPoints.overhead);
+                break;
+            case "Freeze":
+                status = new FreezeStatus(unit, 0.5f, null);
+                attrib = UnitStatusAttrib.Immobile;
+                on = () => agent.thisAnimator.speed == 0f && Shown(EffectType.Freezed, unit.attachPoints.chest);
+                off = () => agent.thisAnimator.speed == 1f && !Shown(EffectType.Freezed, unit.attachPoints.chest);
+                break;
+            case "Slow":
+                status = new SlowStatus(unit, 0.5f, 0.5f, Color.cyan, null);
+                attrib = UnitStatusAttrib.Slow;
+                on = () => agent.thisNavMeshAgent.speed == speed * 0.5f;
+                off = () => agent.thisNavMeshAgent.speed == speed;
+                break;
+            case "Crazy":
+                status = new CrazyStatus(unit, 0.5f, null);
+                attrib = UnitStatusAttrib.Crazy;
+                on = () => Shown(EffectType.Crazy, unit.attachPoints.overhead);
+                off = () => !Shown(EffectType.Crazy, unit.attachPoints.overhead);
+                break;
+            case "Knockback":
+                status = new KnockbackStatus(unit, 5f, 0f, Vector3.back, 0.5f);
+                attrib = UnitStatusAttrib.Mobile;
+                on = () => !agent.thisNavMeshAgent.enabled && unit.transform.position.z < 4.9f;
+                off = () => agent.thisNavMeshAgent.enabled;
+                break;
+            case "Poison":
+                status = new PoisonStatus(unit, 0.5f, null, 10f, Color.green);
+                attrib = UnitStatusAttrib.Poison;
+                on = () => unit.GetDp() < unit.maxDp;
+                break;
+            default:
+                status = new PulledIn(unit, 0.5f, Vector3.zero, 2f, false, null);
+                attrib = UnitStatusAttrib.Push;
+                on = () => unit.transform.position.z < 4.9f;
+                break;
+        }
+
+        unit.AddStatus(status);
+        FrameLoop.Run(5);
+        Assert.True(unit.IsUnderEffectOf(attrib));
+        Assert.True(on());
+
+        FrameLoop.RunSeconds(1f);
+        Assert.False(unit.IsUnderEffectOf(attrib));
+        Assert.Empty(unit.StatusManager.allStatuses);
+        Assert.True(off());
+    }
+
+    /// <summary>The same status again restarts its time instead of adding a second one.</summary>
+    [Fact]
+    public void SecondApplicationRefreshesInsteadOfStacking()
+    {
+        Unit unit = Creep().thisUnit;
+        unit.AddStatus(new StunStatus(unit, 1f));
+        FrameLoop.RunSeconds(0.6f);
+        unit.AddStatus(new StunStatus(unit, 1f));
+
+        Assert.Single(unit.StatusManager.allStatuses);
+        Assert.Equal(1f, unit.StatusManager.allStatuses.First.Value.GetTimeLeft(), 3);
+        FrameLoop.RunSeconds(0.7f);
+        Assert.True(unit.IsUnderEffectOf(UnitStatusAttrib.Stun));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Effect>(), e => e.effectType == EffectType.Stunned);
+        FrameLoop.RunSeconds(0.4f);
+        Assert.False(unit.IsUnderEffectOf(UnitStatusAttrib.Stun));
+    }
+
+    /// <summary>Poison deals its damage per second, shield first, for as long as it lasts.</summary>
+    [Fact]
+    public void PoisonDealsDamageOverTime()
+    {
+        Unit unit = Creep().thisUnit;
+        unit.AddStatus(new PoisonStatus(unit, 2f, null, 10f, Color.green));
+
+        FrameLoop.RunSeconds(1f);
+        Assert.Equal(60f, unit.GetDp(), 0);
+        FrameLoop.RunSeconds(2f);
+        Assert.Equal(50f, unit.GetDp(), 0);
+        Assert.Equal(unit.maxHp, unit.GetHp());
+    }
+
+    /// <summary>While the units are paused their statuses hold still (no time, no poison) and no
+    /// new one is taken; on unpause they run out, each in its turn.</summary>
+    [Fact]
+    public void PauseStopsStatusesTicking()
+    {
+        Unit unit = Creep().thisUnit;
+        unit.AddStatus(new StunStatus(unit, 0.5f));
+        unit.AddStatus(new PoisonStatus(unit, 0.5f, null, 10f, Color.green));
+        FrameLoop.Step();
+        float dp = unit.GetDp();
+
+        UnitManger.instance.PauseAllUnit(true);
+        unit.AddStatus(new SlowStatus(unit, 0.5f, 0.5f, Color.cyan, null));
+        FrameLoop.RunSeconds(1f);
+        Assert.True(unit.IsUnderEffectOf(UnitStatusAttrib.Stun));
+        Assert.False(unit.IsUnderEffectOf(UnitStatusAttrib.Slow));
+        Assert.Equal(dp, unit.GetDp());
+
+        UnitManger.instance.PauseAllUnit(false);
+        for (int i = 0; i < 60 && unit.IsUnderEffectOf(UnitStatusAttrib.Stun); i++) FrameLoop.Step();
+        // The poison behind the stun, as long as it, ends in the same frame.
+        Assert.Empty(unit.StatusManager.allStatuses);
+        Assert.True(unit.GetDp() < dp);
+    }
+
+    static AIAgent Creep()
+    {
+        Rigs.Systems();
+        AIAgent agent = Rigs.Enemy(new Vector3(0f, 0f, 5f));
+        FrameLoop.Step();
+        return agent;
+    }
+
+    // An effect of that type is showing, following the given attach point.
+    static bool Shown(EffectType type, Transform target)
+    {
+        return UnityEngine.Object.FindObjectsOfType<Effect>().Any(e => e.effectType == type && e.attachToTarget == target);
+    }
+}
