@@ -1,10 +1,14 @@
+using System;
 using System.Xml;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class VolumeSettingsTests : GameTest
+public class VolumeSettingsTests : GameTest, IDisposable
 {
+    // Volumes saved here must not reach later tests.
+    void IDisposable.Dispose() { SettingsRig.FreshConfig(); Dispose(); }
+
     static UI_ConfigPanel ConfigPanel()
     {
         SettingsRig.Audio();
