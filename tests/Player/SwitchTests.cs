@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>P5: switching character (Switch key) through CharacterSystem and PlayerSystem.SwitchCharacter.</summary>
+public class SwitchTests : GameTest
+{
+    [Fact]
+    public void SwitchSwapsMainAndSecondCharacterAndTheirAmmo()
+    {
+        PlayerRig.Scene();
+        UI_Char panel = new GameObject("UI_Char").AddComponent<UI_Char>();
+        panel.secondIcon = new GameObject("Icon").AddComponent<Image>();
+        panel.secondCountText = new GameObject("Count").AddComponent<Text>();
+        PlayerSystem player = PlayerRig.Player(CharacterType.CIRNO, CharacterType.BYAKUREN);
+        CharacterSystem cirno = player.GetCurrCharacter(), byakuren = player.GetSecondCharacter();
+        cirno.GetComponent<CirnoWeapon>().currentAmmo = 30f;
+        byakuren.GetComponent<ByakurenWeapon>().currentAmmo = 70f;
+        FrameLoop.Step();
+        Assert.Equal("70", panel.secondCountText.text);
+
+        Input.SetKey(KeyCode.Tab, true);
+        FrameLoop.Step();
+        Input.SetKey(KeyCode.Tab, false);
+        Assert.Equal(CharacterSystem.PlayerState.SWITCH, cirno.currentPlayerState);
+        FrameLoop.RunSeconds(0.6f);
+
+        Assert.Equal(CharacterType.BYAKUREN, player.currentChar);
+        Assert.Equal(CharacterType.CIRNO, player.secondChar);
+        Assert.True(byakuren.gameObject.activeSelf);
+        Assert.False(cirno.gameObject.activeSelf);
+        Assert.Same(byakuren.attachPoints.shootPoint, player.thisUnit.attachPoints.shootPoint);
+        Assert.Equal(70f, player.GetCurrCharacter().thisWeapon.CurrentAmmo);
+        Assert.Equal("30", panel.secondCountText.text);
+    }
+}
