@@ -4,7 +4,7 @@ using UnityEngine;
 /// Holds one material manager per child, indexed by position; the child order must match the
 /// currentChar enum values.
 /// </summary>
-public class PlayerMaterialManager : MonoBehaviour {
+public class PlayerMaterialManager : UnitMaterialManager {
 	private UnitMaterialManager[] managers;
 	private PlayerSystem player;
 
@@ -19,11 +19,11 @@ public class PlayerMaterialManager : MonoBehaviour {
 			}
 		}
 	}
-	public void ResetMaterialColor() {
+	public override void ResetMaterialColor() {
 		managers[(int)player.currentChar].ResetMaterialColor();
 	}
 
-	public void SetMaterialColor(Color color) {
+	public override void SetMaterialColor(Color color) {
 		managers[(int)player.currentChar].SetMaterialColor(color);
 	}
 }

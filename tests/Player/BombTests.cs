@@ -4,23 +4,23 @@ using Xunit;
 /// <summary>P4: throwing a bomb (Bomb key held, then released) through CharacterSystem, the *Bomb scripts and BulletSystem.</summary>
 public class BombTests : GameTest
 {
-    PlayerSystem player;
-    Unit enemy;
     readonly Vector3 aim = new Vector3(1f, 0f, 4f);
+    Unit enemy;
 
-    public BombTests()
+    PlayerSystem Player(CharacterType ch, BulletType shell)
     {
         PlayerRig.Scene();
-        Bullet bomb = PlayerRig.BulletProto(BulletType.BulletCirnoBomb, Bullet.BulletExplosiveType.Explosive, speed: 0f);
+        Bullet bomb = PlayerRig.BulletProto(shell, Bullet.BulletExplosiveType.Explosive, speed: 0f);
         bomb.GetComponent<Rigidbody>().useGravity = true;
         bomb.damageRadius = 1.5f;
         enemy = PlayerRig.Enemy(aim, hp: 200f);
-        player = PlayerRig.Player(CharacterType.CIRNO, CharacterType.BYAKUREN);
+        PlayerSystem player = PlayerRig.Player(ch, CharacterType.REIMU);
         Input.mousePosition = PlayerRig.MouseAt(aim);
         FrameLoop.Step();
+        return player;
     }
 
-    void Throw()
+    static void Throw()
     {
         Input.SetKey(KeyCode.G, true);
         FrameLoop.Run(3);
@@ -28,9 +28,14 @@ public class BombTests : GameTest
         FrameLoop.Step();
     }
 
-    [Fact]
-    public void BombLandsNearTheAimedPointDamagesWhatIsThereAndCostsOne()
+    // The bomb scripts of the characters that have a weapon to aim with (the Bomb key aims first).
+    [Theory]
+    [InlineData(CharacterType.CIRNO, BulletType.BulletCirnoBomb, 50f)]
+    [InlineData(CharacterType.BYAKUREN, BulletType.BulletByakurenBomb, 100f)]
+    [InlineData(CharacterType.MARISA, BulletType.BulletMarisaBomb, 50f)]
+    public void BombLandsNearTheAimedPointDamagesWhatIsThereAndCostsOne(CharacterType ch, BulletType shell, float damage)
     {
+        PlayerSystem player = Player(ch, shell);
         player.currentBomb = 2;
 
         Throw();
@@ -38,16 +43,17 @@ public class BombTests : GameTest
         FrameLoop.RunSeconds(2f);
 
         Assert.Equal(1, player.currentBomb);
-        Assert.Equal(200f - 50f, enemy.GetHp());
-        Transform shell = PlayerRig.PoolOf(BulletType.BulletCirnoBomb).transform.GetChild(0);
-        Vector3 landed = shell.position;
-        Assert.False(shell.gameObject.activeSelf);
-        Assert.True(new Vector2(landed.x - aim.x, landed.z - aim.z).magnitude < 1f, "landed at " + landed);
+        Assert.Equal(200f - damage, enemy.GetHp());
+        Transform landed = PlayerRig.PoolOf(shell).transform.GetChild(0);
+        Assert.False(landed.gameObject.activeSelf);
+        Vector3 at = landed.position;
+        Assert.True(new Vector2(at.x - aim.x, at.z - aim.z).magnitude < 1f, "landed at " + at);
     }
 
     [Fact]
     public void NoBombIsThrownWithoutBombs()
     {
+        PlayerSystem player = Player(CharacterType.CIRNO, BulletType.BulletCirnoBomb);
         player.currentBomb = 0;
 
         Throw();

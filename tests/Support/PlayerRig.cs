@@ -121,9 +121,9 @@ public static class PlayerRig
     public static ObjectPool PoolOf(BulletType type) { return BulletSystem.instance.bulletSystemList[(int)type].objectPool; }
 
     /// <summary>
-    /// The player root (layer 8) with its Unit, PlayerSystem, Power and action bar, and one child
-    /// per character; each character is built by its own callback (weapon, bomb, melee) before the
-    /// scene wakes, as a scene holds them.
+    /// The player root (layer 8) with its Unit, PlayerSystem, Power and action bar, and every
+    /// character as a child in CharacterType order (PlayerMaterialManager indexes them so); each
+    /// is equipped (weapon, bomb, melee) before the scene wakes, as a scene holds them.
     /// </summary>
     public static PlayerSystem Player(CharacterType main, CharacterType second, Action<GameObject, CharacterType> equip = null)
     {
@@ -143,7 +143,7 @@ public static class PlayerRig
         ps.currentChar = main;
         ps.secondChar = second;
         ps.CharacterList = new List<CharacterObject>();
-        foreach (CharacterType t in new[] { main, second })
+        for (CharacterType t = 0; t < CharacterType.count; t++)
         {
             GameObject ch = new GameObject(t.ToString());
             ch.transform.SetParent(root.transform, false);
