@@ -13,8 +13,8 @@ public class BombTests : GameTest
         Bullet bomb = PlayerRig.BulletProto(shell, Bullet.BulletExplosiveType.Explosive, speed: 0f);
         bomb.GetComponent<Rigidbody>().useGravity = true;
         bomb.damageRadius = 1.5f;
-        enemy = PlayerRig.Enemy(aim, hp: 200f);
-        PlayerSystem player = PlayerRig.Player(ch, CharacterType.REIMU);
+        enemy = PlayerRig.Enemy(aim);
+        PlayerSystem player = PlayerRig.Player(ch, ch == CharacterType.CIRNO ? CharacterType.BYAKUREN : CharacterType.CIRNO);
         Input.mousePosition = PlayerRig.MouseAt(aim);
         FrameLoop.Step();
         return player;
@@ -43,7 +43,7 @@ public class BombTests : GameTest
         FrameLoop.RunSeconds(2f);
 
         Assert.Equal(1, player.currentBomb);
-        Assert.Equal(200f - damage, enemy.GetHp());
+        Assert.Equal(damage, PlayerRig.Lost(enemy));
         Transform landed = PlayerRig.PoolOf(shell).transform.GetChild(0);
         Assert.False(landed.gameObject.activeSelf);
         Vector3 at = landed.position;
@@ -62,6 +62,6 @@ public class BombTests : GameTest
         Assert.Equal(CharacterSystem.PlayerState.STAY_MOVE, player.GetCurrCharacter().currentPlayerState);
         Assert.Equal(0, player.currentBomb);
         Assert.Equal(0, PlayerRig.PoolOf(BulletType.BulletCirnoBomb).transform.childCount);
-        Assert.Equal(200f, enemy.GetHp());
+        Assert.Equal(0f, PlayerRig.Lost(enemy));
     }
 }

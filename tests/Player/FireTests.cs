@@ -10,7 +10,7 @@ public class FireTests : GameTest
     /// <summary>Player with main character ch at the origin; the mouse aims at the ground point aim.</summary>
     static PlayerSystem Player(CharacterType ch, Vector3 aim)
     {
-        PlayerSystem player = PlayerRig.Player(ch, CharacterType.REIMU);
+        PlayerSystem player = PlayerRig.Player(ch, ch == CharacterType.CIRNO ? CharacterType.BYAKUREN : CharacterType.CIRNO);
         Input.mousePosition = PlayerRig.MouseAt(aim + Vector3.up);
         FrameLoop.Step();
         return player;
@@ -24,13 +24,14 @@ public class FireTests : GameTest
         FrameLoop.RunSeconds(0.5f);
     }
 
-    static bool Hurt(Unit u) { return u.GetHp() < u.maxHp; }
+    static bool Hurt(Unit u) { return PlayerRig.Lost(u) > 0f; }
 
     [Fact]
     public void CirnoShotFromThePoolDamagesTheEnemyItReachesAndGoesBack()
     {
         PlayerRig.BulletProto(BulletType.BulletCirnoIce, Bullet.BulletExplosiveType.Explosive);
-        Unit enemy = PlayerRig.Enemy(new Vector3(0f, 0f, 6f));
+        // Off to the side: the player turns to the point the mouse aims at.
+        Unit enemy = PlayerRig.Enemy(new Vector3(4f, 0f, 4f));
         PlayerSystem player = Player(CharacterType.CIRNO, enemy.transform.position);
         CirnoWeapon weapon = player.GetCurrCharacter().GetComponent<CirnoWeapon>();
         weapon.fireOffset = 0f;
@@ -74,7 +75,7 @@ public class FireTests : GameTest
         HoldFire(0.5f);
 
         Assert.True(Hurt(near) && Hurt(far), "the bullet goes through the first enemy into the second");
-        Assert.Equal(near.maxHp - near.GetHp(), far.maxHp - far.GetHp());
+        Assert.Equal(PlayerRig.Lost(near), PlayerRig.Lost(far));
     }
 
     [Fact]

@@ -20,8 +20,8 @@ public class MeleeTests : GameTest
         Assert.Equal(CharacterSystem.PlayerState.MEELE, utsuho.currentPlayerState);
         FrameLoop.RunSeconds(0.7f);
 
-        Assert.Equal(front.maxHp - 100f, front.GetHp());
-        Assert.Equal(behind.maxHp, behind.GetHp());
+        Assert.Equal(100f, PlayerRig.Lost(front));
+        Assert.Equal(0f, PlayerRig.Lost(behind));
         FrameLoop.RunSeconds(0.5f);
         Assert.Equal(CharacterSystem.PlayerState.STAY_MOVE, utsuho.currentPlayerState);
     }

@@ -18,7 +18,8 @@ public class MoveTests : GameTest
         PlayerRig.Scene();
         PlayerSystem player = PlayerRig.Player(CharacterType.CIRNO, CharacterType.BYAKUREN);
         // The camera looks along +x, so "up" (W) is +x and "right" (D) is -z.
-        PlayerRig.Camera.transform.rotation = Quaternion.Euler(50f, 90f, 0f);
+        CameraSystem.instance.angleYAxis = 90f;
+        PlayerRig.SettleCamera();
         FrameLoop.Step();
 
         Input.SetKey(KeyCode.W, true);
@@ -53,7 +54,6 @@ public class MoveTests : GameTest
         Assert.True(player.transform.position.z > 1f, "with no move key the dash goes the way the player faces: " + player.transform.position);
 
         float before = bar.actionValue;
-        Vector3 at = player.transform.position;
         Tap(KeyCode.Space);
         Assert.Equal(CharacterSystem.PlayerState.STAY_MOVE, cirno.currentPlayerState);
         Assert.True(bar.actionValue >= before, "a refused dash spends nothing");

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>P5: switching character (Switch key) through CharacterSystem and PlayerSystem.SwitchCharacter.</summary>
@@ -9,10 +8,8 @@ public class SwitchTests : GameTest
     public void SwitchSwapsMainAndSecondCharacterAndTheirAmmo()
     {
         PlayerRig.Scene();
-        UI_Char panel = new GameObject("UI_Char").AddComponent<UI_Char>();
-        panel.secondIcon = new GameObject("Icon").AddComponent<Image>();
-        panel.secondCountText = new GameObject("Count").AddComponent<Text>();
         PlayerSystem player = PlayerRig.Player(CharacterType.CIRNO, CharacterType.BYAKUREN);
+        UI_Char panel = UI_Controller.instance.uiChar;
         CharacterSystem cirno = player.GetCurrCharacter(), byakuren = player.GetSecondCharacter();
         cirno.GetComponent<CirnoWeapon>().currentAmmo = 30f;
         byakuren.GetComponent<ByakurenWeapon>().currentAmmo = 70f;

@@ -1,80 +1,31 @@
-using System;
 using System.Collections.Generic;
-using InControl;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A level scene for the player jobs, built as the scene would hold it: the systems (input, units,
-/// bullets, effects, audio, missions, HUD), a camera, the ground (layer 28), the player root with
-/// its characters as children, and enemies (layer 9).
+/// The player jobs' level scene on top of the shared Rigs: what Rigs leaves out (audio, a running
+/// mission, HUD panels, ground, the inspector fields of some characters) and helpers for
+/// bullets, targets and power-ups.
 /// </summary>
 public static class PlayerRig
 {
-    public const int PlayerLayer = 8, EnemyLayer = 9, PowerUpLayer = 16, GroundLayer = 28;
-
-    /// <summary>Prototypes hang under this inactive holder, so they are not live, as prefab assets.</summary>
-    static GameObject assets;
-
-    public static Transform Assets
-    {
-        get
-        {
-            if (!assets) { assets = new GameObject("Assets"); assets.SetActive(false); }
-            return assets.transform;
-        }
-    }
-
-    public static Camera Camera;
-
-    /// <summary>Systems of a level scene, a camera above and behind the origin looking down, and the ground.</summary>
+    /// <summary>
+    /// Rigs.Systems, and what a level scene holds besides for the player jobs: the audio manager, a
+    /// running mission, the HUD panels the player reaches (UI_Controller) and the ground (layer 28).
+    /// </summary>
     public static void Scene()
     {
-        new GameObject("PlayerInputsManager").AddComponent<PlayerInputsManager>();
-        new GameObject("UnitManger").AddComponent<UnitManger>();
+        Rigs.Systems();
         new GameObject("AudioManager").AddComponent<AudioManager>();
         // A level always has a mission running; an empty list would count as a won stage.
         MissionSystem missions = new GameObject("MissionSystem").AddComponent<MissionSystem>();
         missions.missionList = new List<Mission> { new GameObject("Mission").AddComponent<Mission>() };
         Hud();
 
-        EffectSystem effects = new GameObject("EffectSystem").AddComponent<EffectSystem>();
-        effects.effectPoolList = new List<ObjectPool>();
-        foreach (EffectType t in Enum.GetValues(typeof(EffectType)))
-        {
-            if (t == EffectType.NULL || t == EffectType.count) continue;
-            GameObject proto = new GameObject(t.ToString());
-            proto.transform.SetParent(Assets, false);
-            proto.AddComponent<Effect>().effectType = t;
-            proto.GetComponent<Effect>().lifeTime = 1f;
-            effects.effectPoolList.Add(Pool(effects.transform, proto));
-        }
-
-        BulletSystem bullets = new GameObject("BulletSystem").AddComponent<BulletSystem>();
-        bullets.bulletSystemList = new List<BulletSystemObject>();
-        for (int i = 0; i < (int)BulletType.count; i++)
-            bullets.bulletSystemList.Add(new BulletSystemObject((BulletType)i, null, null));
-
-        GameObject cam = new GameObject("Main Camera");
-        cam.tag = "MainCamera";
-        Camera = cam.AddComponent<Camera>();
-        cam.transform.position = new Vector3(0f, 10f, -6f);
-        cam.transform.rotation = Quaternion.LookRotation(new Vector3(0f, -10f, 6f));
-
         GameObject ground = new GameObject("Ground");
-        ground.layer = GroundLayer;
+        ground.layer = Rigs.GroundLayer;
         ground.AddComponent<BoxCollider>().size = new Vector3(200f, 1f, 200f);
         ground.transform.position = new Vector3(0f, -0.5f, 0f);
-    }
-
-    static ObjectPool Pool(Transform parent, GameObject proto)
-    {
-        GameObject go = new GameObject(proto.name + "Pool");
-        go.transform.SetParent(parent, false);
-        ObjectPool pool = go.AddComponent<ObjectPool>();
-        pool.protoObj = proto;
-        pool.poolList = new List<GameObject>();
-        return pool;
     }
 
     static void Hud()
@@ -90,125 +41,74 @@ public static class PlayerRig
         ui.uiMagicPieces = new GameObject("MagicPieces").AddComponent<UI_MagicPieces>();
         ui.uiMagicPieces.animatorList = new List<Animator>();
         for (int i = 0; i < 8; i++) ui.uiMagicPieces.animatorList.Add(new GameObject("Piece" + i).AddComponent<Animator>());
+        ui.uiChar = new GameObject("UI_Char").AddComponent<UI_Char>();
+        ui.uiChar.secondIcon = new GameObject("Icon").AddComponent<Image>();
+        ui.uiChar.secondCountText = new GameObject("Count").AddComponent<Text>();
     }
 
     /// <summary>
-    /// The bullet prototype of a type, pooled by BulletSystem: a sphere with a rigidbody that flies
-    /// straight at speed (BulletAccelerate), no gravity, no stun or knockback.
+    /// Sets up the prefab that BulletSystem pools for type (Rigs.Systems made it): how it explodes,
+    /// a straight flight at speed (BulletAccelerate; none for 0), or a trigger collider for
+    /// bullets that pass through units.
     /// </summary>
     public static Bullet BulletProto(BulletType type, Bullet.BulletExplosiveType explosive, float speed = 20f, bool trigger = false)
     {
-        GameObject proto = new GameObject(type.ToString());
-        proto.transform.SetParent(Assets, false);
-        SphereCollider col = proto.AddComponent<SphereCollider>();
-        col.radius = 0.2f;
-        col.isTrigger = trigger;
-        Rigidbody rb = proto.AddComponent<Rigidbody>();
-        rb.useGravity = false;
-        Bullet b = proto.AddComponent<Bullet>();
-        b.bulletType = type;
+        GameObject proto = BulletSystem.instance.bulletSystemList[(int)type].objectProto;
+        proto.GetComponent<SphereCollider>().isTrigger = trigger;
+        Bullet b = proto.GetComponent<Bullet>();
         b.explosiveType = explosive;
-        b.hitEffect = new EffectType[0];
-        b.hitSound = new AudioSource[0];
-        b.stunTime = 0f;
-        b.knockBackTime = 0f;
-        if (speed > 0f) proto.AddComponent<BulletAccelerate>().speed = speed;
-        if (speed > 0f) { proto.GetComponent<BulletAccelerate>().minSpeed = speed; proto.GetComponent<BulletAccelerate>().maxSpeed = speed; }
-        BulletSystem.instance.bulletSystemList[(int)type] = new BulletSystemObject(type, Pool(BulletSystem.instance.transform, proto), proto);
+        if (speed > 0f)
+        {
+            BulletAccelerate mover = proto.AddComponent<BulletAccelerate>();
+            mover.speed = mover.minSpeed = mover.maxSpeed = speed;
+        }
         return b;
     }
 
     public static ObjectPool PoolOf(BulletType type) { return BulletSystem.instance.bulletSystemList[(int)type].objectPool; }
 
     /// <summary>
-    /// The player root (layer 8) with its Unit, PlayerSystem, Power and action bar, and every
-    /// character as a child in CharacterType order (PlayerMaterialManager indexes them so); each
-    /// is equipped (weapon, bomb, melee) before the scene wakes, as a scene holds them.
+    /// Rigs.Player at the origin with main and second character, the inspector fields Rigs leaves
+    /// unset (Marisa's laser beam and sounds, the melee sounds), and the camera where CameraSystem
+    /// holds it over the player.
     /// </summary>
-    public static PlayerSystem Player(CharacterType main, CharacterType second, Action<GameObject, CharacterType> equip = null)
+    public static PlayerSystem Player(CharacterType main, CharacterType second)
     {
-        GameObject root = new GameObject("Player");
-        root.SetActive(false);
-        root.layer = PlayerLayer;
-        root.AddComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
-        Rigidbody rb = root.AddComponent<Rigidbody>();
-        rb.useGravity = false;
-        Unit unit = root.AddComponent<Unit>();
-        unit.unitType = UnitType.PLAYER;
-        unit.unitForce = UnitForce.PLAYER;
-        root.AddComponent<Power>();
-        PlayerActionBar bar = root.AddComponent<PlayerActionBar>();
-        bar.actionRecoverySpeed = 0.5f;
-        PlayerSystem ps = root.AddComponent<PlayerSystem>();
-        ps.currentChar = main;
-        ps.secondChar = second;
-        ps.CharacterList = new List<CharacterObject>();
-        for (CharacterType t = 0; t < CharacterType.count; t++)
+        PlayerSystem player = Rigs.Player(Vector3.zero, main, second);
+        foreach (CharacterObject ch in player.CharacterList)
         {
-            GameObject ch = new GameObject(t.ToString());
-            ch.transform.SetParent(root.transform, false);
-            UnitAttachPoints ap = ch.AddComponent<UnitAttachPoints>();
-            ap.shootPoint = Point(ch, "ShootPoint", new Vector3(0f, 1f, 0.5f));
-            ap.chest = Point(ch, "Chest", new Vector3(0f, 1f, 0f));
-            ap.overhead = Point(ch, "Overhead", new Vector3(0f, 2f, 0f));
-            ap.spine = ap.chest;
-            ap.leftWeapon = Point(ch, "LeftWeapon", new Vector3(-0.4f, 1f, 0.2f));
-            ap.rightWeapon = Point(ch, "RightWeapon", new Vector3(0.4f, 1f, 0.2f));
-            ap.other = Point(ch, "Other", new Vector3(0.3f, 1f, 0.5f));
-            (equip ?? Equip)(ch, t);
-            CharacterSystem cs = ch.GetComponent<CharacterSystem>() ?? ch.AddComponent<CharacterSystem>();
-            ps.CharacterList.Add(new CharacterObject(t, cs));
+            MarisaWeapon laser = ch.character.GetComponent<MarisaWeapon>();
+            if (laser != null)
+            {
+                laser.LaserBeamProto = LaserBeamProto();
+                laser.laserChargeAudio = laser.laserFireAudio = laser.laserHitAudio = Sound();
+            }
+            UtsuhoMelee melee = ch.character.GetComponent<UtsuhoMelee>();
+            if (melee != null) melee.meleeSound = melee.hitSound = Sound();
         }
-        root.SetActive(true);
-        return ps;
+        SettleCamera();
+        return player;
     }
 
-    /// <summary>
-    /// What a character prefab carries besides CharacterSystem: its weapon and bomb by type (Cirno,
-    /// Byakuren, Marisa) and the melee every character has (UtsuhoMelee), with sounds and trails.
-    /// </summary>
-    public static void Equip(GameObject ch, CharacterType t)
+    /// <summary>Puts the camera where CameraSystem's follow settles (its orbit around its target).</summary>
+    public static void SettleCamera()
     {
-        switch (t)
-        {
-            case CharacterType.CIRNO:
-                ch.AddComponent<CirnoWeapon>().shootSound = new AudioSource[0];
-                ch.AddComponent<CirnoBomb>();
-                break;
-            case CharacterType.BYAKUREN:
-                ch.AddComponent<ByakurenWeapon>().shootSound = new AudioSource[0];
-                ch.AddComponent<ByakurenBomb>();
-                break;
-            case CharacterType.MARISA:
-                MarisaWeapon w = ch.AddComponent<MarisaWeapon>();
-                w.LaserBeamProto = LaserBeamProto();
-                w.laserChargeAudio = w.laserFireAudio = w.laserHitAudio = Sound();
-                ch.AddComponent<MarisaBomb>();
-                break;
-        }
-        UtsuhoMelee melee = ch.AddComponent<UtsuhoMelee>();
-        melee.hitEffect = new EffectType[0];
-        melee.weaponTrail1 = new GameObject("Trail1").AddComponent<Xft.XWeaponTrail>();
-        melee.weaponTrail1.transform.SetParent(ch.transform, false);
-        melee.weaponTrail2 = new GameObject("Trail2").AddComponent<Xft.XWeaponTrail>();
-        melee.weaponTrail2.transform.SetParent(ch.transform, false);
-        melee.meleeSound = melee.hitSound = Sound();
+        CameraSystem cam = CameraSystem.instance;
+        Quaternion rotation = Quaternion.Euler(cam.angleWithGround, cam.angleYAxis, 0f);
+        cam.transform.rotation = rotation;
+        cam.transform.position = rotation * Vector3.forward * -cam.distanceToTarget + cam.target.position + cam.cameraTargetOffset;
     }
 
-    /// <summary>An audio source kept with the prototypes, as a sound the inspector points at.</summary>
+    /// <summary>An audio source kept with the prefabs, as a sound the inspector points at.</summary>
     public static AudioSource Sound()
     {
-        GameObject go = new GameObject("Sound");
-        go.transform.SetParent(Assets, false);
-        return go.AddComponent<AudioSource>();
+        return Rigs.Prefab("Sound", typeof(AudioSource)).GetComponent<AudioSource>();
     }
 
     static GameObject LaserBeamProto()
     {
-        GameObject go = new GameObject("LaserBeam");
-        go.transform.SetParent(Assets, false);
-        go.AddComponent<Animator>();
-        UVAnimLineRenderer beam = go.AddComponent<UVAnimLineRenderer>();
+        GameObject go = Rigs.Prefab("LaserBeam", typeof(Animator), typeof(UVAnimLineRenderer));
+        UVAnimLineRenderer beam = go.GetComponent<UVAnimLineRenderer>();
         beam.startNode = new GameObject("Start").transform;
         beam.startNode.SetParent(go.transform, false);
         beam.endNode = new GameObject("End").transform;
@@ -216,58 +116,45 @@ public static class PlayerRig
         return go;
     }
 
-    static Transform Point(GameObject ch, string name, Vector3 local)
+    /// <summary>
+    /// A creep (Rigs.Enemy) that stays where it is put and does not go for the player: a target
+    /// for the player's attacks. Its hp and shield are Unit's (45 and 70).
+    /// </summary>
+    public static Unit Enemy(Vector3 pos)
     {
-        Transform t = new GameObject(name).transform;
-        t.SetParent(ch.transform, false);
-        t.localPosition = local;
-        return t;
+        AIAgent agent = Rigs.Enemy(pos);
+        agent.seekRange = 0f;
+        agent.thisNavMeshAgent.speed = 0f;
+        return agent.thisUnit;
     }
 
-    /// <summary>An enemy creep (layer 9) standing at pos, with a capsule collider and no shield.</summary>
-    public static Unit Enemy(Vector3 pos, float hp = 100f)
-    {
-        GameObject go = new GameObject("Enemy");
-        go.SetActive(false);
-        go.layer = EnemyLayer;
-        go.transform.position = pos;
-        go.AddComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
-        Rigidbody rb = go.AddComponent<Rigidbody>();
-        rb.isKinematic = true;
-        UnitAttachPoints ap = go.AddComponent<UnitAttachPoints>();
-        ap.chest = Point(go, "Chest", new Vector3(0f, 1f, 0f));
-        ap.overhead = Point(go, "Overhead", new Vector3(0f, 2f, 0f));
-        ap.shootPoint = ap.chest;
-        Unit u = go.AddComponent<Unit>();
-        u.unitType = UnitType.STATIC;
-        u.unitForce = UnitForce.CREEP;
-        u.maxHp = hp;
-        u.maxDp = 0f;
-        go.SetActive(true);
-        return u;
-    }
+    /// <summary>What a unit has lost of its hp and shield together.</summary>
+    public static float Lost(Unit u) { return u.maxHp + u.MaxDp - u.GetHp() - u.GetDp(); }
 
     /// <summary>
-    /// A power-up lying at pos (layer 16): trigger sphere, rigidbody, the light it glows with, and
-    /// no launch (the stand-in physics has no ground contact to land it on).
+    /// A power-up prefab (layer 16): trigger sphere, rigidbody, the light it glows with, and no
+    /// launch, since the stand-in physics has no ground contact to land it on.
     /// </summary>
-    public static PowerUp Item(PowerUpType type, float value, Vector3 pos)
+    public static PowerUp ItemPrefab(PowerUpType type, float value)
     {
-        GameObject go = new GameObject(type.ToString());
-        go.SetActive(false);
-        go.layer = PowerUpLayer;
-        go.transform.position = pos;
-        go.AddComponent<SphereCollider>().isTrigger = true;
-        go.AddComponent<Rigidbody>().useGravity = false;
+        GameObject go = Rigs.Prefab(type.ToString(), typeof(SphereCollider), typeof(Rigidbody), typeof(PowerUp));
+        go.layer = Rigs.PowerUpLayer;
+        go.GetComponent<SphereCollider>().isTrigger = true;
+        go.GetComponent<Rigidbody>().useGravity = false;
         new GameObject("Light").AddComponent<Light>().transform.SetParent(go.transform, false);
-        PowerUp pu = go.AddComponent<PowerUp>();
+        PowerUp pu = go.GetComponent<PowerUp>();
         pu.type = type;
         pu.value = value;
         pu.ySpeed = pu.randomYSpeed = pu.randomXZRadius = 0f;
-        go.SetActive(true);
         return pu;
     }
 
-    /// <summary>Where the mouse must be for the camera ray to meet the ground plane at world point p.</summary>
-    public static Vector3 MouseAt(Vector3 p) { return Camera.WorldToScreenPoint(p); }
+    /// <summary>A power-up of that kind lying at pos.</summary>
+    public static PowerUp Item(PowerUpType type, float value, Vector3 pos)
+    {
+        return Object.Instantiate(ItemPrefab(type, value), pos, Quaternion.identity);
+    }
+
+    /// <summary>Where the mouse must be for the camera ray to meet world point p.</summary>
+    public static Vector3 MouseAt(Vector3 p) { return Camera.main.WorldToScreenPoint(p); }
 }
