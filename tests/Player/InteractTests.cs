@@ -39,6 +39,29 @@ public class InteractTests : GameTest
     }
 
     [Fact]
+    public void ActionOnACompanionFromOutsideTheTeamReplacesTheSecondWhoIsDroppedWithHisAmmo()
+    {
+        CharacterObject byakuren = player.CharacterList.Find(c => c.characterType == CharacterType.BYAKUREN);
+        byakuren.characterPowerUp = PlayerRig.ItemPrefab(PowerUpType.BYAKUREN_YUKKURI, 100f);
+        byakuren.character.GetComponent<ByakurenWeapon>().currentAmmo = 40f;
+        MarisaWeapon marisa = player.CharacterList.Find(c => c.characterType == CharacterType.MARISA).character.GetComponent<MarisaWeapon>();
+        marisa.currentAmmo = 0f;
+        PowerUp companion = PlayerRig.Item(PowerUpType.MARISA_YUKKURI, 60f, new Vector3(0f, 0f, 1f));
+        FrameLoop.Run(3);
+        Assert.True(companion, "a companion outside the team waits for the Action key");
+
+        PressAction();
+
+        Assert.Equal(CharacterType.MARISA, player.secondChar);
+        Assert.Equal(60f, marisa.currentAmmo);
+        Assert.False(companion);
+        Assert.Equal(0f, byakuren.character.GetComponent<ByakurenWeapon>().currentAmmo);
+        PowerUp dropped = Object.FindObjectOfType<PowerUp>();
+        Assert.Equal(PowerUpType.BYAKUREN_YUKKURI, dropped.type);
+        Assert.Equal(40f, dropped.value);
+    }
+
+    [Fact]
     public void ActionAtTheLakeOpensTheMap()
     {
         TransportLake lake = Lake();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -60,5 +61,54 @@ public class PowerUpTests : GameTest
         Assert.False(point || small);
         Assert.Equal(35f, unit.GetHp());
         Assert.Equal(points + 5f, PlayerData.Point);
+    }
+
+    [Fact]
+    public void AHitHardEnoughKnocksLooseTheEnemysItem()
+    {
+        PlayerRig.BulletProto(BulletType.BulletCirnoIce, Bullet.BulletExplosiveType.Single);
+        Unit enemy = PlayerRig.Enemy(new Vector3(0f, 0f, 5f));
+        DropItemWhenHit drop = enemy.gameObject.AddComponent<DropItemWhenHit>();
+        drop.functionEnabled = true;
+        drop.probability = 1f;
+        drop.minDamage = 8f;
+        drop.itemObj = PlayerRig.ItemPrefab(PowerUpType.POWER_MID, 20f).gameObject;
+        enemy.onUnitDamaged = drop;
+        Input.mousePosition = PlayerRig.MouseAt(enemy.transform.position + Vector3.up);
+        FrameLoop.Step();
+
+        Input.SetMouseButton(0, true);
+        FrameLoop.RunSeconds(0.7f);
+        Input.SetMouseButton(0, false);
+
+        Assert.Equal(8f, PlayerRig.Lost(enemy));
+        PowerUp item = Object.FindObjectOfType<PowerUp>();
+        Assert.Equal(PowerUpType.POWER_MID, item.type);
+        Assert.Equal(enemy.transform.position, item.transform.position);
+    }
+
+    [Fact]
+    public void TheSpawnerKeepsOneItemOutAndRefillsAfterItIsTaken()
+    {
+        ItemSpawner spawner = new GameObject("ItemSpawner").AddComponent<ItemSpawner>();
+        spawner.spawnOffset = Vector3.zero;
+        spawner.spawnTime = 2f;
+        spawner.itemDropList = new List<ItemDropSet> { new ItemDropSet { item = PlayerRig.ItemPrefab(PowerUpType.POINT, 5f).gameObject, dropChance = 1f, amount = 5 } };
+        float points = PlayerData.Point;
+
+        FrameLoop.Run(2);
+        GameObject first = spawner.currentObject;
+        Assert.NotNull(first);
+        FrameLoop.RunSeconds(0.5f);
+        Assert.Single(Object.FindObjectsOfType<PowerUp>());
+        FrameLoop.RunSeconds(0.7f);
+        Assert.False(first, "the player standing there takes it once it is pickable");
+        Assert.Equal(points + 5f, PlayerData.Point);
+
+        // The next one comes spawnTime after the last one went.
+        FrameLoop.RunSeconds(1.5f);
+        Assert.Empty(Object.FindObjectsOfType<PowerUp>());
+        FrameLoop.RunSeconds(0.5f);
+        Assert.Single(Object.FindObjectsOfType<PowerUp>());
     }
 }
