@@ -10,8 +10,23 @@ public class BombTests : GameTest
     PlayerSystem Player(CharacterType ch, BulletType shell)
     {
         PlayerRig.Scene();
-        Bullet bomb = PlayerRig.BulletProto(shell, Bullet.BulletExplosiveType.Explosive, speed: 0f);
-        bomb.GetComponent<Rigidbody>().useGravity = true;
+        Bullet bomb;
+        if (ch == CharacterType.UTSUHO)
+        {
+            // Utsuho's bomb slides out, slowing to a stop at the aimed point (UtsuhoBomb sets its
+            // start speed from the mover's deceleration), and blows up when its time runs out.
+            bomb = PlayerRig.BulletProto(shell, Bullet.BulletExplosiveType.Timed);
+            BulletAccelerate mover = bomb.GetComponent<BulletAccelerate>();
+            mover.accelerate = -4f;
+            mover.minSpeed = 0f;
+            bomb.lifeTime = 1.6f;
+        }
+        else
+        {
+            // The others are lobbed (UtilityFunctions.SetVelocity) and burst where they land.
+            bomb = PlayerRig.BulletProto(shell, Bullet.BulletExplosiveType.Explosive, speed: 0f);
+            bomb.GetComponent<Rigidbody>().useGravity = true;
+        }
         bomb.damageRadius = 1.5f;
         enemy = PlayerRig.Enemy(aim);
         PlayerSystem player = PlayerRig.Player(ch, ch == CharacterType.CIRNO ? CharacterType.BYAKUREN : CharacterType.CIRNO);
@@ -28,11 +43,16 @@ public class BombTests : GameTest
         FrameLoop.Step();
     }
 
-    // The bomb scripts of the characters that have a weapon to aim with (the Bomb key aims first).
+    // Each character's own bomb script; Reimu has none of the weapons the Bomb key aims with.
     [Theory]
     [InlineData(CharacterType.CIRNO, BulletType.BulletCirnoBomb, 50f)]
     [InlineData(CharacterType.BYAKUREN, BulletType.BulletByakurenBomb, 100f)]
     [InlineData(CharacterType.MARISA, BulletType.BulletMarisaBomb, 50f)]
+    [InlineData(CharacterType.TENSHI, BulletType.BulletTenshiKeyStone, 80f)]
+    [InlineData(CharacterType.REMILIA, BulletType.BulletRemliaBomb, 80f)]
+    [InlineData(CharacterType.MYSTIA, BulletType.BulletMystiaBomb, 50f)]
+    [InlineData(CharacterType.REISEN, BulletType.BulletReisenBomb, 80f)]
+    [InlineData(CharacterType.UTSUHO, BulletType.BulletUtsuhoBomb, 80f)]
     public void BombLandsNearTheAimedPointDamagesWhatIsThereAndCostsOne(CharacterType ch, BulletType shell, float damage)
     {
         PlayerSystem player = Player(ch, shell);

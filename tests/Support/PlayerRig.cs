@@ -69,7 +69,8 @@ public static class PlayerRig
 
     /// <summary>
     /// Rigs.Player at the origin with main and second character, the inspector fields Rigs leaves
-    /// unset (Marisa's laser beam and sounds, the melee sounds), and the camera where CameraSystem
+    /// unset (Marisa's laser beam and sounds, the melee sounds, the "other" attach point off the
+    /// ground: Byakuren's second muzzle, Tenshi's throwing hand), and the camera where CameraSystem
     /// holds it over the player.
     /// </summary>
     public static PlayerSystem Player(CharacterType main, CharacterType second)
@@ -77,6 +78,7 @@ public static class PlayerRig
         PlayerSystem player = Rigs.Player(Vector3.zero, main, second);
         foreach (CharacterObject ch in player.CharacterList)
         {
+            ch.character.GetComponent<UnitAttachPoints>().other.localPosition = new Vector3(0.3f, 1.5f, 0.3f);
             MarisaWeapon laser = ch.character.GetComponent<MarisaWeapon>();
             if (laser != null)
             {
