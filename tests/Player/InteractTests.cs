@@ -23,7 +23,6 @@ public class InteractTests : GameTest
     [Fact]
     public void ActionPicksUpTheItemInReach()
     {
-        PlayerData.Piece[3] = false;
         PowerUp piece = PlayerRig.Item(PowerUpType.PIECE, 1f, new Vector3(0f, 0f, 1f));
         piece.pieceId = 3;
         FrameLoop.RunSeconds(1.5f);
