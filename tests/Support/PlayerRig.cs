@@ -134,19 +134,14 @@ public static class PlayerRig
     public static float Lost(Unit u) { return u.maxHp + u.MaxDp - u.GetHp() - u.GetDp(); }
 
     /// <summary>
-    /// A power-up prefab (layer 16): trigger sphere, rigidbody, the light it glows with, and no
-    /// launch, since the stand-in physics has no ground contact to land it on.
+    /// Rigs.PowerUpPrefab with no launch and no gravity: the stand-in physics has no ground
+    /// contact to land it on, so it lies where it appears.
     /// </summary>
     public static PowerUp ItemPrefab(PowerUpType type, float value)
     {
-        GameObject go = Rigs.Prefab(type.ToString(), typeof(SphereCollider), typeof(Rigidbody), typeof(PowerUp));
-        go.layer = Rigs.PowerUpLayer;
-        go.GetComponent<SphereCollider>().isTrigger = true;
+        GameObject go = Rigs.PowerUpPrefab(type, value);
         go.GetComponent<Rigidbody>().useGravity = false;
-        new GameObject("Light").AddComponent<Light>().transform.SetParent(go.transform, false);
         PowerUp pu = go.GetComponent<PowerUp>();
-        pu.type = type;
-        pu.value = value;
         pu.ySpeed = pu.randomYSpeed = pu.randomXZRadius = 0f;
         return pu;
     }
