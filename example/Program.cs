@@ -189,7 +189,7 @@ static class Program
         PlayerSystem ps = player.gameObject.AddComponent<PlayerSystem>();
         foreach (Type t in new[] { typeof(PlayerActionBar), typeof(Power), typeof(DropItemWhenHit), typeof(DropItemByTime), typeof(DropBombByTime) }) player.gameObject.AddComponent(t);
         // The player holds every character in CharacterType order (PlayerMaterialManager, the Kogasa upgrades); the team is two of them.
-        Type[][] kit = { new Type[0], new[] { typeof(MarisaWeapon) }, new[] { typeof(TenshiWeapon), typeof(TenshiBomb) }, new Type[0],
+        Type[][] kit = { new[] { typeof(ReimuWeapon) }, new[] { typeof(MarisaWeapon) }, new[] { typeof(TenshiWeapon), typeof(TenshiBomb) }, new Type[0],
             new[] { typeof(CirnoWeapon), typeof(CirnoBomb) }, new[] { typeof(RemiliaWeapon) }, new[] { typeof(MystiaWeapon) }, new[] { typeof(ReisenWeapon) }, new[] { typeof(UtsuhoWeapon) } };
         for (CharacterType c = 0; c < CharacterType.count; c++)
         {

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A character's plain weapon (CharacterSystem.thisWeapon): one bullet of its type per cooldown
-/// while ammo lasts. Tenshi, Mystia, Reisen, Utsuho and Remilia shoot this way.
+/// while ammo lasts. Reimu, Tenshi, Mystia, Reisen, Utsuho and Remilia shoot this way.
 /// </summary>
 public abstract class BasicWeapon : MonoBehaviour, IWeaponBase
 {

@@ -43,9 +43,10 @@ public class BombTests : GameTest
         FrameLoop.Step();
     }
 
-    // Each character's own bomb script; Reimu has none of the weapons the Bomb key aims with.
+    // Each character's own bomb script.
     [Theory]
     [InlineData(CharacterType.CIRNO, BulletType.BulletCirnoBomb, 50f)]
+    [InlineData(CharacterType.REIMU, BulletType.BulletReimuShadowBall, 80f)]
     [InlineData(CharacterType.BYAKUREN, BulletType.BulletByakurenBomb, 100f)]
     [InlineData(CharacterType.MARISA, BulletType.BulletMarisaBomb, 50f)]
     [InlineData(CharacterType.TENSHI, BulletType.BulletTenshiKeyStone, 80f)]

@@ -212,7 +212,7 @@ public static class Rigs
     {
         switch (t)
         {
-            case CharacterType.REIMU: return new[] { typeof(ReimuBomb) };
+            case CharacterType.REIMU: return new[] { typeof(ReimuWeapon), typeof(ReimuBomb) };
             case CharacterType.MARISA: return new[] { typeof(MarisaWeapon), typeof(MarisaBomb) };
             case CharacterType.TENSHI: return new[] { typeof(TenshiWeapon), typeof(TenshiBomb) };
             case CharacterType.BYAKUREN: return new[] { typeof(ByakurenWeapon), typeof(ByakurenBomb) };
