@@ -900,7 +900,7 @@ public class BossKokoro : MonoBehaviour
 
 
         ParticleSystem prePs = preGo.GetComponent<ParticleSystem>();
-        ParticleSystem expPs = preGo.GetComponent<ParticleSystem>();
+        ParticleSystem expPs = expGO.GetComponent<ParticleSystem>();
         prePs.Stop(true);
         expPs.Stop(true);
         Destroy(preGo, 8);
