@@ -292,10 +292,9 @@ public class BossRemilia : MonoBehaviour
         if (target.GetHp()<=0)
         {
 
-            // This only matches while the boss is already on the last entry, ENDRETURN. It moves
-            // the return point 1.5 units in front of the dead target on z so the boss reappears
-            // beside the body.
-            if (loopPtr== changeLoopList.Count - 1)
+            // Once, the boss switches to the last entry, ENDRETURN. It moves the return point 1.5
+            // units in front of the dead target on z so the boss reappears beside the body.
+            if (loopPtr!= changeLoopList.Count - 1)
             {
                 returnDone = false;
                 RemiReturnPoint.position = new Vector3(target.transform.position.x, RemiReturnPoint.position.y, target.transform.position.z+1.5f);
