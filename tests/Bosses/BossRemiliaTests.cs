@@ -29,7 +29,11 @@ public class BossRemiliaTests : GameTest
         remilia.EffectPool = new GameObject("XffectCache").AddComponent<Xft.XffectCache>();
         BossRig.Child<Xft.XffectComponent>(remilia.EffectPool.transform, "RemiliaGungnirGather");
         BossRig.Child<Xft.XffectComponent>(remilia.EffectPool.transform, "RemiliaBloodSuck");
+        // No Night City's bomb circles are particle effects.
+        BossRig.EffectProto(EffectType.BossRemiliaNncExpCircleL).AddComponent<ParticleSystem>();
+        BossRig.EffectProto(EffectType.BossRemiliaNncExpCircleR).AddComponent<ParticleSystem>();
         death = boss.gameObject.AddComponent<BossRemiliaDeath>();
+        boss.GetComponent<UnitDeath>().destroyTime = 6f;
     }
 
     [Fact]
@@ -49,16 +53,16 @@ public class BossRemiliaTests : GameTest
         FrameLoop.RunSeconds(5f);
         Assert.Equal("红符「红色不夜城」", cutIn.spellText.text);
         Assert.True(remilia.nncEffects.isPlaying);
-        Assert.Equal(1, remilia.stageCount);
 
-        // Killed: the boss script stops, BossRemiliaDeath plays and removes the body after 2 s.
+        // Killed: the boss script stops, BossRemiliaDeath explodes and removes the body after 2 s.
         BossRig.Kill(player.thisUnit, boss);
         FrameLoop.Step();
         Assert.False(remilia.enabled);
-        Assert.True(death.enabled);
         Assert.False(remilia.nncEffects.isPlaying);
+        Assert.True(BossRig.InState(boss, "Spell_Loop"));
         FrameLoop.RunSeconds(2f);
         Assert.True(boss == null);
+        Assert.Contains(Object.FindObjectsOfType<Effect>(), e => e.effectType == EffectType.BossRemiliaDeathExp);
     }
 
     [Fact]

@@ -116,6 +116,11 @@ public static class BossRig
         return BulletSystem.instance.bulletSystemList[(int)type].objectProto;
     }
 
+    public static GameObject EffectProto(EffectType type)
+    {
+        return EffectSystem.instance.effectPoolList.Find(p => p.protoObj.GetComponent<Effect>().effectType == type).protoObj;
+    }
+
     /// <summary>Bullets of a type out in the scene (pooled ones are inactive).</summary>
     public static int LiveBullets(BulletType type)
     {
