@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Tenshi's Kogasa upgrade levels, set by PlayerData.LoadKogasaSystem.
+/// Tenshi's weapon (BasicWeapon, shooting BulletTenshiSpread); its Kogasa upgrade levels are set by
+/// PlayerData.LoadKogasaSystem.
 /// </summary>
-public class TenshiWeapon : MonoBehaviour
+public class TenshiWeapon : BasicWeapon
 {
     public enum TenshiUpgrade
     {
@@ -11,6 +12,8 @@ public class TenshiWeapon : MonoBehaviour
         UpgradeTwo,
         UpgradeThree
     }
+
+    protected override BulletType bulletType { get { return BulletType.BulletTenshiSpread; } }
 
     [Header("===小伞的升级===")]
     public TenshiUpgrade upgradelevel_1;
