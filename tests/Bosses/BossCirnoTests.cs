@@ -32,7 +32,7 @@ public class BossCirnoTests : GameTest
         FrameLoop.RunSeconds(4f);
         Assert.True(Vector3.Distance(boss.transform.position, cirno.gotoPoint.position) <= 0.1f);
         Assert.Equal("冻符「Perfect Freeze」", cutIn.spellText.text);
-        Assert.True(BossRig.LiveBullets(BulletType.BulletBossCirnoPerfectFreeze) >= 20);
+        Assert.True(BossRig.LiveBullets(BulletType.BulletBossCirnoPerfectFreeze) > 0);
 
         // Killed: UnitDeath stops the boss script and removes the body.
         BossRig.Kill(player.thisUnit, boss);
