@@ -26,7 +26,6 @@ public class BossSuikaTests : GameTest
         imp.layer = Rigs.CreepLayer;
         spawn.spawenUnitObj = imp;
         fog.AddComponent<BulletDeath>();
-        Rigs.Serialized(fog);
         fog.GetComponent<BulletDeath>().deathScriptToRun = new MonoBehaviour[] { spawn };
         BossRig.Activate(boss, suika);
 

@@ -24,7 +24,6 @@ public class MiyakoYosikaPoisonTests : GameTest
         cloud.GetComponent<MiyakoYosikaPoisonArea>().radius = 4f;
         areaStart.poisonAreaObject = cloud;
         ball.AddComponent<BulletDeath>();
-        Rigs.Serialized(ball);
         ball.GetComponent<BulletDeath>().deathScriptToRun = new MonoBehaviour[] { areaStart };
         BossRig.Activate(miyako, null, spit);
         FrameLoop.Step();

@@ -39,12 +39,10 @@ public static class BossRig
         return unit;
     }
 
-    /// <summary>Fills the serialized lists; the UnitDeath stops script and runs the scripts onDeath
-    /// (disabled until then); activates the body.</summary>
+    /// <summary>The UnitDeath stops script and runs the onDeath scripts (disabled until then); activates the body.</summary>
     public static void Activate(Unit unit, MonoBehaviour script, params MonoBehaviour[] onDeath)
     {
         foreach (MonoBehaviour mb in onDeath) mb.enabled = false;
-        Rigs.Serialized(unit.gameObject);
         UnitDeath death = unit.GetComponent<UnitDeath>();
         if (script != null) death.scriptToStop.Add(script);
         death.scriptToRun.AddRange(onDeath);
