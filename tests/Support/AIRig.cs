@@ -67,7 +67,6 @@ public static class AIRig
         agent.minimalChaseRange = 1f;
         go.AddComponent<SkillSet>();
         setup?.Invoke(go);
-        Rigs.Serialized(go);
         go.SetActive(true);
         return agent;
     }
