@@ -14,7 +14,7 @@ public class SkillsTests : GameTest
     // Each skill as a caster's prefab holds it, with the distance of the player it is cast at.
     static readonly Dictionary<string, (float distance, Func<GameObject, Skill> add)> Casts = new Dictionary<string, (float, Func<GameObject, Skill>)>
     {
-        ["NormalAttack melee"] = (2f, go => AIRig.Melee(go)),
+        // The melee NormalAttack is cast in AIAgentTests and in the cooldown test below.
         ["NormalAttack projectile"] = (5f, go =>
         {
             NormalAttack a = AIRig.Melee(go);
