@@ -162,11 +162,71 @@ public static class MissionsRig
         ui.uiReport.gameObject.AddComponent<CanvasGroup>();
         ui.uiReport.clearObj = Ui<RectTransform>(ui.uiReport.transform, "Clear").gameObject;
         ui.uiReport.failObj = Ui<RectTransform>(ui.uiReport.transform, "Fail").gameObject;
+        ui.uiMenu = Ui<UI_Menu>(root, "Menu");
+        UI_Menu menu = ui.uiMenu;
+        menu.menuButton = Ui<Button>(menu.transform, "MenuButton");
+        menu.areaObj = Ui<RectTransform>(menu.transform, "Area").gameObject;
+        menu.areaObj.SetActive(false);
+        menu.menuArea = menu.areaObj.AddComponent<CanvasGroup>();
+        menu.resumeButton = Ui<Button>(menu.areaObj.transform, "Resume");
+        menu.settingButton = Ui<Button>(menu.areaObj.transform, "Setting");
+        menu.restartButton = Ui<Button>(menu.areaObj.transform, "Restart");
+        menu.missionButton = Ui<Button>(menu.areaObj.transform, "Mission");
+        menu.exitButton = Ui<Button>(menu.areaObj.transform, "Exit");
+        menu.exitMask = Ui<RectTransform>(menu.transform, "ExitMask").gameObject;
+        menu.exitPanel = Ui<RectTransform>(menu.transform, "ExitPanel");
+        menu.exitYesButton = Ui<Button>(menu.exitPanel, "Yes");
+        menu.exitNoButton = Ui<Button>(menu.exitPanel, "No");
+        menu.confirmContent = Ui<Text>(menu.exitPanel, "Confirm");
+
         ui.uiBlackMask = Ui<UI_BlackMask>(root, "BlackMask");
         ui.uiBlackMask.gameObject.AddComponent<CanvasGroup>();
 
         Rigs.Serialized(canvas);
         canvas.SetActive(true);
         return ui;
+    }
+
+    /// <summary>The level's tutorial canvas: every page one sheet, closed until a level opens it.</summary>
+    public static UI_TutorialCanvas Tutorials()
+    {
+        GameObject go = Inactive("TutorialCanvas");
+        go.AddComponent<RectTransform>();
+        UI_TutorialCanvas canvas = go.AddComponent<UI_TutorialCanvas>();
+        canvas.Mask = Ui<RectTransform>(go.transform, "Mask").gameObject;
+        canvas.TextMask = Ui<RectTransform>(go.transform, "TextMask").gameObject;
+        canvas.Mask.SetActive(false);
+        canvas.TextMask.SetActive(false);
+        GameObject type1 = Ui<RectTransform>(go.transform, "DialogueType1").gameObject;
+        GameObject type2 = Ui<RectTransform>(go.transform, "DialogueType2").gameObject;
+        foreach (var field in typeof(UI_TutorialCanvas).GetFields())
+        {
+            if (field.FieldType != typeof(UI_TutorialPage)) continue;
+            UI_TutorialPage page = Ui<UI_TutorialPage>(go.transform, field.Name);
+            page.pageList.Add(Ui<RectTransform>(page.transform, "Sheet").gameObject);
+            page.pageList[0].SetActive(false);
+            page.DialogueType1 = type1;
+            page.DialogueType2 = type2;
+            page.gameObject.SetActive(false);
+            field.SetValue(canvas, page);
+        }
+        go.SetActive(true);
+        return canvas;
+    }
+
+    /// <summary>A light wall across the z axis at z, 10 wide, as a level places it.</summary>
+    public static MagicWall Wall(float z, bool activeWhenStart = true)
+    {
+        GameObject go = Inactive("MagicWall");
+        go.transform.position = new Vector3(0, 1, z);
+        go.AddComponent<BoxCollider>().size = new Vector3(10, 3, 1);
+        go.AddComponent<NavMeshObstacle>();
+        MagicWall wall = go.AddComponent<MagicWall>();
+        wall.thisParticleSystem = go.AddComponent<ParticleSystem>();
+        wall.knockSound = go.AddComponent<AudioSource>();
+        wall.enableKnockOff = true;
+        wall.activeWhenStart = activeWhenStart;
+        go.SetActive(true);
+        return wall;
     }
 }

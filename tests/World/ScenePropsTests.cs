@@ -4,22 +4,6 @@ using Xunit;
 
 public class ScenePropsTests : GameTest
 {
-    /// <summary>A light wall across the z axis at z, 10 wide, as a level places it.</summary>
-    static MagicWall Wall(float z, bool activeWhenStart = true)
-    {
-        GameObject go = MissionsRig.Inactive("MagicWall");
-        go.transform.position = new Vector3(0, 1, z);
-        go.AddComponent<BoxCollider>().size = new Vector3(10, 3, 1);
-        go.AddComponent<NavMeshObstacle>();
-        MagicWall wall = go.AddComponent<MagicWall>();
-        wall.thisParticleSystem = go.AddComponent<ParticleSystem>();
-        wall.knockSound = go.AddComponent<AudioSource>();
-        wall.enableKnockOff = true;
-        wall.activeWhenStart = activeWhenStart;
-        go.SetActive(true);
-        return wall;
-    }
-
     /// <summary>A hidden trigger box at z that the given script listens to.</summary>
     static GameObject TriggerBox(float z)
     {
@@ -37,7 +21,7 @@ public class ScenePropsTests : GameTest
         new GameObject("AudioManager").AddComponent<AudioManager>();
         PlayerSystem player = Rigs.Player();
         Unit unit = player.thisUnit;
-        MagicWall wall = Wall(3);
+        MagicWall wall = MissionsRig.Wall(3);
         FrameLoop.Run(5);
         float before = unit.GetHp() + unit.GetDp();
 
@@ -58,7 +42,7 @@ public class ScenePropsTests : GameTest
         Rigs.Systems();
         new GameObject("AudioManager").AddComponent<AudioManager>();
         PlayerSystem player = Rigs.Player();
-        MagicWall wall = Wall(3);
+        MagicWall wall = MissionsRig.Wall(3);
         FrameLoop.Run(5);
         Collider wallCollider = wall.GetComponent<Collider>();
 
@@ -81,7 +65,7 @@ public class ScenePropsTests : GameTest
     {
         Rigs.Systems();
         PlayerSystem player = Rigs.Player();
-        MagicWall wall = Wall(20, activeWhenStart: false);
+        MagicWall wall = MissionsRig.Wall(20, activeWhenStart: false);
         GameObject box = TriggerBox(10);
         GameObject trapGo = MissionsRig.Inactive("Trap");
         TrapTrigger trap = trapGo.AddComponent<TrapTrigger>();
