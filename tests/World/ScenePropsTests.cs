@@ -169,4 +169,88 @@ public class ScenePropsTests : GameTest
         Assert.False(roadCollider.enabled || ice.trigger.enabled);
         Assert.Equal(1f, mat.GetFloat("_Amount"), 3);
     }
+
+    [Fact]
+    public void The_small_props_do_their_part_NPCs_turn_and_switch_rocks_bob_and_block_followers_keep_up()
+    {
+        Rigs.Systems();
+        PlayerSystem player = Rigs.Player(new Vector3(10, 0, 0));
+
+        NPCFacingPlayer facing = Make<NPCFacingPlayer>("Villager");
+        FrameLoop.Step();
+        Assert.False(facing.enabled);
+        facing.enabled = true;
+        FrameLoop.Run(10);
+        Assert.Equal(Quaternion.LookRotation(Vector3.right), facing.transform.rotation);
+        Assert.False(facing.enabled);   // done once it faces the player
+
+        GameObject mystia = MissionsRig.Inactive("Mystia");
+        mystia.transform.position = new Vector3(0, 0, 5);
+        NPCSwitch npcSwitch = mystia.AddComponent<NPCSwitch>();
+        npcSwitch.MystiaAnim = mystia.AddComponent<Animator>();
+        npcSwitch.PowerUp = new GameObject("MystiaPowerUp");
+        mystia.SetActive(true);
+        Assert.False(npcSwitch.PowerUp.activeSelf);
+        npcSwitch.enabled = true;
+        FrameLoop.RunSeconds(0.4f);
+        Assert.False(mystia.activeSelf);
+        Assert.True(npcSwitch.PowerUp.activeSelf);
+        Assert.Equal(mystia.transform.position, npcSwitch.PowerUp.transform.position);
+
+        FloatRock rock = Make<FloatRock>("Rock");
+        rock.transform.position = new Vector3(0, 3, 0);
+        float low = 3, high = 3;
+        for (int i = 0; i < 320; i++)
+        {
+            FrameLoop.Step();
+            low = Mathf.Min(low, rock.transform.position.y);
+            high = Mathf.Max(high, rock.transform.position.y);
+        }
+        Assert.Equal(2f, low, 2);
+        Assert.Equal(4f, high, 2);
+
+        GameObject blockerGo = MissionsRig.Inactive("RockBlocker");
+        RockBlocker blocker = blockerGo.AddComponent<RockBlocker>();
+        blocker.unitCollider = new GameObject("Unit").AddComponent<CapsuleCollider>();
+        blocker.attachPoints = new[] { new GameObject("Point").transform };
+        blocker.effectType = EffectType.SpawnEffect;
+        blockerGo.SetActive(true);
+        Assert.False(blocker.unitCollider.enabled);
+
+        AttachToTarget attach = Make<AttachToTarget>("Shadow");
+        attach.target = player.transform;
+        attach.enablePositionY = false;
+        attach.transform.position = new Vector3(0, -1, 0);
+        FollowTarget follow = Make<FollowTarget>("Pet");
+        follow.targetTransform = player.transform;
+        follow.offset = new Vector3(0, 2, 0);
+        player.transform.position = new Vector3(4, 0, 6);
+        FrameLoop.Step();
+        Assert.Equal(new Vector3(4, -1, 6), attach.transform.position);
+        FrameLoop.RunSeconds(3);
+        Assert.True((follow.transform.position - new Vector3(4, 2, 6)).magnitude < 0.05f);
+
+        AIAgent kappa = Rigs.Enemy(new Vector3(30, 0, 30));
+        NPCNeutral neutral = kappa.gameObject.AddComponent<NPCNeutral>();
+        neutral.followTarget = player.thisUnit;
+        FrameLoop.Run(2);
+        Assert.Equal(AiCommand.Follow, kappa.currentCommand);
+        kappa.transform.position = player.transform.position + new Vector3(3, 0, 0);
+        FrameLoop.Step();
+        Assert.Equal(AiCommand.AttackMove, kappa.currentCommand);
+        Assert.Equal(player.transform.position, kappa.targetPoint);
+
+        GameObject doomed = new GameObject("Doomed");
+        GameObject door = MissionsRig.Inactive("Door");
+        door.AddComponent<DestroyWhenEnabled>().objectToDestroy = doomed;
+        GameObject once = new GameObject("Once");
+        once.AddComponent<DestroyWhenStart>();
+        GameObject marker = new GameObject("Marker");
+        marker.AddComponent<MeshRenderer>();
+        marker.AddComponent<DestroyMeshRendererWhenAwake>();
+        door.SetActive(true);
+        FrameLoop.Step();
+        Assert.True(doomed == null && once == null);
+        Assert.True(marker != null && marker.GetComponent<MeshRenderer>() == null);
+    }
 }
