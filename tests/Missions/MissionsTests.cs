@@ -27,7 +27,6 @@ public class MissionsTests : GameTest
         system.nextLevel = 3;
         AIAgent foe = Rigs.Enemy(new Vector3(60, 0, 0));
         foe.gameObject.AddComponent<UnitDeath>();
-        Rigs.Serialized(foe.gameObject);
         MissionsRig.Marked(foe.gameObject);
         GameObject item = new GameObject("Yukkuri");
         MissionsRig.Marked(item);
@@ -124,7 +123,6 @@ public class MissionsTests : GameTest
         MissionSystem system = MissionsRig.Missions();
         AIAgent escort = Rigs.Enemy(new Vector3(-10, 0, 0));
         escort.gameObject.AddComponent<UnitDeath>();
-        Rigs.Serialized(escort.gameObject);
         Rigs.Player();
         var protect = Add<Mission_Protect>(system, "Protect");
         protect.targetUnit = escort.gameObject;

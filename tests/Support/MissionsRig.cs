@@ -26,16 +26,12 @@ public static class MissionsRig
     /// <summary>The mission system must wake before the missions, which look it up in Awake.</summary>
     public static MissionSystem MissionSystemObject()
     {
-        MissionSystem system = new GameObject("MissionSystem").AddComponent<MissionSystem>();
-        Rigs.Serialized(system.gameObject);
-        return system;
+        return new GameObject("MissionSystem").AddComponent<MissionSystem>();
     }
 
     public static T Mission<T>(string name) where T : Mission
     {
-        T mission = new GameObject(name).AddComponent<T>();
-        Rigs.Serialized(mission.gameObject);
-        return mission;
+        return new GameObject(name).AddComponent<T>();
     }
 
     /// <summary>A trigger volume as missions and levels mark places: hidden box, trigger collider.</summary>
@@ -50,8 +46,7 @@ public static class MissionsRig
         return go;
     }
 
-    /// <summary>A unit the missions follow carries a minimap mark; made before the HUD, as its
-    /// prefab mark is placed when the HUD is there.</summary>
+    /// <summary>A unit or item the missions follow carries a minimap mark with its mark prefab.</summary>
     public static UI_MiniMapMark Marked(GameObject target)
     {
         UI_MiniMapMark mark = target.AddComponent<UI_MiniMapMark>();
@@ -181,8 +176,6 @@ public static class MissionsRig
 
         ui.uiBlackMask = Ui<UI_BlackMask>(root, "BlackMask");
         ui.uiBlackMask.gameObject.AddComponent<CanvasGroup>();
-
-        Rigs.Serialized(canvas);
         canvas.SetActive(true);
         return ui;
     }
