@@ -74,6 +74,7 @@ public class PowerUpTests : GameTest
         drop.minDamage = 8f;
         drop.itemObj = PlayerRig.ItemPrefab(PowerUpType.POWER_MID, 20f).gameObject;
         enemy.onUnitDamaged = drop;
+        player.GetCurrCharacter().GetComponent<CirnoWeapon>().fireOffset = 0f;   // every shot flies straight at it
         Input.mousePosition = PlayerRig.MouseAt(enemy.transform.position + Vector3.up);
         FrameLoop.Step();
 

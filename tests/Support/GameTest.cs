@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Base of every test: one data folder for the whole run (SaveLoad and PlayerData read
 /// Application.dataPath once), a fresh stand-in engine before and after each test, and script
-/// exceptions thrown into the test instead of only logged.
+/// exceptions thrown into the test instead of only logged; Random starts from one seed, so a run repeats.
 /// </summary>
 public abstract class GameTest : IDisposable
 {
@@ -17,6 +17,7 @@ public abstract class GameTest : IDisposable
         Application.dataPath = DataFolder;
         FrameLoop.ThrowExceptions = true;
         FrameLoop.LastException = null;
+        UnityEngine.Random.InitState(1);
     }
 
     public void Dispose()

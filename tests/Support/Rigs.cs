@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -62,7 +61,7 @@ public static class Rigs
         cam.transform.rotation = Quaternion.Euler(cameraSystem.angleWithGround, 0f, 0f);
         cam.transform.position = cam.transform.rotation * Vector3.forward * -cameraSystem.distanceToTarget;
 
-        Activate(systems);
+        systems.SetActive(true);
     }
 
     /// <summary>
@@ -109,7 +108,7 @@ public static class Rigs
             player.CharacterList.Add(new CharacterObject(t, cs));
         }
 
-        Activate(root);
+        root.SetActive(true);
         if (CameraSystem.instance) CameraSystem.instance.target = root.transform;
         return player;
     }
@@ -146,7 +145,7 @@ public static class Rigs
         attack.attackDamageRange = 2f;
         attack.attackStopRange = 3f;
         foreach (Type part in parts) go.AddComponent(part);
-        Activate(go);
+        go.SetActive(true);
         return agent;
     }
 
@@ -167,7 +166,6 @@ public static class Rigs
         GameObject go = new GameObject(name);
         go.transform.SetParent(holder.transform, false);
         foreach (Type c in components) go.AddComponent(c);
-        Serialized(go);
         return go;
     }
 
@@ -184,27 +182,6 @@ public static class Rigs
         pu.value = value;
         Child<Light>(go.transform, "Light");
         return go;
-    }
-
-    /// <summary>
-    /// Gives every null list or array field of the game's components under go an empty one, as
-    /// Unity's serialization does for objects from a scene or prefab.
-    /// </summary>
-    public static void Serialized(GameObject go)
-    {
-        foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
-        {
-            for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.GetValue(mb) != null) continue;
-                    if (f.FieldType.IsArray) f.SetValue(mb, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-                    else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(mb, Activator.CreateInstance(f.FieldType));
-                }
-            }
-        }
     }
 
     // The character's own weapon, bomb and melee scripts, as far as the game has them.
@@ -264,12 +241,6 @@ public static class Rigs
         GameObject go = new GameObject(name);
         go.SetActive(false);
         return go;
-    }
-
-    static void Activate(GameObject go)
-    {
-        Serialized(go);
-        go.SetActive(true);
     }
 
     /// <summary>
