@@ -53,7 +53,7 @@ namespace UnityEngine
                 Time.inFixedStep = true;
                 try
                 {
-                    foreach (MonoBehaviour mb in Live()) if (mb._enabled && mb.gameObject.activeInHierarchy) Send(mb, "FixedUpdate");
+                    SendToLive("FixedUpdate");
                     FixedStepped?.Invoke(Time.fixedDeltaTime);
                     ResumeRoutines(r => r.waitingOn is WaitForFixedUpdate);
                 }
@@ -61,11 +61,11 @@ namespace UnityEngine
             }
 
             RunStarts();
-            foreach (MonoBehaviour mb in Live()) if (mb._enabled && mb.gameObject.activeInHierarchy) Send(mb, "Update");
+            SendToLive("Update");
             RunInvokes();
             ResumeRoutines(r => r.frame != Time.frameCount && (r.waitingOn == null || r.waitingOn is WaitForSeconds || r.waitingOn is Coroutine || r.waitingOn is IEnumerator || HasIsDone(r.waitingOn)));
             Updated?.Invoke();
-            foreach (MonoBehaviour mb in Live()) if (mb._enabled && mb.gameObject.activeInHierarchy) Send(mb, "LateUpdate");
+            SendToLive("LateUpdate");
             ResumeRoutines(r => r.waitingOn is WaitForEndOfFrame);
             RunDestroys();
         }
@@ -90,11 +90,12 @@ namespace UnityEngine
             Time._levelLoadTime = Time._time;
         }
 
-        // Each call checks again, so a behaviour disabled or deactivated earlier in the same pass gets no message, as in Unity.
-        static MonoBehaviour[] Live()
+        // A behaviour disabled or deactivated earlier in the same pass gets no message, as in Unity.
+        static void SendToLive(string message)
         {
             behaviours.RemoveAll(b => b.destroyed);
-            return behaviours.Where(b => b.started && b._enabled && b.gameObject.activeInHierarchy).ToArray();
+            foreach (MonoBehaviour mb in behaviours.Where(b => b.started).ToArray())
+                if (!mb.destroyed && mb._enabled && mb.gameObject.activeInHierarchy) Send(mb, message);
         }
 
         static void RunStarts()
