@@ -491,6 +491,13 @@ public class UI_PlayerBars : MonoBehaviour
     public Slider playerActionSlider;
 
     public Image DpAlert;
+
+    // The bars show the player's shield and action bar.
+    void Update()
+    {
+        playerShieldSlider.value = PlayerSystem.instance.thisUnit.GetDpPercent();
+        playerActionSlider.value = PlayerSystem.instance.GetComponent<PlayerActionBar>().actionValuePercent;
+    }
 }
 
 public class UI_Point : MonoBehaviour

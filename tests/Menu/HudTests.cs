@@ -57,6 +57,9 @@ public class HudTests : GameTest
         hud.uiPickUpNotice.gameObject.SetActive(false);
         hud.uiMenu = SettingsRig.PauseMenu(Child(root, "UI_Menu"));
 
+        hud.uiPlayerBars = SettingsRig.Add<UI_PlayerBars>(root, "PlayerBars");
+        hud.uiPlayerBars.playerShieldSlider = SettingsRig.Add<Slider>(hud.uiPlayerBars.gameObject, "Shield");
+        hud.uiPlayerBars.playerActionSlider = SettingsRig.Add<Slider>(hud.uiPlayerBars.gameObject, "Action");
         hitMask = SettingsRig.Add<Image>(root, "HitMask").gameObject.AddComponent<UI_HitMask>();
         resource = SettingsRig.Add<UI_Resource>(root, "Resource");
         resource.pointText = SettingsRig.Text(resource.gameObject, "Point");
@@ -178,6 +181,12 @@ public class HudTests : GameTest
         DamageSystem.UnitDamageHPTarget(null, player.thisUnit, DamageType.Melee, 30f, 0f, player.transform.position, Vector3.forward);
         FrameLoop.Step();
         Assert.Equal(2f / 3f, hitMask.GetComponent<Image>().color.a, 3);
+        DamageSystem.UnitDamageTarget(null, player.thisUnit, DamageType.Melee, 35f, 0f, player.transform.position, Vector3.forward);
+        player.GetComponent<PlayerActionBar>().UseDash();
+        FrameLoop.Step();
+        Assert.Equal(0.5f, hud.uiPlayerBars.playerShieldSlider.value, 3);
+        Assert.Equal(player.GetComponent<PlayerActionBar>().actionValuePercent, hud.uiPlayerBars.playerActionSlider.value, 3);
+        Assert.True(hud.uiPlayerBars.playerActionSlider.value < 1f);
 
         Piece(player.transform.position);
         FrameLoop.Step();

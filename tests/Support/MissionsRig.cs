@@ -142,6 +142,8 @@ public static class MissionsRig
         ui.uiMagicPieces.gameObject.AddComponent<CanvasGroup>();
         ui.uiPlayerBars = Ui<UI_PlayerBars>(root, "PlayerBars");
         ui.uiPlayerBars.gameObject.AddComponent<CanvasGroup>();
+        ui.uiPlayerBars.playerShieldSlider = Ui<Slider>(ui.uiPlayerBars.transform, "Shield");
+        ui.uiPlayerBars.playerActionSlider = Ui<Slider>(ui.uiPlayerBars.transform, "Action");
         ui.uiPoint = Ui<UI_Point>(root, "Point");
         ui.uiPoint.pointCount = Ui<Text>(ui.uiPoint.transform, "Count");
         ui.uiPoint.pointAnimator = Ui<Animator>(ui.uiPoint.transform, "Icon");
