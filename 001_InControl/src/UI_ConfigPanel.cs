@@ -112,7 +112,7 @@ public class UI_ConfigPanel : MonoBehaviour
         DisableUI();
     }
 
-    private float VolumeChange(float val)
+    public static float VolumeChange(float val)
     {
         // Linear slider value to decibels; e.g. val 1 gives (0 - 1) * 60 - 60 = -120, val 10 gives
         // -60, and val 0 gives negative infinity.

@@ -102,6 +102,6 @@ public class UI_LoadingScreenPanel : MonoBehaviour
         {
             yield return null;
         }
-        AudioManager.instance.SetSFXVolume((Mathf.Log10(PlayerData.sfxVolume) - 1) * 60 - 60);
+        AudioManager.instance.SetSFXVolume(UI_ConfigPanel.VolumeChange(PlayerData.sfxVolume));
     }
 }
