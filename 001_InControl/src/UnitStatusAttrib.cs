@@ -19,8 +19,8 @@ public enum UnitStatusAttrib : uint
 	Push = 0x80u,
 	Poison = 0x100u,
 	Crazy = 0x200u,
-	Stop = 0x400u,
-	Immobile = 0x800u,
-	Mobile = 0x1000u,
-	InDOT = 0x2000u
+	Stop = Negative,
+	Immobile = Freeze,
+	Mobile = InterruptivePush,
+	InDOT = Negative
 }

@@ -78,6 +78,25 @@ public class StatusTests : GameTest
         Assert.True(off());
     }
 
+    /// <summary>A frozen creep with a target neither walks nor runs its task until the freeze ends.</summary>
+    [Fact]
+    public void FrozenCreepWithATargetStaysWhereItIs()
+    {
+        AIRig.Systems();
+        Rigs.Player(new Vector3(8f, 0f, 0f));
+        AIAgent agent = AIRig.Creep(Vector3.zero, setup: go => AIRig.Melee(go));
+        FrameLoop.Step();
+        agent.IssueCommand(AiCommand.AttackMove, new Vector3(0f, 0f, 30f));
+        agent.thisUnit.AddStatus(new FreezeStatus(agent.thisUnit, 0.8f, null));
+
+        FrameLoop.Step();
+        Vector3 frozenAt = agent.transform.position;
+        FrameLoop.RunSeconds(0.7f);
+        Assert.Equal(frozenAt, agent.transform.position);
+        FrameLoop.RunSeconds(1f);
+        Assert.True(Vector3.Distance(frozenAt, agent.transform.position) > 1f);
+    }
+
     /// <summary>The same status again restarts its time instead of adding a second one.</summary>
     [Fact]
     public void SecondApplicationRefreshesInsteadOfStacking()
