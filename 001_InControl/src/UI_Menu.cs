@@ -153,8 +153,12 @@ public class UI_Menu : MonoBehaviour
         }
     }
 
+    // Game time stands still while the menu is open and runs as before once it closes.
+    float timeScaleSaved = 1f;
     void ShowContent(){
         areaObj.SetActive(!areaObj.activeSelf);
+        if (areaObj.activeSelf) { timeScaleSaved = Time.timeScale; Time.timeScale = 0; }
+        else Time.timeScale = timeScaleSaved;
     }
 
 }

@@ -57,4 +57,34 @@ public class PauseMenuTests : GameTest
         Choose(menu.exitButton, "回到主菜单", yes: true);
         Assert.Equal(new[] { "Level1-1", "Level1-1", "Level0", "Menu" }, loads);
     }
+
+    /// <summary>The open menu stops game time: a walking creep and the mission timer stand still
+    /// until Resume.</summary>
+    [Fact]
+    public void OpenMenuPausesTheGameUntilResume()
+    {
+        Rigs.Systems();
+        Mission_Survival survive = MissionsRig.Mission<Mission_Survival>("Survival");
+        survive.survivalTimer = 100;
+        MissionSystem system = MissionsRig.Missions(survive);
+        UI_Menu hudMenu = MissionsRig.Hud().uiMenu;
+        Rigs.Player();
+        AIAgent creep = Rigs.Enemy(new Vector3(20f, 0f, 0f));
+        FrameLoop.Step();
+        creep.IssueCommand(AiCommand.ForcedMove, new Vector3(20f, 0f, 40f));
+        FrameLoop.RunSeconds(0.5f);
+
+        hudMenu.menuButton.onClick.Invoke();
+        Vector3 at = creep.transform.position;
+        float timer = system.gameTimer;
+        FrameLoop.RunSeconds(1f);
+        Assert.Equal(at, creep.transform.position);
+        Assert.Equal(timer, system.gameTimer);
+
+        hudMenu.resumeButton.onClick.Invoke();
+        FrameLoop.RunSeconds(1f);
+        Assert.False(hudMenu.areaObj.activeSelf);
+        Assert.True(creep.transform.position.z > at.z + 1f);
+        Assert.True(system.gameTimer > timer + 0.9f);
+    }
 }
