@@ -506,6 +506,12 @@ public class UI_Point : MonoBehaviour
     public Animator pointAnimator;//角标
     public Animator pointCountAnimator;
 
+    // The player's points, whole part, kept up to date every frame.
+    void Update()
+    {
+        pointCount.text = ((int)PlayerData.Point).ToString();
+    }
+
     public void PointShake()
     {
         // Both animators restart "BombShake" from time 0 with a 0.1 s blend, so repeated calls

@@ -60,6 +60,10 @@ public class HudTests : GameTest
         hud.uiPlayerBars = SettingsRig.Add<UI_PlayerBars>(root, "PlayerBars");
         hud.uiPlayerBars.playerShieldSlider = SettingsRig.Add<Slider>(hud.uiPlayerBars.gameObject, "Shield");
         hud.uiPlayerBars.playerActionSlider = SettingsRig.Add<Slider>(hud.uiPlayerBars.gameObject, "Action");
+        hud.uiPoint = SettingsRig.Add<UI_Point>(root, "Point");
+        hud.uiPoint.pointCount = SettingsRig.Text(hud.uiPoint.gameObject, "PointCount");
+        hud.uiPoint.pointAnimator = hud.uiPoint.gameObject.AddComponent<Animator>();
+        hud.uiPoint.pointCountAnimator = hud.uiPoint.pointCount.gameObject.AddComponent<Animator>();
         hitMask = SettingsRig.Add<Image>(root, "HitMask").gameObject.AddComponent<UI_HitMask>();
         resource = SettingsRig.Add<UI_Resource>(root, "Resource");
         resource.pointText = SettingsRig.Text(resource.gameObject, "Point");
@@ -162,7 +166,7 @@ public class HudTests : GameTest
         FrameLoop.RunSeconds(2.5f);
 
         Assert.Equal(("守护村民", Vector2.zero), (hud.uiMission.title.text, hud.uiMission.missionObj.GetComponent<RectTransform>().anchoredPosition));
-        Assert.Equal(("123", "0"), (resource.pointText.text, resource.pieceText.text));
+        Assert.Equal(("123", "123", "0"), (hud.uiPoint.pointCount.text, resource.pointText.text, resource.pieceText.text));
         Assert.Equal("按<color=orange>E</color>调查", keyHint.text);
         Assert.Equal(72f, notice.rectTransform.sizeDelta.y);
         Assert.Equal(new Vector2(Time.time * 0.05f, Time.time * 0.1f), water.GetComponent<MeshRenderer>().material.GetTextureOffset("_MainTex"));
@@ -196,6 +200,9 @@ public class HudTests : GameTest
         Input.SetKey(KeyCode.E, false);
         Assert.True(hud.uiMagicPieces.animatorList[0].GetCurrentAnimatorStateInfo(0).IsName("PieceShake"));
         Assert.False(hud.uiPickUpNotice.gameObject.activeSelf);
+        PlayerRig.Item(PowerUpType.POINT, 5f, player.transform.position);
+        FrameLoop.RunSeconds(1.2f);
+        Assert.Equal("128", hud.uiPoint.pointCount.text);
 
         location.ShowLocation();
         FrameLoop.RunSeconds(0.5f);

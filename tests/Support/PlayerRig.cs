@@ -37,7 +37,8 @@ public static class PlayerRig
         ui.uiPickUpNotice.uiText = new GameObject("Text").AddComponent<Text>();
         ui.uiPoint = new GameObject("Point").AddComponent<UI_Point>();
         ui.uiPoint.pointAnimator = ui.uiPoint.gameObject.AddComponent<Animator>();
-        ui.uiPoint.pointCountAnimator = new GameObject("PointCount").AddComponent<Animator>();
+        ui.uiPoint.pointCount = new GameObject("PointCount").AddComponent<Text>();
+        ui.uiPoint.pointCountAnimator = ui.uiPoint.pointCount.gameObject.AddComponent<Animator>();
         ui.uiMagicPieces = new GameObject("MagicPieces").AddComponent<UI_MagicPieces>();
         ui.uiMagicPieces.animatorList = new List<Animator>();
         for (int i = 0; i < 8; i++) ui.uiMagicPieces.animatorList.Add(new GameObject("Piece" + i).AddComponent<Animator>());
