@@ -8,7 +8,6 @@ namespace InControl
         public InputControlType Control { get; }
         public override string Name => Control.ToString();
         public override string DeviceName => "Controller";
-        public override BindingSourceType BindingSourceType => BindingSourceType.DeviceBindingSource;
         public override bool GetState(InputDevice inputDevice) => inputDevice != null && inputDevice.GetControl(Control).IsPressed;
         public override float GetValue(InputDevice inputDevice) => inputDevice != null ? inputDevice.GetControl(Control).Value : 0f;
         internal override string Code => "Device:" + Control;

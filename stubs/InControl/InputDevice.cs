@@ -20,7 +20,5 @@ namespace InControl
             if (!controls.TryGetValue(type, out InputControl c)) controls[type] = c = new InputControl(type);
             return c;
         }
-
-        internal void Commit() { foreach (var c in controls.Values) c.Commit(); }
     }
 }

@@ -30,7 +30,6 @@ namespace InControl
 
         public override string Name => string.Join(" + ", keys.Select(KeyName));
         public override string DeviceName => "Keyboard";
-        public override BindingSourceType BindingSourceType => BindingSourceType.KeyBindingSource;
         public override bool GetState(InputDevice inputDevice) => keys.Length > 0 && keys.All(k => k != Key.None && Input.GetKey(ToKeyCode(k)));
         public override float GetValue(InputDevice inputDevice) => GetState(inputDevice) ? 1f : 0f;
         internal override string Code => "Key:" + string.Join("+", keys);

@@ -10,7 +10,6 @@ namespace InControl
         public Mouse Control { get; }
         public override string Name => Control.ToString();
         public override string DeviceName => "Mouse";
-        public override BindingSourceType BindingSourceType => BindingSourceType.MouseBindingSource;
         public override bool GetState(InputDevice inputDevice) => Control != Mouse.None && Input.GetMouseButton((int)Control - 1);
         public override float GetValue(InputDevice inputDevice) => GetState(inputDevice) ? 1f : 0f;
         internal override string Code => "Mouse:" + Control;

@@ -64,7 +64,6 @@ namespace InControl
         }
 
         public bool IsListeningForBinding => Owner.listenWithAction == this;
-        public void ListenForBinding() => ListenForBindingReplacing(null);
 
         public void ListenForBindingReplacing(BindingSource binding)
         {

@@ -14,8 +14,6 @@ namespace InControl
 
         public float X => positiveX.Value - negativeX.Value;
         public float Y => positiveY.Value - negativeY.Value;
-        public Vector2 Value => new Vector2(X, Y);
-        public bool IsPressed => X != 0f || Y != 0f;
 
         // Degrees clockwise from +Y (up), in [0, 360); 0 when there is no input.
         public float Angle

@@ -23,10 +23,5 @@ namespace UnityEngine
         public static bool quitRequested;
         public static int quitCount;
         public static void Quit() { quitRequested = true; quitCount++; }
-
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
     }
 }

@@ -16,21 +16,15 @@ namespace UnityEngine
         public bool updateRotation = true;
         public bool isStopped { get; set; }
         public bool hasPath { get; private set; }
-        public bool pathPending => false;
-        public bool isOnNavMesh => true;
         public Vector3 velocity { get; set; }
 
         Vector3 target;
-        public Vector3 destination { get => hasPath ? target : transform.position; set => SetDestination(value); }
-
-        public float remainingDistance => hasPath ? Vector3.Distance(transform.position, target) : 0f;
 
         public bool SetDestination(Vector3 target) { this.target = target; hasPath = true; return true; }
         public void ResetPath() { hasPath = false; velocity = Vector3.zero; }
         public void Stop() { isStopped = true; velocity = Vector3.zero; }
         public void Resume() { isStopped = false; }
         public void Move(Vector3 offset) { transform.position += offset; }
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
 
         static void UpdateAll()
         {

@@ -3,18 +3,15 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        int _samples, _channels, _frequency;
+        int _samples, _frequency;
 
         AudioClip() { }
 
         public float length { get { return _frequency > 0 ? (float)_samples / _frequency : 0f; } }
-        public int samples { get { return _samples; } }
-        public int channels { get { return _channels; } }
-        public int frequency { get { return _frequency; } }
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, _samples = lengthSamples, _channels = channels, _frequency = frequency };
+            return new AudioClip { name = name, _samples = lengthSamples, _frequency = frequency };
         }
     }
 }

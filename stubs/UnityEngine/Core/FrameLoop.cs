@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public static class FrameLoop
     {
-        internal class PendingInvoke { public string method; public float due; public float rate; }
+        internal class PendingInvoke { public string method; public float due; }
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -75,7 +75,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in AllObjects) if (go.transform.parent == null) DestroyGameObject(go);
             objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); routines.Clear();
-            Time._time = Time._deltaTime = Time._unscaledTime = Time._unscaledDeltaTime = Time._fixedTime = Time._realtime = Time._levelLoadTime = 0f;
+            Time._time = Time._deltaTime = Time._unscaledTime = Time._unscaledDeltaTime = Time._fixedTime = Time._realtime = 0f;
             Time._frameCount = 0; Time.timeScale = 1f; fixedAccumulator = 0f;
             DG.Tweening.DOTween.KillAll();
             Input.ResetAll();
@@ -87,7 +87,6 @@ namespace UnityEngine
         {
             foreach (GameObject go in AllObjects)
                 if (!go.destroyed && go.transform.parent == null && !go.dontDestroyOnLoad) DestroyGameObject(go);
-            Time._levelLoadTime = Time._time;
         }
 
         // A behaviour disabled or deactivated earlier in the same pass gets no message, as in Unity.
@@ -275,7 +274,7 @@ namespace UnityEngine
                 foreach (PendingInvoke inv in mb.invokes.ToArray())
                 {
                     if (inv.due > Time.time || !mb.invokes.Contains(inv)) continue;
-                    if (inv.rate > 0f) inv.due += inv.rate; else mb.invokes.Remove(inv);
+                    mb.invokes.Remove(inv);
                     if (!mb.destroyed) Call(mb, inv.method, null);
                 }
             }

@@ -3,22 +3,18 @@ namespace UnityEngine
 {
     public static class Time
     {
-        internal static float _time, _deltaTime, _unscaledTime, _unscaledDeltaTime, _fixedTime, _realtime, _levelLoadTime;
+        internal static float _time, _deltaTime, _unscaledTime, _unscaledDeltaTime, _fixedTime, _realtime;
         internal static bool inFixedStep;
         internal static int _frameCount;
         static float _timeScale = 1f;
 
         public static float time { get { return inFixedStep ? _fixedTime : _time; } }
         public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : _deltaTime; } }
-        public static float smoothDeltaTime { get { return _deltaTime; } }
         public static float unscaledTime { get { return _unscaledTime; } }
         public static float unscaledDeltaTime { get { return _unscaledDeltaTime; } }
-        public static float fixedTime { get { return _fixedTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static float realtimeSinceStartup { get { return _realtime; } }
-        public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
         public static int frameCount { get { return _frameCount; } }
         public static float timeScale { get { return _timeScale; } set { _timeScale = Mathf.Max(0f, value); } }
     }

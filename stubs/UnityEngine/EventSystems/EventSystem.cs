@@ -13,18 +13,13 @@ namespace UnityEngine.EventSystems
             set { if (value == null) return; systems.Remove(value); systems.Insert(0, value); }
         }
 
-        [SerializeField] private GameObject m_FirstSelected;
         [SerializeField] private bool m_sendNavigationEvents = true;
         private GameObject m_CurrentSelected;
         private bool m_SelectionGuard;
 
-        public GameObject firstSelectedGameObject { get => m_FirstSelected; set => m_FirstSelected = value; }
-
         public bool sendNavigationEvents { get => m_sendNavigationEvents; set => m_sendNavigationEvents = value; }
 
         public GameObject currentSelectedGameObject => m_CurrentSelected;
-
-        public bool alreadySelecting => m_SelectionGuard;
 
         public BaseInputModule currentInputModule
         {
@@ -65,12 +60,6 @@ namespace UnityEngine.EventSystems
         {
             systems.Remove(this);
             base.OnDisable();
-        }
-
-        protected override void Start()
-        {
-            base.Start();
-            if (m_FirstSelected != null && m_CurrentSelected == null) SetSelectedGameObject(m_FirstSelected);
         }
 
         protected virtual void Update()

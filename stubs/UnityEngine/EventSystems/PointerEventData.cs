@@ -8,7 +8,5 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
         public InputButton button { get; set; }
-
-        public Vector2 position { get; set; }
     }
 }

@@ -8,11 +8,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => AddCall(call);
 
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
-
-        // Stand-in only (not Unity API): what wiring a call in the inspector does; counted by GetPersistentEventCount.
-        public void AddPersistentListener(UnityAction call) { if (call != null) persistentCalls.Add(call); }
-
         public void Invoke()
         {
             foreach (var call in Calls()) ((UnityAction)call)();

@@ -16,8 +16,6 @@ namespace UnityEngine.Events
 
         internal void AddCall(Delegate call) { if (call != null) runtimeCalls.Add(call); }
 
-        internal void RemoveCall(Delegate call) { runtimeCalls.Remove(call); }
-
         // Persistent calls first, then runtime ones; a copy, so listeners may add or remove during Invoke.
         internal Delegate[] Calls()
         {

@@ -28,19 +28,6 @@ namespace UnityEngine
 
         public static void InitState(int seed) { s_state = Seeded(seed); }
 
-        [Obsolete("Use InitState")]
-        public static int seed
-        {
-            get => s_seed;
-            set => InitState(value);
-        }
-
-        public static State state
-        {
-            get => s_state;
-            set => s_state = value;
-        }
-
         static uint Next()
         {
             uint t = s_state.s0 ^ (s_state.s0 << 11);
@@ -70,31 +57,6 @@ namespace UnityEngine
                 float angle = value * 2f * Mathf.PI;
                 float radius = MathF.Sqrt(value);
                 return new Vector2(MathF.Cos(angle) * radius, MathF.Sin(angle) * radius);
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = value * 2f - 1f;
-                float angle = value * 2f * Mathf.PI;
-                float r = MathF.Sqrt(MathF.Max(0f, 1f - z * z));
-                return new Vector3(MathF.Cos(angle) * r, MathF.Sin(angle) * r, z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
-
-        public static Quaternion rotation => rotationUniform;
-
-        public static Quaternion rotationUniform
-        {
-            get
-            {
-                float u1 = value, u2 = value * 2f * Mathf.PI, u3 = value * 2f * Mathf.PI;
-                float a = MathF.Sqrt(1f - u1), b = MathF.Sqrt(u1);
-                return new Quaternion(a * MathF.Sin(u2), a * MathF.Cos(u2), b * MathF.Sin(u3), b * MathF.Cos(u3));
             }
         }
     }

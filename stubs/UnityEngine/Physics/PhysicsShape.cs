@@ -57,8 +57,6 @@ namespace UnityEngine
 
         public float Distance(Vector3 p) => (p - Closest(p)).magnitude;
 
-        public bool Contains(Vector3 p) => Distance(p) <= Eps;
-
         // Closest points of two segments (p1-q1, p2-q2).
         static void SegSeg(Vector3 p1, Vector3 q1, Vector3 p2, Vector3 q2, out Vector3 c1, out Vector3 c2)
         {

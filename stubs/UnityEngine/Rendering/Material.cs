@@ -14,7 +14,6 @@ namespace UnityEngine
         internal Renderer owner;
 
         static int ColorId { get { return Shader.PropertyToID("_Color"); } }
-        static int MainTexId { get { return Shader.PropertyToID("_MainTex"); } }
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
         public Material(Material source)
@@ -32,9 +31,6 @@ namespace UnityEngine
         public int renderQueue { get; set; } = 2000;
 
         public Color color { get { return GetColor(ColorId); } set { SetColor(ColorId, value); } }
-        public Texture mainTexture { get { return GetTexture(MainTexId); } set { SetTexture(MainTexId, value); } }
-        public Vector2 mainTextureOffset { get { return GetTextureOffset(MainTexId); } set { SetTextureOffset(MainTexId, value); } }
-        public Vector2 mainTextureScale { get { return GetTextureScale(MainTexId); } set { SetTextureScale(MainTexId, value); } }
 
         // A property exists once it has been given a value (there are no shader sources to declare them).
         public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
@@ -50,28 +46,11 @@ namespace UnityEngine
         public Color GetColor(int nameID) { Color c; return colors.TryGetValue(nameID, out c) ? c : default(Color); }
 
         public void SetFloat(string name, float value) { floats[Shader.PropertyToID(name)] = value; }
-        public void SetFloat(int nameID, float value) { floats[nameID] = value; }
         public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
         public float GetFloat(int nameID) { float f; return floats.TryGetValue(nameID, out f) ? f : 0f; }
 
-        public void SetVector(string name, Vector4 value) { vectors[Shader.PropertyToID(name)] = value; }
-        public void SetVector(int nameID, Vector4 value) { vectors[nameID] = value; }
-        public Vector4 GetVector(string name) { return GetVector(Shader.PropertyToID(name)); }
-        public Vector4 GetVector(int nameID) { Vector4 v; return vectors.TryGetValue(nameID, out v) ? v : default(Vector4); }
-
-        public void SetTexture(string name, Texture value) { textures[Shader.PropertyToID(name)] = value; }
-        public void SetTexture(int nameID, Texture value) { textures[nameID] = value; }
-        public Texture GetTexture(string name) { return GetTexture(Shader.PropertyToID(name)); }
-        public Texture GetTexture(int nameID) { Texture t; return textures.TryGetValue(nameID, out t) ? t : null; }
-
         public void SetTextureOffset(string name, Vector2 value) { offsets[Shader.PropertyToID(name)] = value; }
-        public void SetTextureOffset(int nameID, Vector2 value) { offsets[nameID] = value; }
         public Vector2 GetTextureOffset(string name) { return GetTextureOffset(Shader.PropertyToID(name)); }
         public Vector2 GetTextureOffset(int nameID) { Vector2 v; return offsets.TryGetValue(nameID, out v) ? v : Vector2.zero; }
-
-        public void SetTextureScale(string name, Vector2 value) { scales[Shader.PropertyToID(name)] = value; }
-        public void SetTextureScale(int nameID, Vector2 value) { scales[nameID] = value; }
-        public Vector2 GetTextureScale(string name) { return GetTextureScale(Shader.PropertyToID(name)); }
-        public Vector2 GetTextureScale(int nameID) { Vector2 v; return scales.TryGetValue(nameID, out v) ? v : Vector2.one; }
     }
 }

@@ -44,7 +44,6 @@ namespace UnityEngine
                 return playing;
             }
         }
-        public bool isStopped { get { return !isPlaying; } }
 
         IEnumerable<ParticleSystem> Targets(bool withChildren)
         {

@@ -6,7 +6,6 @@ namespace UnityEngine
         Material[] shared = new Material[0];
 
         public bool enabled { get; set; } = true;
-        public bool isVisible { get { return enabled && !destroyed && gameObject != null && gameObject.activeInHierarchy; } }
 
         public Material sharedMaterial
         {

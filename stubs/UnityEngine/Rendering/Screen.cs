@@ -14,7 +14,6 @@ namespace UnityEngine
         public static int height { get; set; } = 1080;
         public static bool fullScreen { get; set; } = true;
         public static Resolution[] resolutions { get { return (Resolution[])modes.Clone(); } set { modes = (Resolution[])value.Clone(); } }
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

@@ -28,6 +28,5 @@ namespace UnityEngine
                 return id;
             }
         }
-        internal static string IDToName(int id) { string n; lock (ids) return names.TryGetValue(id, out n) ? n : null; }
     }
 }

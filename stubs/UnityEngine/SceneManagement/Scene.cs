@@ -10,7 +10,5 @@ namespace UnityEngine.SceneManagement
 
         public string name { get { return _name; } }
         public int buildIndex { get { return _buildIndex; } }
-        public bool isLoaded { get { return _name != null; } }
-        public bool IsValid() { return _name != null; }
     }
 }

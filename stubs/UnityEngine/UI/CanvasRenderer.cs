@@ -18,10 +18,6 @@ namespace UnityEngine
 
         public void SetColor(Color color) { m_From = m_To = color; m_Duration = 0f; }
 
-        public float GetAlpha() => GetColor().a;
-
-        public void SetAlpha(float alpha) { var c = GetColor(); c.a = alpha; SetColor(c); }
-
         internal void CrossFade(Color target, float duration, bool ignoreTimeScale)
         {
             m_From = GetColor();

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public Vector2 anchorMax { get => m_AnchorMax; set => Relayout(() => m_AnchorMax = value); }
 
-        public Vector2 pivot { get => m_Pivot; set => Relayout(() => m_Pivot = value); }
-
         public Vector2 sizeDelta { get => m_SizeDelta; set => Relayout(() => m_SizeDelta = value); }
 
         // The pivot's offset from its anchor reference point (the anchors interpolated by the pivot) in the parent's rect.

@@ -61,13 +61,6 @@ namespace UnityEngine.UI
             return true;
         }
 
-        public virtual void Select()
-        {
-            var es = EventSystem.current;
-            if (es == null || es.alreadySelecting) return;
-            es.SetSelectedGameObject(gameObject);
-        }
-
         public virtual void OnSelect(BaseEventData eventData) { m_HasSelection = true; Transition(false); }
 
         public virtual void OnDeselect(BaseEventData eventData) { m_HasSelection = false; Transition(false); }
