@@ -24,22 +24,17 @@ public class EffectSystem : MonoBehaviour
     public List<ObjectPool> effectPoolList;
 
     /// <summary>
-    /// Places a pooled effect and activates it last, so its OnEnable sees the final pose. Returns
-    /// null for EffectType.NULL/count or a type without a pool.
+    /// Places a pooled effect and activates it last, so its OnEnable sees the final pose. An unset
+    /// type (NULL) holds no effect and gives null.
     /// </summary>
     public static GameObject CreateEffect(EffectType type, Vector3 inPos, Quaternion inRot)
     {
-        ObjectPool pool = GetPool(type);
-        if (pool == null)
+        if (type == EffectType.NULL)
         {
-            if (type != EffectType.NULL && type != EffectType.count)
-            {
-                Debug.LogWarning("CreateEffect: no pool for " + type);
-            }
             return null;
         }
 
-        GameObject effect = pool.Pop(type);
+        GameObject effect = GetPool(type).Pop(type);
         effect.transform.position = inPos;
         effect.transform.rotation = inRot;
         effect.SetActive(true);

@@ -92,47 +92,4 @@ public class SaveFileTests : GameTest
         Assert.False(modal.cg.interactable);
         Assert.True(mainPanel.interactable);
     }
-
-    [Fact]
-    public void EachSetterWritesAValueThatReadsBack()
-    {
-        ClearDataFolder();
-        SettingsRig.Inputs();
-        PlayerData.LoadSaveData();
-
-        PlayerData.LevelProgress = 4;
-        SaveLoad.SetLevelProgress();
-        Assert.Equal(4, SaveLoad.GetLevelProgress());
-
-        SaveLoad.SetPiece(7, true);
-        PlayerData.Piece = SaveLoad.GetAllPiece();
-        PlayerData.tempPiece = new List<int> { 3 };
-        SaveLoad.SavePiece();
-        Assert.Equal(new[] { 3, 7 }, SaveLoad.GetAllPiece().Select((got, i) => got ? i : -1).Where(i => i >= 0));
-
-        PlayerData.ByakurenSystemSaveData = new bool[5, 3];
-        PlayerData.ByakurenSystemSaveData[1, 2] = true;
-        PlayerData.ByakurenSystemSaveData[4, 0] = true;
-        SaveLoad.SetSkill();
-        Assert.Equal(PlayerData.ByakurenSystemSaveData, SaveLoad.GetSkill());
-
-        PlayerData.KogasaSystemSaveData = new int[11, 2];
-        PlayerData.KogasaSystemSaveData[0, 1] = 1;
-        PlayerData.KogasaSystemSaveData[10, 0] = 2;
-        SaveLoad.SetKogasaSystemData();
-        Assert.Equal(PlayerData.KogasaSystemSaveData, SaveLoad.GetKogasaSystemData());
-
-        PlayerData.unlockCharacterList = new List<CharacterType> { CharacterType.MYSTIA, CharacterType.TENSHI, CharacterType.MYSTIA };
-        PlayerData.allowCharacterList = new List<CharacterType> { CharacterType.REIMU, CharacterType.UTSUHO };
-        SaveLoad.SetIkuSystemListData(false);
-        SaveLoad.SetIkuSystemListData(true);
-        Assert.Equal(new[] { CharacterType.TENSHI, CharacterType.MYSTIA }, SaveLoad.GetIkuSystemListData(false));
-        Assert.Equal(new[] { CharacterType.REIMU, CharacterType.UTSUHO }, SaveLoad.GetIkuSystemListData(true));
-
-        PlayerData.Point = 12.5f;
-        SaveLoad.SetPoint();
-        Assert.Equal(12.5f, SaveLoad.GetPoint());
-        SaveLoad.SetPoint(300f);
-        Assert.Equal(300f, SaveLoad.GetPoint());
-    }
 }

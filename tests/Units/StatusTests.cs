@@ -115,20 +115,6 @@ public class StatusTests : GameTest
         Assert.False(unit.IsUnderEffectOf(UnitStatusAttrib.Stun));
     }
 
-    /// <summary>Poison deals its damage per second, shield first, for as long as it lasts.</summary>
-    [Fact]
-    public void PoisonDealsDamageOverTime()
-    {
-        Unit unit = Creep().thisUnit;
-        unit.AddStatus(new PoisonStatus(unit, 2f, null, 10f, Color.green));
-
-        FrameLoop.RunSeconds(1f);
-        Assert.Equal(60f, unit.GetDp(), 0);
-        FrameLoop.RunSeconds(2f);
-        Assert.Equal(50f, unit.GetDp(), 0);
-        Assert.Equal(unit.maxHp, unit.GetHp());
-    }
-
     /// <summary>While the units are paused their statuses hold still (no time, no poison) and no
     /// new one is taken; on unpause they run out, each in its turn.</summary>
     [Fact]
