@@ -1,4 +1,4 @@
-// The host's part of the game (../DESIGN.md, "The start"): what Unity and the two scenes would hold. It builds the
+// The host's part of the game (../DESIGN.md, "The start"): what Unity and the scenes would hold. It builds the
 // objects, sets the fields the inspector would set, presses keys and steps the frame loop; every rule that decides
 // an outcome is the game's own code.
 using System;
@@ -14,6 +14,7 @@ static class Program
     static readonly List<GameObject> scene = new List<GameObject>();
     static GameObject prefabs;
     static Button storyButton;
+    static UI_Level0Comic comic;
     static Unit player, enemy;
     static MissionSystem missions;
     static Mission_Kill kill;
@@ -37,22 +38,27 @@ static class Program
         managers.AddComponent<AudioManager>().masterMixer = new AudioMixer();
         Console.WriteLine("save.xml " + (hadSave ? "read back" : "created") + ": level progress " + PlayerData.LevelProgress + ", points " + PlayerData.Point);
         Console.WriteLine("config.xml " + (hadConfig ? "read back (key bindings loaded)" : "created") + ": volumes " + PlayerData.masterVolume + "/" + PlayerData.bgmVolume + "/" + PlayerData.sfxVolume);
-        if (PlayerData.LevelProgress <= 1)
-        {
-            // At progress 1 Story mode opens the intro comic and then Level1-1, which this example does not build.
-            Console.WriteLine("new save: the intro comic and Level1-1 are not built here; the host starts past them (progress 2)");
-            PlayerData.LevelProgress = 2;
-        }
 
-        SceneManager.buildScenes.AddRange(new[] { "Menu", "Level0" });
+        SceneManager.buildScenes.AddRange(new[] { "Menu", "Level0", "Level1-1" });
         SceneManager.Register("Menu", Menu);
-        SceneManager.Register("Level0", Level);
+        SceneManager.Register("Level0", () => Level(3));
+        SceneManager.Register("Level1-1", () => Level(2));
         SceneManager.LoadScene(0);
         Console.WriteLine("scene loaded: " + SceneManager.GetActiveScene().name);
         Run(1);
         storyButton.onClick.Invoke();
         Console.WriteLine("Story mode pressed");
-        Run(600, () => SceneManager.GetActiveScene().name == "Level0");
+        Run(600, () => comic.isShow || SceneManager.GetActiveScene().name != "Menu");
+        // At progress 1 Story mode opens the intro comic: read each caption, then press Fire.
+        for (string caption = ""; Time.time < 60f; )
+        {
+            Run(60, () => SceneManager.GetActiveScene().name != "Menu");
+            if (SceneManager.GetActiveScene().name != "Menu") break;
+            if (comic.comicViewText.text != caption) Console.WriteLine($"t={Time.time:0.0}s comic: {caption = comic.comicViewText.text}");
+            Input.SetMouseButton(0, true);
+            Run(1);
+            Input.SetMouseButton(0, false);
+        }
         Play();
     }
 
@@ -61,7 +67,8 @@ static class Program
     static void Play()
     {
         PlayerSystem ps = PlayerSystem.instance;
-        Console.WriteLine($"Level0 kept level group {level0.levelGroup[0].name} and paused the units; team {ps.currentChar} + {ps.secondChar}, bombs {ps.currentBomb}");
+        if (level0) Console.WriteLine($"Level0 kept level group {level0.levelGroup[0].name} and paused the units");
+        Console.WriteLine($"team {ps.currentChar} + {ps.secondChar}, bombs {ps.currentBomb}");
         Report();
         float fireUntil = 0f, lastPlayer = Health(player), lastEnemy = enemy.GetHp();
         string lastMission = Mission();
@@ -84,7 +91,7 @@ static class Program
             Input.SetMouseButton(0, Time.time < fireUntil);
             if (fireUntil > 0f && Time.time >= fireUntil && bombFrames == 0 && enemy && ps.currentBomb > 0)
             {
-                if (presses++ == 0) Console.WriteLine($"t={Time.time:0.0}s fire let go: Tenshi's ammo {Ammo()}, no shot (Level0 turns fire off: enableFire {ps.enableFire})");
+                if (presses++ == 0) Console.WriteLine($"t={Time.time:0.0}s fire let go: Tenshi's ammo {Ammo()}, fire enabled: {ps.enableFire} (Level0 turns it off)");
                 bombFrames = 90;
             }
             if (bombFrames > 0) Input.SetKey(KeyCode.G, --bombFrames > 80);
@@ -148,13 +155,31 @@ static class Program
         initial.extraElement = Panel<UI_ExtraElements>("ExtraElements");
         initial.creditPanel = Panel<UI_CreditPanel>("Credit");
         storyButton = Make<Button>("StoryMode", initial.mainPanel.transform);
-        storyButton.gameObject.AddComponent<UI_StoryModeButton>().loadingPanel = loading;
+        UI_StoryModeButton story = storyButton.gameObject.AddComponent<UI_StoryModeButton>();
+        story.loadingPanel = loading;
+
+        // The intro comic; its pictures are blank placeholders.
+        comic = Make<UI_Level0Comic>("Comic");
+        comic.thisCanvasGroup = comic.gameObject.AddComponent<CanvasGroup>();
+        comic.blackPanel = Make<Image>("Black", comic.transform);
+        comic.whitePanel = Make<Image>("White", comic.transform);
+        comic.comicPanel = Make<CanvasGroup>("Panel", comic.transform);
+        comic.comicView = Make<Image>("View", comic.comicPanel.transform);
+        comic.comicViewText = Make<Text>("Caption", comic.comicPanel.transform);
+        Sprite Blank() => Sprite.Create(new Texture2D(1, 1), new Rect(0f, 0f, 1f, 1f), Vector2.zero);
+        comic.comicPackArray = new[]
+        {
+            new UI_Level0Comic.ComicPack { sprite = Blank(), texts = new[] { "page 1, caption 1", "page 1, caption 2" } },
+            new UI_Level0Comic.ComicPack { sprite = Blank(), texts = new[] { "page 2, caption 1" } },
+        };
+        comic.loadingPanel = loading;
+        story.comic = comic;
         Open();
     }
 
-    // --- the level scene "Level0" ---------------------------------------------------------------------------
+    // --- the level scenes: "Level0" (the fortress, with its Level0 script) and "Level1-1" ----------------------
 
-    static void Level()
+    static void Level(int nextLevel)
     {
         prefabs = new GameObject("Prefabs");   // stays inactive: its children are prefabs, Instantiate makes live copies
         prefabs.SetActive(false);
@@ -165,7 +190,7 @@ static class Program
         Make<UnitManger>("UnitManger");
         Make<UI_DataGetter>("UI_DataGetter");
 
-        // The pools hold what this run uses: Tenshi's bomb (a keystone that bursts where it lands) and its effects.
+        // The bullet pool holds what this run uses: Tenshi's bomb (a keystone that bursts where it lands); every effect has a pool.
         BulletSystem bullets = Make<BulletSystem>("BulletSystem");
         bullets.bulletSystemList = new List<BulletSystemObject>();
         for (BulletType t = 0; t < BulletType.count; t++)
@@ -174,7 +199,9 @@ static class Program
             bullets.bulletSystemList.Add(new BulletSystemObject(t, pool, pool ? pool.protoObj : null));
         }
         EffectSystem effects = Make<EffectSystem>("EffectSystem");
-        effects.effectPoolList = new List<ObjectPool> { Pool(effects.transform, EffectPrefab(EffectType.TenshiBombFire)), Pool(effects.transform, EffectPrefab(EffectType.HitLarge)) };
+        effects.effectPoolList = new List<ObjectPool>();
+        for (EffectType t = EffectType.NULL + 1; t < EffectType.count; t++)
+            if (!t.ToString().StartsWith("_")) effects.effectPoolList.Add(Pool(effects.transform, EffectPrefab(t)));   // '_' names are spare slots
 
         Camera camera = Make<Camera>("Main Camera");
         camera.gameObject.tag = "MainCamera";
@@ -224,7 +251,7 @@ static class Program
         enemy.gameObject.AddComponent<UI_MiniMapMark>().miniMapMark = Prefab<Image>("MiniMapMark").gameObject;
 
         missions = Make<MissionSystem>("MissionSystem");
-        missions.nextLevel = 3;
+        missions.nextLevel = nextLevel;
         kill = Make<Mission_Kill>("Kill", missions.transform);
         kill.missionName = "Kill the enemy";
         kill.targetList = new List<GameObject> { enemy.gameObject };
@@ -232,6 +259,11 @@ static class Program
 
         LevelInitialization init = Make<LevelInitialization>("LevelInitialization");
         init.startBombNumber = 3;
+        if (nextLevel != 3)
+        {
+            Open();
+            return;
+        }
         level0 = Make<Level0>("Level0");
         level0.playerStartPos = new GameObject("PlayerStartPos").transform;
         level0.playerStartPos.SetParent(level0.transform);
@@ -264,6 +296,10 @@ static class Program
         hud.uiMagicPieces = Make<UI_MagicPieces>("MagicPieces", hud.transform);
         hud.uiMagicPieces.gameObject.AddComponent<CanvasGroup>();
         hud.uiMission = Make<UI_Mission>("Mission", hud.transform);
+        hud.uiMission.missionObj = Make<RectTransform>("Panel", hud.uiMission.transform).gameObject;
+        hud.uiMission.title = Make<Text>("Title", hud.uiMission.missionObj.transform);
+        hud.uiMission.missionText = Make<Text>("Text", hud.uiMission.missionObj.transform);
+        hud.uiMission.extraText = Make<Text>("Extra", hud.uiMission.missionObj.transform);
         return hud;
     }
 
