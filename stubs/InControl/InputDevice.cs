@@ -1,4 +1,4 @@
-// Stand-in for InControl (not its code): InputDevice, a named device holding InputControls by type.
+// Stand-in for InControl (not its code): InputDevice, a device holding InputControls by type.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -8,9 +8,8 @@ namespace InControl
     {
         readonly SortedDictionary<InputControlType, InputControl> controls = new SortedDictionary<InputControlType, InputControl>();
 
-        public InputDevice(string name, bool isKnown = true) { Name = name; IsKnown = isKnown; }
+        public InputDevice(bool isKnown) { IsKnown = isKnown; }
 
-        public string Name { get; set; }
         public bool IsKnown { get; }
         public IEnumerable<InputControl> Controls => controls.Values;
         internal bool AnyControlIsPressed => controls.Values.Any(c => c.IsPressed);

@@ -13,7 +13,7 @@ namespace InControl
         static InputManager()
         {
             Input.EnsureHooked(); // Input's own snapshot runs first at each frame start.
-            activeDevice = new InputDevice("Keyboard/Mouse", false);
+            activeDevice = new InputDevice(false);   // the keyboard/mouse device
             FrameLoop.FrameStarted += Update;
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (not Unity's code): Application data folder, quit request and player settings.
+// Stand-in for UnityEngine (not Unity's code): Application data folder and quit request.
 using System.IO;
 
 namespace UnityEngine

@@ -8,7 +8,6 @@ namespace Xft
         // Seconds the effect lives after Active() before it switches itself off; -1 lives until stopped.
         public float LifeTime = -1f;
 
-        public bool IsEmitting { get; private set; }
         public float ElapsedTime { get; private set; }
         float stopTimer = -1f;
 
@@ -16,25 +15,22 @@ namespace Xft
         public void Active()
         {
             gameObject.SetActive(true);
-            IsEmitting = true;
             ElapsedTime = 0f;
             stopTimer = -1f;
         }
 
         public void DeActive()
         {
-            IsEmitting = false;
             stopTimer = -1f;
             gameObject.SetActive(false);
         }
 
         // No new particles; the ones out already live on.
-        public void StopEmit() { IsEmitting = false; }
+        public void StopEmit() { }
 
         // Stops emitting and switches the effect off once fadeTime has passed.
         public void StopSmoothly(float fadeTime)
         {
-            IsEmitting = false;
             stopTimer = fadeTime;
             if (fadeTime <= 0f) DeActive();
         }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (not Unity's code): Debug logging (printed only when Debug.echo is set) and no-op drawing.
+// Stand-in for UnityEngine (not Unity's code): Debug logging (printed only when Debug.echo is set).
 using System;
 
 namespace UnityEngine
@@ -9,7 +9,6 @@ namespace UnityEngine
 
         static void Write(string kind, object message) { if (echo) Console.WriteLine(kind + (message == null ? "Null" : message.ToString())); }
         public static void Log(object message) { Write("", message); }
-        public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
         public static void LogException(Exception exception) { Write("Exception: ", exception); }
     }

@@ -5,8 +5,6 @@ namespace UnityEngine.EventSystems
     {
         public AxisEventData(EventSystem eventSystem) : base(eventSystem) { moveDir = MoveDirection.None; }
 
-        public Vector2 moveVector { get; set; }
-
         public MoveDirection moveDir { get; set; }
     }
 }

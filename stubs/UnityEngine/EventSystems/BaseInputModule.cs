@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems
         protected virtual AxisEventData GetAxisEventData(float x, float y, float moveDeadZone)
         {
             var data = new AxisEventData(eventSystem);
-            data.moveVector = new Vector2(x, y);
             data.moveDir = DetermineMoveDirection(x, y, moveDeadZone);
             return data;
         }

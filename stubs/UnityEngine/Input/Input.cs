@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (not Unity's code): Input, keys/mouse/axes set by the host, with per-frame down/up edges.
+// Stand-in for UnityEngine (not Unity's code): Input, keys and mouse set by the host, with per-frame down edges.
 using System;
 using System.Collections.Generic;
 
@@ -8,9 +8,7 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), tapped = new HashSet<KeyCode>();
         static HashSet<KeyCode> frameHeld = new HashSet<KeyCode>();
-        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axisOverride = new Dictionary<string, float>();
-        static Vector3 lastMousePosition, mouseDelta;
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 
         static Input() { FrameLoop.FrameStarted += BeginFrame; }
 
@@ -22,12 +20,9 @@ namespace UnityEngine
             var now = new HashSet<KeyCode>(held);
             now.UnionWith(tapped);
             tapped.Clear();
-            down.Clear(); up.Clear();
+            down.Clear();
             foreach (var k in now) if (!frameHeld.Contains(k)) down.Add(k);
-            foreach (var k in frameHeld) if (!now.Contains(k)) up.Add(k);
             frameHeld = now;
-            mouseDelta = mousePosition - lastMousePosition;
-            lastMousePosition = mousePosition;
         }
 
         public static Vector3 mousePosition { get; set; }
@@ -49,8 +44,8 @@ namespace UnityEngine
 
         public static void ResetAll()
         {
-            held.Clear(); tapped.Clear(); frameHeld.Clear(); down.Clear(); up.Clear(); axisOverride.Clear();
-            mousePosition = lastMousePosition = mouseDelta = Vector3.zero;
+            held.Clear(); tapped.Clear(); frameHeld.Clear(); down.Clear();
+            mousePosition = Vector3.zero;
         }
     }
 }

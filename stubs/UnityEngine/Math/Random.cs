@@ -12,11 +12,9 @@ namespace UnityEngine
         }
 
         static State s_state = Seeded(Environment.TickCount);
-        static int s_seed;
 
         static State Seeded(int seed)
         {
-            s_seed = seed;
             State st;
             st.s0 = (uint)seed;
             st.s1 = st.s0 * 1812433253u + 1u;

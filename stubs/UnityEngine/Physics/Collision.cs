@@ -5,17 +5,13 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
-    // Seen from the receiving object: collider/gameObject/rigidbody are the other side's, normals point toward the receiver.
+    // Seen from the receiving object: collider and gameObject are the other side's, normals point toward the receiver.
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody { get; internal set; }
         public GameObject gameObject => collider != null ? collider.gameObject : null;
-        public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
     }
 }

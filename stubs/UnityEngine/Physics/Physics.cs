@@ -170,23 +170,20 @@ namespace UnityEngine
                 else
                 {
                     bool exit = phase == "Exit";
-                    Send(ct.a, ct.ra, "OnCollision" + phase, MakeCollision(ct.a, ct.b, ct.ra, ct.rb, ct.point, ct.normal, exit));
-                    Send(ct.b, ct.rb, "OnCollision" + phase, MakeCollision(ct.b, ct.a, ct.rb, ct.ra, ct.point, -ct.normal, exit));
+                    Send(ct.a, ct.ra, "OnCollision" + phase, MakeCollision(ct.b, ct.point, ct.normal, exit));
+                    Send(ct.b, ct.rb, "OnCollision" + phase, MakeCollision(ct.a, ct.point, -ct.normal, exit));
                 }
             }
         }
 
         static bool Dynamic(Rigidbody rb) => rb != null && !rb.isKinematic;
 
-        static Collision MakeCollision(Collider self, Collider other, Rigidbody selfRb, Rigidbody otherRb, Vector3 point, Vector3 normal, bool exit)
+        static Collision MakeCollision(Collider other, Vector3 point, Vector3 normal, bool exit)
         {
-            Vector3 vs = selfRb != null ? selfRb.velocity : Vector3.zero, vo = otherRb != null ? otherRb.velocity : Vector3.zero;
             return new Collision
             {
                 collider = other,
-                rigidbody = otherRb,
-                relativeVelocity = vs - vo,
-                contacts = exit ? new ContactPoint[0] : new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } },
+                contacts = exit ? new ContactPoint[0] : new[] { new ContactPoint { point = point, normal = normal } },
             };
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (not Unity's code): Light keeping colour, intensity and range.
+// Stand-in for UnityEngine (not Unity's code): Light keeping its intensity.
 namespace UnityEngine
 {
     public class Light : Behaviour

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (not Unity's code): LineRenderer keeping its points, widths and colours.
+// Stand-in for UnityEngine (not Unity's code): LineRenderer keeping its points and widths.
 namespace UnityEngine
 {
     public class LineRenderer : Renderer

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (not Unity's code): Material keeping its shader properties (colours, floats, textures, offsets) by property id.
+// Stand-in for UnityEngine (not Unity's code): Material keeping its shader properties (colours, floats, texture offsets) by property id.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,10 +7,7 @@ namespace UnityEngine
     {
         Dictionary<int, Color> colors = new Dictionary<int, Color>();
         Dictionary<int, float> floats = new Dictionary<int, float>();
-        Dictionary<int, Vector4> vectors = new Dictionary<int, Vector4>();
-        Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
         Dictionary<int, Vector2> offsets = new Dictionary<int, Vector2>();
-        Dictionary<int, Vector2> scales = new Dictionary<int, Vector2>();
         internal Renderer owner;
 
         static int ColorId { get { return Shader.PropertyToID("_Color"); } }
@@ -21,10 +18,7 @@ namespace UnityEngine
             shader = source.shader; name = source.name; renderQueue = source.renderQueue;
             colors = new Dictionary<int, Color>(source.colors);
             floats = new Dictionary<int, float>(source.floats);
-            vectors = new Dictionary<int, Vector4>(source.vectors);
-            textures = new Dictionary<int, Texture>(source.textures);
             offsets = new Dictionary<int, Vector2>(source.offsets);
-            scales = new Dictionary<int, Vector2>(source.scales);
         }
 
         public Shader shader { get; set; }
@@ -36,8 +30,7 @@ namespace UnityEngine
         public bool HasProperty(string name) { return HasProperty(Shader.PropertyToID(name)); }
         public bool HasProperty(int nameID)
         {
-            return colors.ContainsKey(nameID) || floats.ContainsKey(nameID) || vectors.ContainsKey(nameID)
-                || textures.ContainsKey(nameID) || offsets.ContainsKey(nameID) || scales.ContainsKey(nameID);
+            return colors.ContainsKey(nameID) || floats.ContainsKey(nameID) || offsets.ContainsKey(nameID);
         }
 
         public void SetColor(string name, Color value) { colors[Shader.PropertyToID(name)] = value; }

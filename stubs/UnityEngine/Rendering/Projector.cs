@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (not Unity's code): Projector keeping its material and projection settings.
+// Stand-in for UnityEngine (not Unity's code): Projector keeping its orthographic size.
 namespace UnityEngine
 {
     public class Projector : Behaviour

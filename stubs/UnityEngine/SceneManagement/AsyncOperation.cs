@@ -7,7 +7,6 @@ namespace UnityEngine
         internal AsyncOperation() { }
 
         public bool isDone { get; internal set; }
-        public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
         public override bool keepWaiting { get { return !isDone; } }
     }

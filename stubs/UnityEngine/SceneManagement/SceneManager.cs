@@ -25,10 +25,9 @@ namespace UnityEngine.SceneManagement
             {
                 foreach (var p in pending.ToArray())
                 {
-                    if (!p.Value.allowSceneActivation) { p.Value.progress = 0.9f; continue; }
+                    if (!p.Value.allowSceneActivation) continue;
                     pending.Remove(p);
                     Load(p.Key);
-                    p.Value.progress = 1f;
                     p.Value.isDone = true;
                 }
             };

@@ -4,7 +4,6 @@ namespace UnityEngine.UI
     public struct ColorBlock
     {
         public Color normalColor { get; set; }
-        public Color highlightedColor { get; set; }
         public Color pressedColor { get; set; }
         public Color selectedColor { get; set; }
         public Color disabledColor { get; set; }
@@ -14,7 +13,6 @@ namespace UnityEngine.UI
         public static ColorBlock defaultColorBlock => new ColorBlock
         {
             normalColor = new Color(1f, 1f, 1f, 1f),
-            highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
             pressedColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 1f),
             selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
             disabledColor = new Color(0.7843137f, 0.7843137f, 0.7843137f, 0.5f),
