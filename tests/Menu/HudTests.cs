@@ -278,11 +278,11 @@ public class HudTests : GameTest
         FrameLoop.Step();
         Assert.False(Made("Mark").gameObject.activeSelf || Made("HpBar").gameObject.activeSelf);
         Assert.True(Made("Arrow").gameObject.activeSelf);
-        Assert.Equal(-90f, Mathf.DeltaAngle(0f, Made("Arrow").localEulerAngles.z), 3);
+        Assert.Equal(270f, Made("Arrow").localEulerAngles.z, 3);
 
         villager.transform.position = new Vector3(-30f, 0f, 0f);
         FrameLoop.Step();
-        Assert.Equal(90f, Mathf.DeltaAngle(0f, Made("Arrow").localEulerAngles.z), 3);
+        Assert.Equal(90f, Made("Arrow").localEulerAngles.z, 3);
 
         villager.transform.position = new Vector3(0f, 0f, 19f);
         FrameLoop.Step();

@@ -11,7 +11,11 @@ public static class LevelRig
     {
         // Rigs.Systems puts its input manager on the systems object; the menu's manager, kept across
         // the load, would make that copy destroy its object with every system on it.
-        if (PlayerInputsManager.instance != null) Object.DestroyImmediate(PlayerInputsManager.instance.gameObject);
+        if (PlayerInputsManager.instance != null)
+        {
+            Object.Destroy(PlayerInputsManager.instance.gameObject);
+            FrameLoop.Step();
+        }
         Rigs.Systems();
         PlayerSystem player = Rigs.Player();
         player.gameObject.AddComponent<DropItemWhenHit>();

@@ -33,12 +33,6 @@ namespace UnityEngine
             if (obj is null || obj.destroyed) return;
             FrameLoop.ScheduleDestroy(obj, Time.time + Mathf.Max(0f, t));
         }
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (obj is null || obj.destroyed) return;
-            obj.DestroyNow();
-        }
         internal virtual void DestroyNow() { destroyed = true; }
 
         public static void DontDestroyOnLoad(Object target)

@@ -3,6 +3,6 @@ namespace UnityEngine
 {
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height) { }
     }
 }
