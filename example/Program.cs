@@ -259,7 +259,7 @@ static class Program
 
         LevelInitialization init = Make<LevelInitialization>("LevelInitialization");
         init.startBombNumber = 3;
-        if (nextLevel != 3)
+        if (SceneManager.GetActiveScene().name != "Level0")
         {
             Open();
             return;

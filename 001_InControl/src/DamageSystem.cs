@@ -98,9 +98,10 @@ public static class DamageSystem
         }
     }
 
+    // CreateEffect itself gives nothing for an unset (NULL) type; count also stands for none.
     private static void CreateImpactEffect(EffectType type, Vector3 pos, Quaternion rot)
     {
-        if (type != EffectType.NULL && type != EffectType.count)
+        if (type != EffectType.count)
         {
             EffectSystem.CreateEffect(type, pos, rot);
         }
