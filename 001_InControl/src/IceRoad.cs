@@ -63,13 +63,15 @@ public class IceRoad : MonoBehaviour
     {
         iceStatus = IceStatus.Showing;
         // Reversing mid-way maps progress into the new direction: melting at 0.3 restarts growing
-        // at 0.7, so the road doesn't jump. This only holds if Update hasn't already seen the
-        // change and reset timer to 0.
+        // at 0.7, so the road doesn't jump. The reversal is marked as seen so Update doesn't reset
+        // timer to 0; from rest Update still starts the transition at 0.
+        if (_iceStatus == IceStatus.Hiding) _iceStatus = iceStatus;
         timer = 1 - timer;
     }
     public void EndIceRoad()
     {
         iceStatus = IceStatus.Hiding;
+        if (_iceStatus == IceStatus.Showing) _iceStatus = iceStatus;
         timer = 1 - timer;
     }
 

@@ -171,6 +171,31 @@ public class ScenePropsTests : GameTest
     }
 
     [Fact]
+    public void IceRoad_melting_half_grown_reverses_from_where_it_is()
+    {
+        GameObject road = new GameObject("Road");
+        road.transform.localScale = new Vector3(4, 0.2f, 2);
+        road.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+        road.AddComponent<BoxCollider>();
+        GameObject holder = new GameObject("IceRoad");
+        holder.SetActive(false);
+        IceRoad ice = holder.AddComponent<IceRoad>();
+        ice.road = road.transform;
+        ice.blocker1 = new GameObject("Blocker1").AddComponent<BoxCollider>();
+        ice.blocker2 = new GameObject("Blocker2").AddComponent<BoxCollider>();
+        ice.trigger = new GameObject("Trigger").AddComponent<BoxCollider>();
+        holder.SetActive(true);
+        FrameLoop.Step();
+
+        ice.StartIceRoad();
+        FrameLoop.RunSeconds(0.5f);
+        ice.EndIceRoad();
+        FrameLoop.Step();
+        Assert.Equal(IceRoad.IceStatus.Hiding, ice.iceStatus);
+        Assert.InRange(road.transform.localScale.x, 1.5f, 2.5f);   // not back at full width
+    }
+
+    [Fact]
     public void The_small_props_do_their_part_NPCs_turn_and_switch_rocks_bob_and_block_followers_keep_up()
     {
         Rigs.Systems();
