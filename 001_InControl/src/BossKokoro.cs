@@ -756,10 +756,9 @@ public class BossKokoro : MonoBehaviour
 
                             damageUnitList.Add(unitList[i]);
 
-                            // The hit effect is placed on target's chest, whichever unit was
-                            // actually hit.
-                            Effect hitEffect = EffectSystem.CreateEffect(EffectType.HitLarge, target.attachPoints.chest.position, Quaternion.identity).GetComponent<Effect>();
-                            hitEffect.attachToTarget = target.attachPoints.chest;
+                            // The hit effect is placed on the chest of the unit that was hit.
+                            Effect hitEffect = EffectSystem.CreateEffect(EffectType.HitLarge, unitList[i].attachPoints.chest.position, Quaternion.identity).GetComponent<Effect>();
+                            hitEffect.attachToTarget = unitList[i].attachPoints.chest;
                         }
                     }
                 }

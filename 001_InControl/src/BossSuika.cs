@@ -1245,8 +1245,8 @@ public class BossSuika : MonoBehaviour {
 				tempList[i].AddStatus(tempStatus);
 			}
 			DamageSystem.UnitDamageTarget(thisUnit, tempList[i], damageType, damageValue, 500f, center, Vector3.zero, 0.0f, true, true);
-			Effect tempEffect = EffectSystem.CreateEffect(EffectType.HitLarge, target.attachPoints.chest.position, Quaternion.identity).GetComponent<Effect>();
-			tempEffect.attachToTarget = target.attachPoints.chest;
+			Effect tempEffect = EffectSystem.CreateEffect(EffectType.HitLarge, tempList[i].attachPoints.chest.position, Quaternion.identity).GetComponent<Effect>();
+			tempEffect.attachToTarget = tempList[i].attachPoints.chest;
 		}
 	}
 

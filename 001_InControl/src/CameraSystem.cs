@@ -101,7 +101,7 @@ public class CameraSystem : MonoBehaviour
         if (isQuaking)
         {
             // Quake re-requests a one-frame shake each frame with no damping; it only replaces the
-            // current shake when stronger.
+            // current shake when at least as strong.
             StartCameraShock( quakePower,   Time.deltaTime,  0,  quakeFrequency);
         }
 
@@ -128,7 +128,7 @@ public class CameraSystem : MonoBehaviour
     public void StartCameraShock(Vector3 power, float time, float damping, float frequency)
     {
         // A weaker shake never interrupts a stronger one in progress.
-        if (power.sqrMagnitude > shakePower.sqrMagnitude)
+        if (power.sqrMagnitude >= shakePower.sqrMagnitude)
         {
             shakePower = power;
             shakeTimer = time;

@@ -39,6 +39,8 @@ public class CreepGroupTrigger : MonoBehaviour
     [Header("======单位命令======")]
     public AiCommand command = AiCommand.Stay;
 
+    private bool hasTriggered;
+
     private void Start()
     {
 
@@ -69,18 +71,17 @@ public class CreepGroupTrigger : MonoBehaviour
     void OnTriggerObjectTriggerEnter(Collider other)
     {
         // Layer 8 always triggers. Layer 10 also triggers, but only when supportNeutral is set.
-        if (other.gameObject.layer == 8 ||
-            (supportNeutral && other.gameObject.layer == 10))
+        // Only the first qualifying entry fires; later entries during the delays are ignored.
+        if (!hasTriggered && (other.gameObject.layer == 8 ||
+            (supportNeutral && other.gameObject.layer == 10)))
         {
+            hasTriggered = true;
             // An unset target falls back to the entering unit, which may be null if that collider
-            // has no Unit. Once set, later entries keep the first target.
+            // has no Unit.
             if (!targetUnit)
             {
                 targetUnit = other.GetComponent<Unit>();
             }
-            // Each qualifying entry starts another coroutine until the object is destroyed at the
-            // end. Entries during the delays can therefore spawn and command the group more than
-            // once.
             StartCoroutine(SpawnUnits(waitDelayTime, effectDelayTime));
         }
     }

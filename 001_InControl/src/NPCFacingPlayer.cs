@@ -28,9 +28,8 @@ public class NPCFacingPlayer : MonoBehaviour
 		targetPos -= pos;  
 		
 		Quaternion predQua = Quaternion.LookRotation(targetPos);  
-		// fixedDeltaTime is used though this runs in Update, so each frame turns up to about 20
-		// degrees at the default 1000.
-		transform.rotation = Quaternion.RotateTowards(transform.rotation, predQua, Time.fixedDeltaTime * angularSpeed);  
+		// angularSpeed is in degrees per second.
+		transform.rotation = Quaternion.RotateTowards(transform.rotation, predQua, Time.deltaTime * angularSpeed);  
 		
 		if (transform.rotation == predQua)  
 		{  
