@@ -76,7 +76,7 @@ public class BossCirno : MonoBehaviour {
 
     [Header("=== Perfect Freeze ===")]
     public float pfPrepTime = 1f;
-    public float pfExitTime = 7f;
+    public float pfExitTime = 5f;
     public int pfBulletNumber = 3;
     public int pfPerNumber = 20;
     public float pfBulletInterval = 1f;
