@@ -79,7 +79,6 @@ public class FreezeStatus : UnitStatus
 	public override void Refresh(UnitStatus other)
 	{
 		FreezeStatus stat = other as FreezeStatus;
-		this.Duration = stat.Duration;
 		this.attacker = stat.attacker;
 		if (stat.Duration >= this.Duration)
 		{

@@ -60,6 +60,9 @@ public class KnockbackStatus : UnitStatus
 		KnockbackStatus stat = other as KnockbackStatus;
 		this.Duration = stat.Duration;
 		this.direction = stat.direction;
+		// OnEnter lifts keep-on-ground again if the new knockback also goes up.
+		if (this.upSpeed > 0.0f)
+			unit.tempDisableKeepOnGround = false;
 		this.upSpeed = stat.upSpeed;
 		this.forwardSpeed = stat.forwardSpeed;
 		this.attacker = stat.attacker;

@@ -55,7 +55,6 @@ public class PoisonStatus : UnitStatus
     public override void Refresh(UnitStatus other)
     {
         PoisonStatus otherSlow = other as PoisonStatus;
-        Duration = otherSlow.Duration;
         attacker = otherSlow.attacker;
 
         poisonColor = otherSlow.poisonColor;

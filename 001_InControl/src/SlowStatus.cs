@@ -85,7 +85,6 @@ public class SlowStatus : UnitStatus
     public override void Refresh(UnitStatus other)
     {
         SlowStatus otherSlow = other as SlowStatus;
-        Duration = otherSlow.Duration;
         attacker = otherSlow.attacker;
 
         if (otherSlow.Duration >= Duration)

@@ -115,6 +115,39 @@ public class StatusTests : GameTest
         Assert.False(unit.IsUnderEffectOf(UnitStatusAttrib.Stun));
     }
 
+    /// <summary>A shorter repeat of a running freeze, slow or poison leaves the longer time running.</summary>
+    [Theory]
+    [InlineData("Freeze")]
+    [InlineData("Slow")]
+    [InlineData("Poison")]
+    public void ShorterRepeatKeepsTheLongerTime(string kind)
+    {
+        Unit unit = Creep().thisUnit;
+        Func<float, UnitStatus> make = d => kind == "Freeze" ? new FreezeStatus(unit, d, null)
+            : kind == "Slow" ? new SlowStatus(unit, d, 0.5f, Color.cyan, null)
+            : new PoisonStatus(unit, d, null, 10f, Color.green);
+        unit.AddStatus(make(2f));
+        FrameLoop.RunSeconds(0.5f);
+        unit.AddStatus(make(0.5f));
+        FrameLoop.RunSeconds(1f);
+        Assert.Single(unit.StatusManager.allStatuses);
+    }
+
+    /// <summary>A flat knockback that refreshes an upward one still lets the unit back onto the
+    /// ground when it ends.</summary>
+    [Fact]
+    public void FlatKnockbackOverAnUpwardOneEndsOnTheGround()
+    {
+        AIRig.Ground();
+        Unit unit = Creep().thisUnit;
+        unit.AddStatus(new KnockbackStatus(unit, 2f, 5f, Vector3.back, 0.5f));
+        FrameLoop.RunSeconds(0.2f);
+        unit.AddStatus(new KnockbackStatus(unit, 2f, 0f, Vector3.back, 0.5f));
+        FrameLoop.RunSeconds(1f);
+        Assert.Empty(unit.StatusManager.allStatuses);
+        Assert.Equal(0f, unit.transform.position.y, 3);
+    }
+
     /// <summary>While the units are paused their statuses hold still (no time, no poison) and no
     /// new one is taken; on unpause they run out, each in its turn.</summary>
     [Fact]
