@@ -114,8 +114,8 @@ public class UnitDeath : MonoBehaviour
 
         if (thisCollider != null)
         {
-            // The main collider and rigidbody are turned off so the ragdoll parts take over
-            // physics.
+            // The main collider and rigidbody are turned off so the ragdoll parts, when used,
+            // take over physics.
             thisCollider.enabled = false;
         }
 
@@ -124,31 +124,36 @@ public class UnitDeath : MonoBehaviour
             thisRigidBody.isKinematic = true;
         }
 
-        for (int i = 0; i < ragdollColliderList.Count; i++)
+        // The ragdoll takes over only when no death animation plays, so the two never pose the
+        // same bones.
+        if (!useAnimDeath)
         {
-            ragdollColliderList[i].enabled = true;
-        }
-
-        for (int i = 0; i < ragdollRigidBodyList.Count; i++)
-        {
-            ragdollRigidBodyList[i].isKinematic = false;
-
-            //Custom ragdoll effect if use
-            if (isCustomRagdollEffect)
+            for (int i = 0; i < ragdollColliderList.Count; i++)
             {
-                ragdollRigidBodyList[i].AddExplosionForce(customRagdollEffectForce, transform.position, 0, customRagdollEffectUpModifier);
+                ragdollColliderList[i].enabled = true;
             }
-            else    //use weapon impact force
+
+            for (int i = 0; i < ragdollRigidBodyList.Count; i++)
             {
-                // A zero direction is treated as an explosion centred on damagePosition. Otherwise
-                // a directional push is applied at the hit point.
-                if (damageDir == Vector3.zero)
+                ragdollRigidBodyList[i].isKinematic = false;
+
+                //Custom ragdoll effect if use
+                if (isCustomRagdollEffect)
                 {
-                    ragdollRigidBodyList[i].AddExplosionForce(damageForce, damagePosition, explosiveRadius);
+                    ragdollRigidBodyList[i].AddExplosionForce(customRagdollEffectForce, transform.position, 0, customRagdollEffectUpModifier);
                 }
-                else
+                else    //use weapon impact force
                 {
-                    ragdollRigidBodyList[i].AddForceAtPosition(damageForce * damageDir.normalized, damagePosition);
+                    // A zero direction is treated as an explosion centred on damagePosition. Otherwise
+                    // a directional push is applied at the hit point.
+                    if (damageDir == Vector3.zero)
+                    {
+                        ragdollRigidBodyList[i].AddExplosionForce(damageForce, damagePosition, explosiveRadius);
+                    }
+                    else
+                    {
+                        ragdollRigidBodyList[i].AddForceAtPosition(damageForce * damageDir.normalized, damagePosition);
+                    }
                 }
             }
         }
@@ -158,7 +163,7 @@ public class UnitDeath : MonoBehaviour
             //Activate rag doll
             if (!useAnimDeath)
             {
-                thisAnimator.Stop();
+                thisAnimator.enabled = false;
             }
             //Crossfade to death animation
             else

@@ -37,6 +37,7 @@ public class UnitDeathRebirth : UnitDeath
                 // base.Death runs.
                 hasReborn = true;
 
+                thisAnimator.enabled = true;
                 thisAnimator.CrossFade("Rebirth", 0.2f);
                 thisAnimator.speed = 1;
 
@@ -110,13 +111,13 @@ public class UnitDeathRebirth : UnitDeath
             rebirthCount = 0;
         }
 
-        // Drops are enabled only on the final death, and only when useRagDollDeathLastTime is set.
-        // In every other case they are disabled, so a final death with that flag off drops
-        // nothing.
-        if (rebirthCount <= 0 && useRagDollDeathLastTime)
+        // Drops are enabled only on the final death; useRagDollDeathLastTime only picks the
+        // ragdoll for it.
+        if (rebirthCount <= 0)
         {
             // 临死前会有一段静止的Idle Animation，强制进入Death
-            useAnimDeath = false;
+            if (useRagDollDeathLastTime)
+                useAnimDeath = false;
 
             // 最后死亡时同时触发奖励
             for (int i = 0; i < itemDropScript.Length; ++i)

@@ -126,6 +126,43 @@ public class DamageTests : GameTest
         Assert.True(unit == null);
     }
 
+    /// <summary>A ragdoll death switches the animator off so it no longer poses the body; the
+    /// rebirth switches it on again.</summary>
+    [Fact]
+    public void RagdollDeathStopsTheAnimatorUntilRebirth()
+    {
+        Rigs.Systems();
+        Unit player = Rigs.Player().thisUnit;
+        AIAgent enemy = Rigs.Enemy(new Vector3(0f, 0f, 4f), AiType.Normal, typeof(UnitDeathRebirth));
+        enemy.GetComponent<UnitDeathRebirth>().rebirthChance = 1f;
+        enemy.GetComponent<UnitDeathRebirth>().rebirthDelayTime = 1f;
+        FrameLoop.Step();
+
+        DamageSystem.UnitDamageTarget(player, enemy.thisUnit, DamageType.Ranged, 500f, 100f, enemy.transform.position, Vector3.forward);
+        Assert.False(enemy.thisAnimator.enabled);
+        FrameLoop.RunSeconds(1.1f);
+        Assert.True(enemy.thisAnimator.enabled);
+    }
+
+    /// <summary>The last death drops its items also when it is not turned into a ragdoll.</summary>
+    [Fact]
+    public void LastDeathDropsWithoutTheRagdollFlag()
+    {
+        Rigs.Systems();
+        Unit player = Rigs.Player().thisUnit;
+        AIAgent enemy = Rigs.Enemy(new Vector3(0f, 0f, 4f), AiType.Normal, typeof(UnitDeathRebirth), typeof(ItemDrop));
+        enemy.GetComponent<UnitDeathRebirth>().rebirthCount = 0;
+        enemy.GetComponent<UnitDeathRebirth>().useRagDollDeathLastTime = false;
+        ItemDrop drop = enemy.GetComponent<ItemDrop>();
+        drop.power = Rigs.PowerUpPrefab(PowerUpType.POWER_SMALL);
+        drop.powerChance = 1f;
+        drop.powerMin = drop.powerMax = 1;
+        FrameLoop.Step();
+
+        DamageSystem.UnitDamageTarget(player, enemy.thisUnit, DamageType.Ranged, 500f, 100f, enemy.transform.position, Vector3.forward);
+        Assert.Single(Object.FindObjectsOfType<PowerUp>());
+    }
+
     /// <summary>The player's death ends the running mission as lost: PlayerDeath puts the
     /// character in its death state, the mission's death listener sees it and the mission system
     /// switches to LOSE, pausing every unit.</summary>
