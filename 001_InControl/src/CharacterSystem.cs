@@ -114,9 +114,9 @@ public class CharacterSystem : MonoBehaviour
 
     public void StunPlayer(bool isStun)
     {
-        // A stun or unstun is ignored during a cutscene, so it cannot break the player out of the
-        // MOVIE state.
-        if (currentPlayerState != PlayerState.MOVIE)
+        // A stun or unstun is ignored during a cutscene or after death, so it cannot break the
+        // player out of the MOVIE or DEATH state.
+        if (currentPlayerState != PlayerState.MOVIE && currentPlayerState != PlayerState.DEATH)
         {
             if (isStun == true)
             {
@@ -456,13 +456,13 @@ public class CharacterSystem : MonoBehaviour
         }
         RotateCharacter(dashAngularSpeed);
         dashTimer -= Time.fixedDeltaTime;
-        // The state switch happens in the same step as the call to thisDash.Dash() below. After
-        // DashExit has already called thisDash.End(), Dash() still runs once more.
+        // When the time is up the state switches and DashExit calls thisDash.End(), so Dash() is
+        // not run again on the ended dash.
         if (dashTimer < 0.0f)
         {
             StateSwitch(PlayerState.STAY_MOVE);
         }
-        if (thisDash != null)
+        else if (thisDash != null)
         {
             thisDash.Dash();
         }
