@@ -79,13 +79,12 @@ public class CrazyStatus : UnitStatus
 	}
 
 	/// <summary>
-	/// The incoming duration is copied first, so the comparisons below always find equal values and
-	/// the new duration simply replaces the old.
+	/// The incoming duration replaces the old only when it is longer than the old or than the time
+	/// left, so a shorter repeat leaves the longer time running.
 	/// </summary>
 	public override void Refresh(UnitStatus other)
 	{
 		CrazyStatus stat = other as CrazyStatus;
-		this.Duration = stat.Duration;
 		this.attacker = stat.attacker;
 		if (stat.Duration >= this.Duration)
 		{

@@ -115,9 +115,10 @@ public class StatusTests : GameTest
         Assert.False(unit.IsUnderEffectOf(UnitStatusAttrib.Stun));
     }
 
-    /// <summary>A shorter repeat of a running freeze, slow or poison leaves the longer time running.</summary>
+    /// <summary>A shorter repeat of a running freeze, slow, poison or crazy leaves the longer time running.</summary>
     [Theory]
     [InlineData("Freeze")]
+    [InlineData("Crazy")]
     [InlineData("Slow")]
     [InlineData("Poison")]
     public void ShorterRepeatKeepsTheLongerTime(string kind)
@@ -125,6 +126,7 @@ public class StatusTests : GameTest
         Unit unit = Creep().thisUnit;
         Func<float, UnitStatus> make = d => kind == "Freeze" ? new FreezeStatus(unit, d, null)
             : kind == "Slow" ? new SlowStatus(unit, d, 0.5f, Color.cyan, null)
+            : kind == "Crazy" ? new CrazyStatus(unit, d, null)
             : new PoisonStatus(unit, d, null, 10f, Color.green);
         unit.AddStatus(make(2f));
         FrameLoop.RunSeconds(0.5f);

@@ -30,7 +30,6 @@ namespace UnityEngine
         [System.NonSerialized] float _speed = 1f;
 
         public bool applyRootMotion;
-        public void Stop() { speed = 0f; }
         public float speed { get { Advance(); return _speed; } set { Advance(); _speed = value; } }
 
         // Unity hashes with its own function; any stable hash of the name serves here (FNV-1a).
