@@ -143,7 +143,7 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 			else
 			{
 				//射向视角中心，返回投影点
-				Plane aimPlane = new Plane(Vector3.up, transform.position.y);
+				Plane aimPlane = new Plane(Vector3.up, -transform.position.y);
 				float tmpFloat;
 				aimPlane.Raycast(aimRay, out tmpFloat);
 				hitPoint = aimRay.GetPoint(tmpFloat);
@@ -170,7 +170,7 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 				else
 				{
 					//射向视角中心，返回投影点
-					Plane aimPlane = new Plane(Vector3.up, transform.position.y);
+					Plane aimPlane = new Plane(Vector3.up, -transform.position.y);
 					float tmpFloat;
 					aimPlane.Raycast(aimRay, out tmpFloat);
 					hitPoint = aimRay.GetPoint(tmpFloat);

@@ -104,7 +104,7 @@ public class ReimuBomb : MonoBehaviour, IBombBase
             {
                 // No ground hit: fall back to a horizontal plane. Plane(normal, d) holds points
                 // with y = -d.
-                Plane groundPlayer = new Plane(Vector3.up, transform.position.y);
+                Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
                 float distanceToGround = 0;
                 groundPlayer.Raycast(ray, out distanceToGround);
                 hitPoint = ray.GetPoint(distanceToGround);
@@ -128,18 +128,17 @@ public class ReimuBomb : MonoBehaviour, IBombBase
                 }
                 else
                 {
-                    Plane groundPlayer = new Plane(Vector3.up, transform.position.y);
+                    Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
                     float distanceToGround = 0;
                     groundPlayer.Raycast(ray, out distanceToGround);
                     hitPoint = ray.GetPoint(distanceToGround);
                 }
                 xLength = maxBombDistance;
             }
-            // Gravity.y is negative, so time is negative. With default -9.81 and yv 5, time ≈
-            // -0.51 and yLength ≈ -1.27.
-            float time = yv / Physics.gravity.y;
+            // Time to the top of the arc: with -9.81 and yv 5, time ≈ 0.51 and yLength ≈ 1.27.
+            float time = yv / (-Physics.gravity.y);
             float yLength = yv * 0.5f * time;
-            // This keeps the target at most |yLength| below the shoot point's height, or lower.
+            // This keeps the target at most yLength above the shoot point's height.
             if (hitPoint.y - playerUnit.attachPoints.shootPoint.position.y > yLength)
             {
                 hitPoint.y = playerUnit.attachPoints.shootPoint.position.y + yLength;

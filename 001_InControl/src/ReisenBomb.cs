@@ -100,7 +100,7 @@ public class ReisenBomb : MonoBehaviour, IBombBase
             else
             {
                 // Fallback plane. Plane(up, d) is the surface y = -d.
-                Plane groundPlayer = new Plane(Vector3.up, transform.position.y);
+                Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
                 float distanceToGround = 0;
                 groundPlayer.Raycast(ray, out distanceToGround);
                 hitPoint = ray.GetPoint(distanceToGround);
@@ -123,17 +123,17 @@ public class ReisenBomb : MonoBehaviour, IBombBase
                 }
                 else
                 {
-                    Plane groundPlayer = new Plane(Vector3.up, transform.position.y);
+                    Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
                     float distanceToGround = 0;
                     groundPlayer.Raycast(ray, out distanceToGround);
                     hitPoint = ray.GetPoint(distanceToGround);
                 }
                 xLength = maxBombDistance;
             }
-            // Negative because gravity.y is. Default gravity with yv 5 gives yLength ≈ -1.27.
-            float time = yv / Physics.gravity.y;
+            // Time to the top of the arc. Default gravity with yv 5 gives yLength ≈ 1.27.
+            float time = yv / (-Physics.gravity.y);
             float yLength = yv * 0.5f * time;
-            // Caps the target at about 1.27 below the leftWeapon height, or lower.
+            // Caps the target at about 1.27 above the leftWeapon height.
             if (hitPoint.y - playerUnit.attachPoints.leftWeapon.position.y > yLength)
             {
                 hitPoint.y = playerUnit.attachPoints.leftWeapon.position.y + yLength;

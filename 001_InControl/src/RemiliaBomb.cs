@@ -98,7 +98,7 @@ public class RemiliaBomb : MonoBehaviour, IBombBase
             else
             {
                 // Fallback plane at y = -d, per Plane(normal, d).
-                Plane groundPlayer = new Plane(Vector3.up, transform.position.y);
+                Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
                 float distanceToGround = 0;
                 groundPlayer.Raycast(ray, out distanceToGround);
                 hitPoint = ray.GetPoint(distanceToGround);
@@ -121,17 +121,17 @@ public class RemiliaBomb : MonoBehaviour, IBombBase
                 }
                 else
                 {
-                    Plane groundPlayer = new Plane(Vector3.up, transform.position.y);
+                    Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
                     float distanceToGround = 0;
                     groundPlayer.Raycast(ray, out distanceToGround);
                     hitPoint = ray.GetPoint(distanceToGround);
                 }
                 xLength = maxBombDistance;
             }
-            // Negative time with negative gravity. Default gravity and yv 5 give yLength ≈ -1.27.
-            float time = yv / Physics.gravity.y;
+            // Time to the top of the arc. Default gravity and yv 5 give yLength ≈ 1.27.
+            float time = yv / (-Physics.gravity.y);
             float yLength = yv * 0.5f * time;
-            // The target's y is held to no higher than 1.27 below shootPoint.
+            // The target's y is held to no higher than 1.27 above shootPoint.
             if (hitPoint.y - playerUnit.attachPoints.shootPoint.position.y > yLength)
             {
                 hitPoint.y = playerUnit.attachPoints.shootPoint.position.y + yLength;

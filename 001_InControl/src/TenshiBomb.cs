@@ -99,7 +99,7 @@ public class TenshiBomb : MonoBehaviour, IBombBase
             else
             {
                 // Fallback surface y = -d from Plane(up, d).
-                Plane groundPlayer = new Plane(Vector3.up, transform.position.y);
+                Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
                 float distanceToGround = 0;
                 groundPlayer.Raycast(ray, out distanceToGround);
                 hitPoint = ray.GetPoint(distanceToGround);
@@ -122,17 +122,17 @@ public class TenshiBomb : MonoBehaviour, IBombBase
                 }
                 else
                 {
-                    Plane groundPlayer = new Plane(Vector3.up, transform.position.y);
+                    Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
                     float distanceToGround = 0;
                     groundPlayer.Raycast(ray, out distanceToGround);
                     hitPoint = ray.GetPoint(distanceToGround);
                 }
                 xLength = maxBombDistance;
             }
-            // Negative with default gravity; yv 5 gives yLength ≈ -1.27.
-            float time = yv / Physics.gravity.y;
+            // Time to the top of the arc; yv 5 gives yLength ≈ 1.27.
+            float time = yv / (-Physics.gravity.y);
             float yLength = yv * 0.5f * time;
-            // Keeps the target at least 1.27 below the height of other.
+            // Keeps the target at most 1.27 above the height of other.
             if (hitPoint.y - playerUnit.attachPoints.other.position.y > yLength)
             {
                 hitPoint.y = playerUnit.attachPoints.other.position.y + yLength;

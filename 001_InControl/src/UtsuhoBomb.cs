@@ -101,9 +101,8 @@ public class UtsuhoBomb : MonoBehaviour, IBombBase
             else
             {
                 // With no ground hit, the landing point falls back to a horizontal plane.
-                // Plane(normal, d) places this plane at y = -position.y, which matches the
-                // player's height only when that height is zero.
-                Plane plane = new Plane(Vector3.up, transform.position.y);//新建平面
+                // Plane(normal, d) places this plane at y = -d, so d is the negated player height.
+                Plane plane = new Plane(Vector3.up, -transform.position.y);//新建平面
                 plane.Raycast(ray, out float dis);//射线发射
                 hitPoint = ray.GetPoint(dis);
             }
@@ -129,7 +128,7 @@ public class UtsuhoBomb : MonoBehaviour, IBombBase
                 }
                 else
                 {
-                    Plane plane = new Plane(Vector3.up, transform.position.y);//新建平面
+                    Plane plane = new Plane(Vector3.up, -transform.position.y);//新建平面
                     plane.Raycast(ray, out float dis);//射线发射
                     hitPoint = ray.GetPoint(dis);
                 }

@@ -71,6 +71,34 @@ public class BombTests : GameTest
         Assert.True(new Vector2(at.x - aim.x, at.z - aim.z).magnitude < 1f, "landed at " + at);
     }
 
+    // On a raised floor that is not ground (layer 28), the aim and a target out of range (max
+    // 5, from the shoot point 0.6 ahead) fall back to the plane at the character's height.
+    [Theory]
+    [InlineData(CharacterType.CIRNO, BulletType.BulletCirnoBomb, 4f, 4f)]
+    [InlineData(CharacterType.BYAKUREN, BulletType.BulletByakurenBomb, 4f, 4f)]
+    [InlineData(CharacterType.MARISA, BulletType.BulletMarisaBomb, 4f, 4f)]
+    [InlineData(CharacterType.MYSTIA, BulletType.BulletMystiaBomb, 4f, 4f)]
+    [InlineData(CharacterType.MYSTIA, BulletType.BulletMystiaBomb, 10f, 5.6f)]
+    public void OffTheGroundTheBombLandsAtTheAimedPointOnTheFloor(CharacterType ch, BulletType shell, float aimZ, float landZ)
+    {
+        PlayerSystem player = Player(ch, shell);
+        player.currentBomb = 1;
+        Vector3 up = new Vector3(0f, 4f, 0f);
+        GameObject floor = GameObject.Find("Ground");
+        floor.layer = 0;
+        floor.transform.position += up;
+        player.transform.position = up;
+        enemy.gameObject.SetActive(false);
+        PlayerRig.SettleCamera();
+        Input.mousePosition = PlayerRig.MouseAt(new Vector3(0f, 0f, aimZ) + up);
+
+        Throw();
+        FrameLoop.RunSeconds(2f);
+
+        Vector3 at = PlayerRig.PoolOf(shell).transform.GetChild(0).position;
+        Assert.True(new Vector2(at.x, at.z - landZ).magnitude < 0.5f, "landed at " + at);
+    }
+
     [Fact]
     public void NoBombIsThrownWithoutBombs()
     {
