@@ -150,14 +150,27 @@ public class Whirlwind : ChannelSkill
         weaponTrail1.StopSmoothly(weaponTrailSmoothStopTime);
         weaponTrail2.StopSmoothly(weaponTrailSmoothStopTime);
 
-        // precastTimer and damageTickTimer are not reset on interruption, and damageTickTimer is
-        // never reset on exit.
+        // damageTickTimer is never reset on exit.
         precastTimer = 0;
         thisUnit.unitType = unitTypeSaved;
     }
 
     public override void ChannelExitByInterruption()
     {
+        if (spinSoundEff != null)
+        {
+            spinSoundEff.Stop();
+        }
+
+        if (spinEffObj != null)
+        {
+            spinEffObj.StopSmoothly(0.3f);
+            // Interruptions also come outside the channel, when the pooled effect may be reused.
+            spinEffObj = null;
+        }
+
+        bHasEnded = false;
+        precastTimer = backswingTimer = durationTimer = 0;
         weaponTrail1.StopSmoothly(weaponTrailSmoothStopTime);
         weaponTrail2.StopSmoothly(weaponTrailSmoothStopTime);
         thisUnit.unitType = unitTypeSaved;

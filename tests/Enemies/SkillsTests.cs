@@ -260,6 +260,23 @@ public class SkillsTests : GameTest
     }
 
     [Fact]
+    public void WhirlwindStoppedByACommandInItsBackswingStopsItsSpinEffectAndSpinsAgainNextCast()
+    {
+        AIRig.Systems();
+        PlayerSystem player = Rigs.Player(new Vector3(2.5f, 0f, 0f));
+        Caster(go => Whirlwind(go), 3f, out AIAgent creep);
+        FrameLoop.RunSeconds(1.7f);
+
+        // 1.5 s of spin, then the backswing: a new command stops the channel.
+        creep.IssueCommand(AiCommand.Hold);
+        FrameLoop.RunSeconds(0.5f);
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Effect>(), e => e.effectType == EffectType.DashEffect);
+
+        float health = AIRig.Health(player.thisUnit);
+        Assert.True(Lowest(player.thisUnit, 2f) < health, "the next cast spins and hits");
+    }
+
+    [Fact]
     public void WhirlwindUnitThatHasNotSpunKeepsItsTypeThroughAPause()
     {
         AIRig.Systems();
