@@ -286,7 +286,7 @@ public class AIAgent : MonoBehaviour
                 return;
             }
             // Outside minimalChaseRange the target may switch to whatever is now closest; inside
-            // it, too.
+            // it, the target is kept.
             if (GetRealDistToTarget() > minimalChaseRange)
             {
                 if (closestUnit == null)
@@ -305,7 +305,6 @@ public class AIAgent : MonoBehaviour
             }
             else //离的很近了仍然攻击该单位
             {
-                SetClosestAsEnemy();
             }
         }
         else

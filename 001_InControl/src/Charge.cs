@@ -150,7 +150,7 @@ public class Charge : ChannelSkill
 				{
 					chargeEffObj = EffectSystem.CreateEffect(chargeEff, thisUnit.attachPoints.spine.position, transform.rotation).GetComponent<Effect>();
 					chargeEffObj.attachToTarget = thisUnit.attachPoints.spine;
-					AudioManager.instance.AudioPlay(thisUnit.attachPoints.shootPoint.gameObject, chargeDamageSound);
+					AudioManager.instance.AudioPlay(thisUnit.attachPoints.shootPoint.gameObject, chargeStartSound);
 					bHasPlayedEffects = true;
 				}
 

@@ -253,7 +253,7 @@ public class Multilaser : ChannelSkill
 									otherUnit.AddStatus(status);
 								}
 	                            
-								DamageSystem.UnitDamageTarget(owner, otherUnit, DamageType.Ranged, multiLaserInfo.damageValue, multiLaserInfo.damageForce, hitInfoList[i].point, dir);
+								DamageSystem.UnitDamageTarget(owner, otherUnit, multiLaserInfo.damageType, multiLaserInfo.damageValue, multiLaserInfo.damageForce, hitInfoList[i].point, dir);
 								if(multiLaserInfo.hitSound)
 								{
 									AudioManager.instance.AudioPlay(otherUnit.attachPoints.chest.gameObject, multiLaserInfo.hitSound);

@@ -117,7 +117,9 @@ public class SuicideBombReady : UnitStatus
         //播放动画时间快到了 也触发
         else if (GetTimeLeft() <= explodeAnimationDelay)
         {
+            AttribMask = (uint)(UnitStatusAttrib.Stun);
             bStartExploding = true;
+            agent.PlayAnimationFaded(explodeAnimationHashID);
         }
 
         // The tint fills from white to red over the full duration, e.g. Duration 4 s takes 4 s to

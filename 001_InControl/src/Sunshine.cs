@@ -156,9 +156,9 @@ public class Sunshine : ChannelSkill {
 
 	private void SetCastTarget() {
 		//pick random points within castRadius around the caster.
-		if (traceTarget) {
-			// With traceTarget the extra slot at the end holds the target's ground position;
-			// random points fill slots 0 to extraCastNumber - 1.
+		if (traceTarget && agent.targetUnit) {
+			// With traceTarget and a target left, the extra slot at the end holds the target's
+			// ground position; random points fill slots 0 to extraCastNumber - 1.
 			castNumber = extraCastNumber + 1;
 			
 		}
@@ -176,7 +176,7 @@ public class Sunshine : ChannelSkill {
 			targetPositions[i] = UtilityFunctions.GetPointOnGround(randomPos);
 		}
 		
-		if (traceTarget) {
+		if (traceTarget && agent.targetUnit) {
 			targetPositions[castNumber - 1] = UtilityFunctions.GetPointOnGround(agent.targetUnit.transform.position);
 		}
 	}

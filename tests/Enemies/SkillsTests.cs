@@ -29,7 +29,7 @@ public class SkillsTests : GameTest
             Charge c = go.AddComponent<Charge>();
             c.curve = new AnimationCurve(new Keyframe(0f, 8f), new Keyframe(1f, 8f));
             c.chargeEff = EffectType.DashEffect;
-            c.chargeDamageSound = AIRig.Sound();
+            c.chargeStartSound = c.chargeDamageSound = AIRig.Sound();
             c.leftWeaponTrail1 = AIRig.Part<Xft.XWeaponTrail>(go);
             c.leftWeaponTrail2 = AIRig.Part<Xft.XWeaponTrail>(go);
             c.rightWeaponTrail1 = AIRig.Part<Xft.XWeaponTrail>(go);
