@@ -29,7 +29,7 @@ public class SkillsTests : GameTest
             Charge c = go.AddComponent<Charge>();
             c.curve = new AnimationCurve(new Keyframe(0f, 8f), new Keyframe(1f, 8f));
             c.chargeEff = EffectType.DashEffect;
-            c.chargeDamageSound = AIRig.Sound();
+            c.chargeStartSound = c.chargeDamageSound = AIRig.Sound();
             c.leftWeaponTrail1 = AIRig.Part<Xft.XWeaponTrail>(go);
             c.leftWeaponTrail2 = AIRig.Part<Xft.XWeaponTrail>(go);
             c.rightWeaponTrail1 = AIRig.Part<Xft.XWeaponTrail>(go);
@@ -257,6 +257,23 @@ public class SkillsTests : GameTest
     static Unit[] Summoned()
     {
         return UnityEngine.Object.FindObjectsOfType<SummonedUnitsDeathTracker>().Select(t => t.GetComponent<Unit>()).Where(u => u.isAlive).ToArray();
+    }
+
+    [Fact]
+    public void WhirlwindStoppedByACommandInItsBackswingStopsItsSpinEffectAndSpinsAgainNextCast()
+    {
+        AIRig.Systems();
+        PlayerSystem player = Rigs.Player(new Vector3(2.5f, 0f, 0f));
+        Caster(go => Whirlwind(go), 3f, out AIAgent creep);
+        FrameLoop.RunSeconds(1.7f);
+
+        // 1.5 s of spin, then the backswing: a new command stops the channel.
+        creep.IssueCommand(AiCommand.Hold);
+        FrameLoop.RunSeconds(0.5f);
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Effect>(), e => e.effectType == EffectType.DashEffect);
+
+        float health = AIRig.Health(player.thisUnit);
+        Assert.True(Lowest(player.thisUnit, 2f) < health, "the next cast spins and hits");
     }
 
     [Fact]
