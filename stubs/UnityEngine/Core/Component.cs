@@ -8,7 +8,7 @@ namespace UnityEngine
     {
         internal GameObject go;
 
-        public GameObject gameObject { get { return go; } internal set { go = value; } }
+        public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.transform; } }
         public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
 

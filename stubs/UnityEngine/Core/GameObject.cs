@@ -20,7 +20,7 @@ namespace UnityEngine
         {
             this.name = name;
             Transform t = new Transform();
-            t.gameObject = this;
+            t.go = this;
             this.components.Add(t);
             FrameLoop.Register(this);
             foreach (Type type in components) AddComponent(type);
@@ -28,7 +28,7 @@ namespace UnityEngine
         internal GameObject(string name, Transform transform)
         {
             this.name = name;
-            transform.gameObject = this;
+            transform.go = this;
             components.Add(transform);
             FrameLoop.Register(this);
         }
@@ -69,13 +69,13 @@ namespace UnityEngine
                 Transform old = transform;
                 if (old.GetType() == componentType) return old;
                 Transform t = (Transform)Activator.CreateInstance(componentType, true);
-                t.gameObject = this;
+                t.go = this;
                 t.TakeOver(old);
                 components[0] = t;
                 return t;
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
-            c.gameObject = this;
+            c.go = this;
             ObjectCloner.InitSerialized(c);
             components.Add(c);
             foreach (object attr in componentType.GetCustomAttributes(typeof(RequireComponent), true))

@@ -42,7 +42,7 @@ namespace UnityEngine
             {
                 if (c is Transform || c.destroyed) continue;
                 Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
-                cc.gameObject = go;
+                cc.go = go;
                 if (c is Behaviour b) ((Behaviour)cc)._enabled = b._enabled;
                 go.components.Add(cc);
                 map[c] = cc;
