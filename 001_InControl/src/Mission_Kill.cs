@@ -39,7 +39,7 @@ public class Mission_Kill : Mission
         {
             if (targetList[i] == null)
             {
-                targetList.Remove(null);
+                targetList.RemoveAt(i);
             }
             else
             {

@@ -34,6 +34,10 @@ public class Mission_Picked : Mission
 
         for (int i = 0; i < targetList.Count; i++)
         {
+            if (targetList[i] == null)
+            {
+                continue;
+            }
             UI_MiniMapMark mark = targetList[i].GetComponent<UI_MiniMapMark>();
 
             if (miniMapMark)

@@ -116,6 +116,43 @@ public class MissionsTests : GameTest
         Assert.Equal(ArmorType.INVULNERABLE, player.thisUnit.armorType);   // everyone paused
     }
 
+    /// <summary>Destroys gone, then builds the mission system with one mission of type T; item carries a mark.</summary>
+    static T WithTargetGoneBeforeStart<T>(GameObject gone, GameObject item) where T : Mission
+    {
+        Object.Destroy(gone);
+        FrameLoop.Step();
+        MissionSystem system = MissionsRig.Missions();
+        MissionsRig.Marked(item);
+        MissionsRig.Hud();
+        Rigs.Player();
+        return Add<T>(system, typeof(T).Name);
+    }
+
+    [Fact]
+    public void A_kill_target_destroyed_before_the_mission_starts_is_dropped()
+    {
+        Rigs.Systems();
+        AIAgent foe = Rigs.Enemy(new Vector3(60, 0, 0));
+        GameObject gone = Rigs.Enemy(new Vector3(40, 0, 0)).gameObject;
+        var kill = WithTargetGoneBeforeStart<Mission_Kill>(gone, foe.gameObject);
+        kill.targetList.AddRange(new[] { gone, foe.gameObject });
+        kill.miniMapMark = Rigs.Prefab("KillMark", typeof(RectTransform));
+        FrameLoop.Run(3);
+        Assert.Equal("(0 / 1)", kill.extraMessage);
+    }
+
+    [Fact]
+    public void A_picked_target_gone_before_the_mission_starts_counts_as_picked()
+    {
+        Rigs.Systems();
+        GameObject gone = new GameObject("Gone"), item = new GameObject("Yukkuri");
+        var picked = WithTargetGoneBeforeStart<Mission_Picked>(gone, item);
+        picked.targetList.AddRange(new[] { gone, item });
+        picked.miniMapMark = Rigs.Prefab("PickMark", typeof(RectTransform));
+        FrameLoop.Run(3);
+        Assert.Equal("(1 / 2)", picked.extraMessage);
+    }
+
     [Fact]
     public void The_protected_unit_dying_loses_the_level_after_the_delay()
     {
