@@ -775,9 +775,13 @@ public static class PlayerData {
 
 
         #region Skill8
-        // Rows 6 to 10 all write to the same Remilia weapon fields. They run in row order, so row
-        // 10's stored level is the one that remains.
+        // Rows 7 to 10 have no weapon of their own and write to Remilia's fields too. Left at level
+        // 0 they return at once, so they do not undo the level row 6 set.
         kogasaSystemProxy[7, 0].setProxy = delegate (int lv) {
+            if (lv == 0)
+            {
+                return;
+            }
             var weapon = ps.CharacterList.Find(x => x.characterType == CharacterType.REMILIA).character.GetComponent<RemiliaWeapon>();
             switch (lv)
             {
@@ -797,6 +801,10 @@ public static class PlayerData {
         };
 
         kogasaSystemProxy[7, 1].setProxy = delegate (int lv) {
+            if (lv == 0)
+            {
+                return;
+            }
             var weapon = ps.CharacterList.Find(x => x.characterType == CharacterType.REMILIA).character.GetComponent<RemiliaWeapon>();
             switch (lv)
             {
@@ -819,6 +827,10 @@ public static class PlayerData {
 
         #region Skill9
         kogasaSystemProxy[8, 0].setProxy = delegate (int lv) {
+            if (lv == 0)
+            {
+                return;
+            }
             var weapon = ps.CharacterList.Find(x => x.characterType == CharacterType.REMILIA).character.GetComponent<RemiliaWeapon>();
             switch (lv)
             {
@@ -838,6 +850,10 @@ public static class PlayerData {
         };
 
         kogasaSystemProxy[8, 1].setProxy = delegate (int lv) {
+            if (lv == 0)
+            {
+                return;
+            }
             var weapon = ps.CharacterList.Find(x => x.characterType == CharacterType.REMILIA).character.GetComponent<RemiliaWeapon>();
             switch (lv)
             {
@@ -860,6 +876,10 @@ public static class PlayerData {
 
         #region Skill10
         kogasaSystemProxy[9, 0].setProxy = delegate (int lv) {
+            if (lv == 0)
+            {
+                return;
+            }
             var weapon = ps.CharacterList.Find(x => x.characterType == CharacterType.REMILIA).character.GetComponent<RemiliaWeapon>();
             switch (lv)
             {
@@ -879,6 +899,10 @@ public static class PlayerData {
         };
 
         kogasaSystemProxy[9, 1].setProxy = delegate (int lv) {
+            if (lv == 0)
+            {
+                return;
+            }
             var weapon = ps.CharacterList.Find(x => x.characterType == CharacterType.REMILIA).character.GetComponent<RemiliaWeapon>();
             switch (lv)
             {
@@ -901,6 +925,10 @@ public static class PlayerData {
 
         #region Skill11
         kogasaSystemProxy[10, 0].setProxy = delegate (int lv) {
+            if (lv == 0)
+            {
+                return;
+            }
             var weapon = ps.CharacterList.Find(x => x.characterType == CharacterType.REMILIA).character.GetComponent<RemiliaWeapon>();
             switch (lv)
             {
@@ -920,6 +948,10 @@ public static class PlayerData {
         };
 
         kogasaSystemProxy[10, 1].setProxy = delegate (int lv) {
+            if (lv == 0)
+            {
+                return;
+            }
             var weapon = ps.CharacterList.Find(x => x.characterType == CharacterType.REMILIA).character.GetComponent<RemiliaWeapon>();
             switch (lv)
             {

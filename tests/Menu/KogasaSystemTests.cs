@@ -136,4 +136,17 @@ public class KogasaSystemTests : GameTest
         Assert.Equal(MarisaWeapon.MarisaUpgrade.UpgradeThree, Weapon<MarisaWeapon>(CharacterType.MARISA).upgradelevel_2);
         Assert.Equal(UtsuhoWeapon.UtsuhoUpgrade.UpgradeTwo, Weapon<UtsuhoWeapon>(CharacterType.UTSUHO).upgradelevel_1);
     }
+
+    [Fact]
+    public void RemiliaLevelSavedInRowSixIsNotResetByTheSpareRowsAfterIt()
+    {
+        NewSave();
+        PlayerData.KogasaSystemSaveData[6, 0] = 2;   // Remilia; rows 7 to 10 stay at 0
+        SaveLoad.SetKogasaSystemData();
+        PlayerData.LoadSaveData();
+        player = LevelStart();
+
+        RemiliaWeapon remilia = player.CharacterList.Find(c => c.characterType == CharacterType.REMILIA).character.GetComponent<RemiliaWeapon>();
+        Assert.Equal(RemiliaWeapon.RemiliaUpgrade.UpgradeThree, remilia.upgradelevel_1);
+    }
 }
