@@ -38,6 +38,11 @@ public class AudioManager : MonoBehaviour
     /// DSP clock for a gapless join.
     /// </summary>
     public AudioSource[] BGMPlay(GameObject target, BGMAudioSource audio) {
+        // A fade still running on the current sources ends now, so it cannot silence the new music.
+        if (bgmAudios.intro != null) {
+            DOTween.Kill(bgmAudios.intro, true);
+            DOTween.Kill(bgmAudios.loop, true);
+        }
         AudioSource intro = CopyComponent(audio.intro, target, "BGM_intro");
         AudioSource loop = CopyComponent(audio.loop, target, "BGM_loop");
         double introLength = (double)audio.intro.clip.length;
@@ -61,12 +66,12 @@ public class AudioManager : MonoBehaviour
     public void BGMFadeOut(float time = 1f) {
         // Only intro is checked; loop is assumed to be set whenever intro is.
         if (bgmAudios.intro != null) {
-            DOTween.To(() => bgmAudios.intro.volume, x => bgmAudios.intro.volume = x, 0f, time).OnComplete(()=>
+            DOTween.To(() => bgmAudios.intro.volume, x => bgmAudios.intro.volume = x, 0f, time).SetTarget(bgmAudios.intro).OnComplete(()=>
             {
                 bgmAudios.intro.Stop();
                 bgmAudios.intro.volume = 1f;
             });
-            DOTween.To(() => bgmAudios.loop.volume, x => bgmAudios.loop.volume = x, 0f, time).OnComplete(()=>
+            DOTween.To(() => bgmAudios.loop.volume, x => bgmAudios.loop.volume = x, 0f, time).SetTarget(bgmAudios.loop).OnComplete(()=>
             {
                 bgmAudios.loop.Stop();
                 bgmAudios.loop.volume = 1f;
@@ -78,6 +83,8 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void BGMRestart() {
         if(bgmAudios.intro != null) {
+            DOTween.Kill(bgmAudios.intro, true);
+            DOTween.Kill(bgmAudios.loop, true);
             double introLength = (double)bgmAudios.intro.clip.length;
             bgmAudios.intro.PlayScheduled(AudioSettings.dspTime);
             bgmAudios.loop.PlayScheduled(AudioSettings.dspTime + introLength);

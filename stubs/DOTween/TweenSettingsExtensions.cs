@@ -1,4 +1,4 @@
-// Stand-in for DOTween (not its code): TweenSettingsExtensions, the chained setters (ease, update mode, auto-kill, OnComplete).
+// Stand-in for DOTween (not its code): TweenSettingsExtensions, the chained setters (ease, update mode, auto-kill, target, OnComplete).
 namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
@@ -19,6 +19,13 @@ namespace DG.Tweening
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
         {
             if (t != null && t.alive) t.autoKill = autoKillOnCompletion;
+            return t;
+        }
+
+        // The target the tween is filed under, for DOTween.Kill and Complete by target.
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null && t.alive) t.target = target;
             return t;
         }
 

@@ -77,6 +77,21 @@ public class MusicRoomTests : GameTest
     }
 
     [Fact]
+    public void BgmStartedWhileTheLastOneFadesOutPlaysOnAtFullVolume()
+    {
+        SettingsRig.Audio();
+        GameObject root = SettingsRig.Root("Menu");
+        AudioManager.instance.BGMPlay(root, SettingsRig.Bgm("Old"));
+        AudioManager.instance.BGMFadeOut(1f);
+        FrameLoop.RunSeconds(0.5f);
+        BGMAudioSource next = SettingsRig.Bgm("New", 0.5f);
+        AudioManager.instance.BGMPlay(root, next);
+        FrameLoop.RunSeconds(1.5f);
+        Assert.Equal(next.loop.clip, PlayingBgm());
+        Assert.Equal(1f, AudioManager.instance.bgmAudios.loop.volume);
+    }
+
+    [Fact]
     public void ALevelStartsItsBgmAndItsButtonsClick()
     {
         SettingsRig.Audio();
