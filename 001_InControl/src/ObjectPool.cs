@@ -19,8 +19,8 @@ public class ObjectPool : MonoBehaviour
             for (int i = 0; i < preLoadNumber; i++)
             {
                 GameObject go = (GameObject)GameObject.Instantiate(protoObj);
-                // Instances are parented and deactivated but not added to poolList here, so the
-                // list relies on Recycle to fill.
+                // Instances are not added to poolList here: deactivating one runs its OnDisable,
+                // which hands it to Recycle.
                 go.transform.parent = transform;    // 空间坐标，保持原始系统中的坐标不变
                 go.SetActive(false);
             }
@@ -45,7 +45,7 @@ public class ObjectPool : MonoBehaviour
                 go.SetActive(false);
             }
         }
-        // Throws if poolList is still empty here, since the new copies are not added to it.
+        // The new copies reached poolList through OnDisable and Recycle when deactivated.
         GameObject result = poolList[0];    // 弹出对象
         poolList.Remove(poolList[0]);
         return result;

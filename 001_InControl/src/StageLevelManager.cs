@@ -21,8 +21,8 @@ public class StageLevelManager : MonoBehaviour
 	}
 
     /// <summary>
-    /// Unlocks levels 1 through LevelProgress + 1 and locks the rest; progress is clamped to the
-    /// last index first.
+    /// Unlocks levels 1 through LevelProgress and locks the rest; progress is clamped to the last
+    /// index first.
     /// </summary>
     void Awake()
     {

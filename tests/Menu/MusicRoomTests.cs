@@ -81,6 +81,7 @@ public class MusicRoomTests : GameTest
     {
         SettingsRig.Audio();
         GameObject root = SettingsRig.Root("Menu");
+        root.SetActive(true);
         AudioManager.instance.BGMPlay(root, SettingsRig.Bgm("Old"));
         AudioManager.instance.BGMFadeOut(1f);
         FrameLoop.RunSeconds(0.5f);
