@@ -115,8 +115,9 @@ public class UI_ConfigPanel : MonoBehaviour
     public static float VolumeChange(float val)
     {
         // Linear slider value to decibels; e.g. val 1 gives (0 - 1) * 60 - 60 = -120, val 10 gives
-        // -60, and val 0 gives negative infinity.
+        // -60, and val 0 gives negative infinity; any result at or below -60 is muted to -80.
         float a = (Mathf.Log10(val) - 1) * 60 - 60;
+        if(a <= -60) a = -80;
         return a;
     }
 

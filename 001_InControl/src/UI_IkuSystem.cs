@@ -149,8 +149,9 @@ public class UI_IkuSystem : MonoBehaviour {
 
   public void ConfirmButtonEvent() {
     // costedPoint is the sum of all purchases staged since ShowUI, e.g. two buys of 100 and 50
-    // take 150 here.
+    // take 150 here; it is cleared once paid, so a second press during the fade-out takes nothing.
     PlayerData.Point -= costedPoint;
+    costedPoint = 0;
 
     // change and save point
     SaveLoad.SetPoint();

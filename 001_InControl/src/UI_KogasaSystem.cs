@@ -128,6 +128,7 @@ public class UI_KogasaSystem : MonoBehaviour {
 
   public void ConfirmButtonEvent() {
     PlayerData.Point -= costedPoint;
+    costedPoint = 0;
     // The levels are read from data before saving, and PlayerData reloads the skill system
     // afterwards.
     PlayerData.KogasaSystemSaveData = GetUpgradeData();

@@ -125,9 +125,11 @@ public class UI_Level0Comic : MonoBehaviour {
         comicViewText.text = string.Empty;
         comicViewText.DOText(comicQueue.Peek().textQueue.Dequeue(), 0.5f);
       } else {
-        // The finished picture is dropped; the next one fades in with its first caption.
+        // The finished picture is dropped; the next one fades in with its first caption, and input
+        // waits until that caption has started.
         comicQueue.Dequeue();
         if (comicQueue.Count > 0) {
+          isShow = false;
           comicView.DOFade(0, 0.1f).OnComplete(() => {
             comicView.sprite = comicQueue.Peek().sprite;
             comicViewText.DOComplete();
@@ -135,6 +137,7 @@ public class UI_Level0Comic : MonoBehaviour {
             comicView.DOFade(1, 0.2f).OnComplete(() => {
               comicViewText.text = string.Empty;
               comicViewText.DOText(comicQueue.Peek().textQueue.Dequeue(), 0.5f);
+              isShow = true;
             });
           });
         } else {

@@ -34,7 +34,8 @@ public class UI_Location : MonoBehaviour
         title.rectTransform.DOAnchorPosX(0, 0.5f);
         subTitle.rectTransform.DOAnchorPosX(0, 0.5f);
 
-        // A repeat call within 2.5s queues another hide, and the earlier one still fires.
+        // A repeat call within 2.5s drops the earlier hide, so the new banner stays its full time.
+        CancelInvoke();
         Invoke("HideLocation",2.5f);
     }
 

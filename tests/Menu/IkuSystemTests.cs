@@ -92,6 +92,20 @@ public class IkuSystemTests : GameTest
     }
 
     [Fact]
+    public void ASecondConfirmDuringTheFadeOutTakesNoMorePoints()
+    {
+        Open(250);
+        AskToBuy(1);
+        Yes();
+        Click(iku.confirmBtn);
+        FrameLoop.Step();
+        Click(iku.confirmBtn);
+        FrameLoop.RunSeconds(0.3f);
+        Assert.Equal(150f, PlayerData.Point);
+        Assert.Contains("<point>150</point>", SaveXml);
+    }
+
+    [Fact]
     public void PurchaseBeyondThePointsIsRefusedWithTheNotice()
     {
         Open(250);

@@ -53,6 +53,19 @@ public class IntroComicTests : GameTest
     }
 
     [Fact]
+    public void ASecondFireDuringThePageFadeSkipsNoCaption()
+    {
+        MenuSceneRig m = OpenComic();
+        Fire();
+        FrameLoop.RunSeconds(0.6f);
+        Fire();
+        Fire();
+        FrameLoop.RunSeconds(1f);
+        Assert.Same(m.pages[1], m.comic.comicView.sprite);
+        Assert.Equal("B1", m.comic.comicViewText.text);
+    }
+
+    [Fact]
     public void WithoutInputTheComicMovesOnAfterOverTime()
     {
         MenuSceneRig m = OpenComic();
