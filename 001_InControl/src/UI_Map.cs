@@ -108,6 +108,9 @@ public class UI_Map : MonoBehaviour
                 uiStore.subCh = stageLevelManager.levelList[buttonIndex].subCharacter;
                 uiStore.mainAmmo = stageLevelManager.levelList[buttonIndex].mainAmmo;
                 uiStore.subAmmo = stageLevelManager.levelList[buttonIndex].subAmmo;
+                // The level's own pair replaces any pick, so the spend on an earlier pick goes too.
+                uiStore._costPoint[0] = 0;
+                uiStore._costPoint[1] = 0;
                 // Sets the global death penalty as soon as a level is chosen, before it is
                 // started.
                 PlayerData.DeathPenaltyPoint = stageLevelManager.levelList[buttonIndex].deathPenaltyPoint;

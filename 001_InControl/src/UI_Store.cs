@@ -66,7 +66,7 @@ public class UI_Store : MonoBehaviour
     private List<UI_Store_Item> tmpList;
 
     //计算费用用临时变量
-    private int[] _costPoint = new int[2];
+    public int[] _costPoint = new int[2];
     /// <summary>
     /// Total pending spend; StartGame subtracts it from currentPoint.
     /// </summary>

@@ -63,6 +63,21 @@ public class MapStoreTests : GameTest
     }
 
     [Fact]
+    public void APickLeftByBackIsNotChargedForAnotherLevel()
+    {
+        MenuSceneRig m = OpenMap(3, 100);
+        Click(m.map.buttons[2]);
+        FrameLoop.Step();
+        Click(ChangeList(m, true)[CharacterType.BYAKUREN].button);
+        FrameLoop.RunSeconds(0.4f);
+        Click(m.store.backToMenuButton);
+        Click(m.map.buttons[1]);
+        Click(m.map.buttons[1]);            // a level below 2 starts at once
+        Assert.Equal(100f, PlayerData.Point);
+        Assert.Equal(CharacterType.CIRNO, PlayerData.LevelInitCh[0]);
+    }
+
+    [Fact]
     public void LakeOpensTheMapOnTheNewestLevelAndBackGivesControlBack()
     {
         NewSave();
