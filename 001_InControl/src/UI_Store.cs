@@ -102,6 +102,7 @@ public class UI_Store : MonoBehaviour
         // Point is truncated to int. For example, 12.7 points shows as 12, and StartGame then
         // writes back 12 minus the spend.
         currentPoint = (int)PlayerData.Point;
+        Reflesh();
 
         //如果不是普通关卡，自动开始，或者跳转至商店界面
         int nowLevel = StageLevelManager.instance().loadingPanel.nowSelectedLevel;
@@ -162,8 +163,7 @@ public class UI_Store : MonoBehaviour
 
     private void Start()
     {
-        // Reflesh must come before ShowStore so the icons and point text are set before the panel
-        // can appear.
+        // ShowStore redraws the icons and point text too, each time the store opens.
         Reflesh();
         ShowStore();
     }

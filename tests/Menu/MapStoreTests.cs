@@ -71,8 +71,10 @@ public class MapStoreTests : GameTest
         Click(ChangeList(m, true)[CharacterType.BYAKUREN].button);
         FrameLoop.RunSeconds(0.4f);
         Click(m.store.backToMenuButton);
-        Click(m.map.buttons[1]);
-        Click(m.map.buttons[1]);            // a level below 2 starts at once
+        Click(m.map.buttons[3]);
+        Click(m.map.buttons[3]);
+        Assert.Equal("100", m.store.point.text);
+        Click(m.store.startButton);
         Assert.Equal(100f, PlayerData.Point);
         Assert.Equal(CharacterType.CIRNO, PlayerData.LevelInitCh[0]);
     }
