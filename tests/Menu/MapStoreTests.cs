@@ -63,6 +63,23 @@ public class MapStoreTests : GameTest
     }
 
     [Fact]
+    public void APickLeftByBackIsNotChargedForAnotherLevel()
+    {
+        MenuSceneRig m = OpenMap(3, 100);
+        Click(m.map.buttons[2]);
+        FrameLoop.Step();
+        Click(ChangeList(m, true)[CharacterType.BYAKUREN].button);
+        FrameLoop.RunSeconds(0.4f);
+        Click(m.store.backToMenuButton);
+        Click(m.map.buttons[3]);
+        Click(m.map.buttons[3]);
+        Assert.Equal("100", m.store.point.text);
+        Click(m.store.startButton);
+        Assert.Equal(100f, PlayerData.Point);
+        Assert.Equal(CharacterType.CIRNO, PlayerData.LevelInitCh[0]);
+    }
+
+    [Fact]
     public void LakeOpensTheMapOnTheNewestLevelAndBackGivesControlBack()
     {
         NewSave();
