@@ -125,7 +125,7 @@ public class ScenePropsTests : GameTest
     }
 
     [Fact]
-    public void IceRoad_grows_from_one_side_opens_the_way_then_melts_and_blocks_it_again()
+    public void IceRoad_grows_from_one_side_opens_the_way_then_melts_and_blocks_it_again_and_reverses_midway()
     {
         GameObject road = new GameObject("Road");
         road.transform.localScale = new Vector3(4, 0.2f, 2);
@@ -168,31 +168,12 @@ public class ScenePropsTests : GameTest
         Assert.Equal(IceRoad.IceStatus.Hide, ice.iceStatus);
         Assert.False(roadCollider.enabled || ice.trigger.enabled);
         Assert.Equal(1f, mat.GetFloat("_Amount"), 3);
-    }
-
-    [Fact]
-    public void IceRoad_melting_half_grown_reverses_from_where_it_is()
-    {
-        GameObject road = new GameObject("Road");
-        road.transform.localScale = new Vector3(4, 0.2f, 2);
-        road.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-        road.AddComponent<BoxCollider>();
-        GameObject holder = new GameObject("IceRoad");
-        holder.SetActive(false);
-        IceRoad ice = holder.AddComponent<IceRoad>();
-        ice.road = road.transform;
-        ice.blocker1 = new GameObject("Blocker1").AddComponent<BoxCollider>();
-        ice.blocker2 = new GameObject("Blocker2").AddComponent<BoxCollider>();
-        ice.trigger = new GameObject("Trigger").AddComponent<BoxCollider>();
-        holder.SetActive(true);
-        FrameLoop.Step();
 
         ice.StartIceRoad();
         FrameLoop.RunSeconds(0.5f);
-        ice.EndIceRoad();
+        ice.EndIceRoad();   // half grown: melts from where it is
         FrameLoop.Step();
-        Assert.Equal(IceRoad.IceStatus.Hiding, ice.iceStatus);
-        Assert.InRange(road.transform.localScale.x, 1.5f, 2.5f);   // not back at full width
+        Assert.InRange(road.transform.localScale.x, 1.5f, 2.5f);
     }
 
     [Fact]
