@@ -126,14 +126,8 @@ public class UI_ConfigPanel : MonoBehaviour
         UnityAction<float> temp =
         (float val) =>
         {
+            // 静音 at or below -60 is done by VolumeChange.
             float a = VolumeChange(val);
-
-            // 静音
-            if(a <= -60)
-            {
-                // Any result at or below -60 becomes -80.
-                a = -80;
-            }
 
             if(slider == bgmVolume)
             {
