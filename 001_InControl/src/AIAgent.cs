@@ -286,7 +286,7 @@ public class AIAgent : MonoBehaviour
                 return;
             }
             // Outside minimalChaseRange the target may switch to whatever is now closest; inside
-            // it, the target is kept.
+            // it, too.
             if (GetRealDistToTarget() > minimalChaseRange)
             {
                 if (closestUnit == null)
@@ -305,6 +305,7 @@ public class AIAgent : MonoBehaviour
             }
             else //离的很近了仍然攻击该单位
             {
+                SetClosestAsEnemy();
             }
         }
         else

@@ -427,6 +427,12 @@ public class LevelsTests : GameTest
         Play(2 + 2.5f + 0.1f);
         Assert.True(Spawned(level.waveSpawn1, player));
         Assert.True(Spawned(level.wave1, player));   // the survival mission's first wave
+        // A creep beside the parked escort sees the player and alerts it, still a creep.
+        AIAgent guard = Rigs.Enemy(new Vector3(20, 0, 11));
+        player.transform.position = new Vector3(20, 0, 4);
+        Play(0.1f);
+        Assert.Same(player.thisUnit, level.protectAgent.targetUnit);
+        Object.Destroy(guard.gameObject);
         Complete(system, m[6]);
 
         Play(0.05f);
@@ -434,11 +440,13 @@ public class LevelsTests : GameTest
         Assert.Equal(UnitForce.NEUTRAL, escort.unitForce);
         Assert.True(level.protectAgent.enabled && level.TriggerList[0].activeSelf);
         Assert.Same(player.thisUnit, level.protectAgent.GetComponent<NPCNeutral>().followTarget);
+        Play(3);   // beside the player it drops the player, no longer its enemy, as its target
+        Assert.NotSame(player.thisUnit, level.protectAgent.targetUnit);
         Complete(system, m[7]);
         Assert.Equal(ArmorType.INVULNERABLE, escort.armorType);
         Assert.Equal(AiCommand.ForcedMove, level.protectAgent.currentCommand);
         Assert.Equal(new Vector3(20, 0, 18), level.protectAgent.targetPoint);
-        Play(4);
+        Play(5);
         Assert.True(level.protectAgent == null);   // reached the switch, cast, gone
 
         Complete(system, m[8]);
