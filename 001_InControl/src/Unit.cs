@@ -1,5 +1,3 @@
-using DamageUtils;
-using UnitStateUtils;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

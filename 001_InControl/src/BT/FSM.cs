@@ -1,4 +1,0 @@
-// BT.cs imports this namespace; nothing in the game declares anything in it.
-namespace FSM
-{
-}
