@@ -2,8 +2,10 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public partial class UVScroller_water : MonoBehaviour
+public class UVScroller_water : MonoBehaviour
 {
+    public float scrollSpeed;
+
     public UVScroller_water()
     {
         this.scrollSpeed = 0.1f;

@@ -1,4 +1,0 @@
-public partial class UVScroller_water
-{
-    public float scrollSpeed;
-}
