@@ -23,8 +23,4 @@ public class UVScroller_water : MonoBehaviour
         material.SetTextureOffset("_HeightTex", new Vector2(num / 2, num));
         material.SetTextureOffset("_FoamTex", new Vector2(num / 4, num * 1));
     }
-
-    public virtual void Main()
-    {
-    }
 }
