@@ -100,8 +100,8 @@ public class AIAgent : MonoBehaviour
         }
         // Under stun, push or freeze the task is not run at all, so it neither updates nor cleans
         // up that frame.
-        bool brakeMovementAndRunNavUpdate = statusManager.HasStatus(UnitStatusAttrib.Stun) || statusManager.HasStatus(UnitStatusAttrib.InterruptivePush) || statusManager.HasStatus(UnitStatusAttrib.Freeze);
-        if (brakeMovementAndRunNavUpdate)
+        bool isImmobilized = statusManager.HasStatus(UnitStatusAttrib.Stun) || statusManager.HasStatus(UnitStatusAttrib.InterruptivePush) || statusManager.HasStatus(UnitStatusAttrib.Freeze);
+        if (isImmobilized)
             StopAgent();
         else
         {
@@ -124,9 +124,9 @@ public class AIAgent : MonoBehaviour
     void InitAnimator()
     {
         animNameHashList = new List<int>();
-        // Caches hashes for the first 10 AiAnimState values as "Base.<name>"; index equals the
-        // enum value.
-        for (int i = 0; i < 10; i++)
+        // Caches hashes for every AiAnimState value before count as "Base.<name>"; index equals
+        // the enum value.
+        for (int i = 0; i < (int)AiAnimState.count; i++)
         {
             animNameHashList.Add(Animator.StringToHash("Base." + ((AiAnimState)i).ToString()));
         }
@@ -448,20 +448,20 @@ public class AIAgent : MonoBehaviour
         Vector3 vectorToTarget = targetPosition - transform.position;
         Vector3 keepRangeDirection = vectorToTarget.normalized * (selfBound * 2 + targetBound + keepRange);
         
-        float lerpMaxAngle = seekRange + keepRange + targetBound + selfBound;//角度lerp范围
+        float angleLerpRange = seekRange + keepRange + targetBound + selfBound;//角度lerp范围
 
         // The sign of the cross product picks the side, so the bend follows the way the agent is
         // already moving.
         if (Vector3.Cross(thisNavMeshAgent.velocity, vectorToTarget).y >= 0)//根据单位到目标的移动方向，决定旋转角度
         {
-            // Ratio 0 gives -90°, ratio 1 gives 0°; e.g. lerpMaxAngle 20, sqr dist 100 gives
+            // Ratio 0 gives -90°, ratio 1 gives 0°; e.g. angleLerpRange 20, sqr dist 100 gives
             // t=0.25 and -67.5°.
-            float lerpedAngle = Mathf.Lerp(-90f, 0f, SqrDistanceToTarget / (lerpMaxAngle * lerpMaxAngle));
+            float lerpedAngle = Mathf.Lerp(-90f, 0f, SqrDistanceToTarget / (angleLerpRange * angleLerpRange));
             keepRangeDirection = Quaternion.AngleAxis(lerpedAngle, Vector3.up) * keepRangeDirection;
         }
         else
         {
-            float lerpedAngle = Mathf.Lerp(90f, 0f, SqrDistanceToTarget / (lerpMaxAngle * lerpMaxAngle));
+            float lerpedAngle = Mathf.Lerp(90f, 0f, SqrDistanceToTarget / (angleLerpRange * angleLerpRange));
             keepRangeDirection = Quaternion.AngleAxis(lerpedAngle, Vector3.up) * keepRangeDirection;
         }
 
