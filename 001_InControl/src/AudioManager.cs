@@ -95,16 +95,16 @@ public class AudioManager : MonoBehaviour
     /// ones.
     /// </summary>
     public AudioSource AudioPlay(GameObject target, AudioSource audio, string hashStr) {
-        AudioSource targetClip = CopyComponent(audio, target, hashStr);
-        targetClip.Play();
-        StartCoroutine(AutoClose(targetClip, target, hashStr));
-        return targetClip;
+        AudioSource sourceCopy = CopyComponent(audio, target, hashStr);
+        sourceCopy.Play();
+        StartCoroutine(AutoClose(sourceCopy, target, hashStr));
+        return sourceCopy;
     }
     public AudioSource AudioPlay(GameObject target, AudioSource audio) {
-        AudioSource targetClip = CopyComponent(audio,target);
-        targetClip.Play();
-        StartCoroutine(AutoClose(targetClip));
-        return targetClip;
+        AudioSource sourceCopy = CopyComponent(audio,target);
+        sourceCopy.Play();
+        StartCoroutine(AutoClose(sourceCopy));
+        return sourceCopy;
     }
     /// <summary>
     /// Polls each frame until the source stops or is destroyed, then removes the copied component.
@@ -162,7 +162,7 @@ public class AudioManager : MonoBehaviour
                 || prop.Name == "maxVolume" || prop.Name == "rolloffFactor") continue;
             prop.SetValue(copy, prop.GetValue(original, null), null);
         }
-        return copy as T;
+        return copy;
     }
     /// <summary>
     /// Same copy, but first looks up an existing copy under hashStr on the destination's
@@ -203,7 +203,7 @@ public class AudioManager : MonoBehaviour
         if (!helper.hashtable.ContainsKey(hashStr)) {
             helper.hashtable.Add(hashStr, copy);
         }
-        return copy as T;
+        return copy;
     }
 
     /// <summary>
