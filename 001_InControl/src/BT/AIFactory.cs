@@ -6,27 +6,27 @@ public static class AIFactory
 {
     public static Dictionary<AiCommand, Task> CreateTableByType(AIAgent agent)
     {
-        // An unknown aiType is only logged; cf stays null and CreateTable throws.
-        CommandFactory cf = null;
+        // An unknown aiType is only logged; factory stays null and CreateTable throws.
+        CommandFactory factory = null;
         switch (agent.aiType)
         {
             case AiType.Normal:
-                cf = new NormalThinkFactory();
+                factory = new NormalThinkFactory();
                 break;
             case AiType.Wander:
-                cf = new WanderThinkFactory();
+                factory = new WanderThinkFactory();
                 break;
             case AiType.Suicide:
-                cf = new SuicideThinkFactory();
+                factory = new SuicideThinkFactory();
                 break;
             case AiType.ImaizumiKagerou:
-                cf = new ImaizumiThinkFactory();
+                factory = new ImaizumiThinkFactory();
                 break;
             default:
                 Debug.Log("aiType Error");
                 break;
         }
-        return cf.CreateTable(agent);
+        return factory.CreateTable(agent);
     }
 }
 
