@@ -275,7 +275,7 @@ public class BossCirno : MonoBehaviour {
             else
             {
                 bool hasExit = false;
-                if(onSpellStay() == false)
+                if(!onSpellStay())
                 {
                     BaseOnSpellExit();
                     hasExit = true;
@@ -406,7 +406,7 @@ public class BossCirno : MonoBehaviour {
 
             walkDir = target.transform.position - transform.position;
             walkDir.y = 0;
-            if (willRandom == true)
+            if (willRandom)
             {
                 // Adds a random offset of up to 30 degrees either side of the direction to the
                 // player.
@@ -469,24 +469,24 @@ public class BossCirno : MonoBehaviour {
                     fireIsPlayed = true;
                 }
 
-                Quaternion quaternion1 = thisUnit.transform.rotation;
-                Quaternion quaternion2 = thisUnit.transform.rotation;
+                Quaternion fanRotation = thisUnit.transform.rotation;
+                Quaternion mirroredFanRotation = thisUnit.transform.rotation;
                 // Two fans mirrored around facing: one starts at -70 and the other at +70, and
                 // each moves by 20 per volley toward and past the centre.
-                quaternion1 = quaternion1 * Quaternion.AngleAxis(ifStartAngleOffset, Vector3.up);
-                quaternion1 = quaternion1 * Quaternion.AngleAxis(ifAngleInterval * ifBulletCount, Vector3.up);
+                fanRotation = fanRotation * Quaternion.AngleAxis(ifStartAngleOffset, Vector3.up);
+                fanRotation = fanRotation * Quaternion.AngleAxis(ifAngleInterval * ifBulletCount, Vector3.up);
 
-                quaternion2 = quaternion2 * Quaternion.AngleAxis(-ifStartAngleOffset, Vector3.up);
-                quaternion2 = quaternion2 * Quaternion.AngleAxis(-ifAngleInterval * ifBulletCount, Vector3.up);
+                mirroredFanRotation = mirroredFanRotation * Quaternion.AngleAxis(-ifStartAngleOffset, Vector3.up);
+                mirroredFanRotation = mirroredFanRotation * Quaternion.AngleAxis(-ifAngleInterval * ifBulletCount, Vector3.up);
 
-                Bullet bullet1 = BulletSystem.CreateBullet(thisUnit, BulletType.BulletBossCirnoIcicleFallSlow, thisUnit.attachPoints.shootPoint.position, quaternion1, true, false);
-                bullet1.SetBulletDamage(ifBasicBulletDamage, ifBasicBulletDamageType, ifBasicBulletDamageForce);
-                bullet1 = BulletSystem.CreateBullet(thisUnit, BulletType.BulletBossCirnoIcicleFallFast, thisUnit.attachPoints.shootPoint.position, quaternion1, true, false);
-                bullet1.SetBulletDamage(ifBasicBulletDamage, ifBasicBulletDamageType, ifBasicBulletDamageForce);
-                bullet1 = BulletSystem.CreateBullet(thisUnit, BulletType.BulletBossCirnoIcicleFallSlow, thisUnit.attachPoints.shootPoint.position, quaternion2, true, false);
-                bullet1.SetBulletDamage(ifBasicBulletDamage, ifBasicBulletDamageType, ifBasicBulletDamageForce);
-                bullet1 = BulletSystem.CreateBullet(thisUnit, BulletType.BulletBossCirnoIcicleFallFast, thisUnit.attachPoints.shootPoint.position, quaternion2, true, false);
-                bullet1.SetBulletDamage(ifBasicBulletDamage, ifBasicBulletDamageType, ifBasicBulletDamageForce);
+                Bullet bullet = BulletSystem.CreateBullet(thisUnit, BulletType.BulletBossCirnoIcicleFallSlow, thisUnit.attachPoints.shootPoint.position, fanRotation, true, false);
+                bullet.SetBulletDamage(ifBasicBulletDamage, ifBasicBulletDamageType, ifBasicBulletDamageForce);
+                bullet = BulletSystem.CreateBullet(thisUnit, BulletType.BulletBossCirnoIcicleFallFast, thisUnit.attachPoints.shootPoint.position, fanRotation, true, false);
+                bullet.SetBulletDamage(ifBasicBulletDamage, ifBasicBulletDamageType, ifBasicBulletDamageForce);
+                bullet = BulletSystem.CreateBullet(thisUnit, BulletType.BulletBossCirnoIcicleFallSlow, thisUnit.attachPoints.shootPoint.position, mirroredFanRotation, true, false);
+                bullet.SetBulletDamage(ifBasicBulletDamage, ifBasicBulletDamageType, ifBasicBulletDamageForce);
+                bullet = BulletSystem.CreateBullet(thisUnit, BulletType.BulletBossCirnoIcicleFallFast, thisUnit.attachPoints.shootPoint.position, mirroredFanRotation, true, false);
+                bullet.SetBulletDamage(ifBasicBulletDamage, ifBasicBulletDamageType, ifBasicBulletDamageForce);
 
                 if (ifAudio)
                 {
