@@ -59,8 +59,8 @@ public class BossKokoro : MonoBehaviour
     public float spellExitTime = 0;
 
     /// <summary>
-    /// One pattern array per phase. It is indexed in step with changePointList, so entry n becomes
-    /// active once health drops to changePointList[n] or below.
+    /// One pattern array per phase. Entry 0 runs from the start, and entry n + 1 becomes active
+    /// once health drops to changePointList[n] or below.
     /// </summary>
     public List<SpellName[]> changeLoopList;
     public int changeLoopListPtr = 0;
@@ -676,9 +676,9 @@ public class BossKokoro : MonoBehaviour
                         // begins. Because 25 is inside 30, the next dash starts within range.
                         if (Vector3.SqrMagnitude(gotoPoint.transform.position - transform.position) < 30 * 30)
                         {
-                            Vector3 firepos = transform.position;
-                            firepos.y = gotoPoint.position.y;
-                            transform.position = firepos;
+                            Vector3 dashPos = transform.position;
+                            dashPos.y = gotoPoint.position.y;
+                            transform.position = dashPos;
 
                             // Speed eases from the current speed toward angryWolfDashSpeed. The
                             // lerp factor is spellTimer minus prep, which is already at least
@@ -707,9 +707,9 @@ public class BossKokoro : MonoBehaviour
                         // arena center.
                         if (Vector3.SqrMagnitude(gotoPoint.transform.position - transform.position) > 1.0f)
                         {
-                            Vector3 firepos = transform.position;
-                            firepos.y = gotoPoint.position.y;
-                            transform.position = firepos;
+                            Vector3 dashPos = transform.position;
+                            dashPos.y = gotoPoint.position.y;
+                            transform.position = dashPos;
 
                             thisUnit.transform.position = Vector3.MoveTowards(thisUnit.transform.position, gotoPoint.transform.position, angryWolfDashSpeed * Time.deltaTime);
                             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(angryWolfDir), (spellTimer - spellPrepTime) * 3);
@@ -1063,21 +1063,21 @@ public class BossKokoro : MonoBehaviour
                         InkBladeFaceCircle.attachTarget = thisUnit.attachPoints.spine;
                         InkBladeFaceLineCreated = true;
 
-                        UVAnimLineRenderer l1 = ((GameObject)Instantiate(InkBladeLineObj)).GetComponent<UVAnimLineRenderer>();
-                        UVAnimLineRenderer l2 = ((GameObject)Instantiate(InkBladeLineObj)).GetComponent<UVAnimLineRenderer>();
-                        UVAnimLineRenderer l3 = ((GameObject)Instantiate(InkBladeLineObj)).GetComponent<UVAnimLineRenderer>();
-                        l1.startNode = thisUnit.attachPoints.other;
-                        l2.startNode = thisUnit.attachPoints.other;
-                        l3.startNode = thisUnit.attachPoints.other;
+                        UVAnimLineRenderer chestLine = ((GameObject)Instantiate(InkBladeLineObj)).GetComponent<UVAnimLineRenderer>();
+                        UVAnimLineRenderer leftWeaponLine = ((GameObject)Instantiate(InkBladeLineObj)).GetComponent<UVAnimLineRenderer>();
+                        UVAnimLineRenderer rightWeaponLine = ((GameObject)Instantiate(InkBladeLineObj)).GetComponent<UVAnimLineRenderer>();
+                        chestLine.startNode = thisUnit.attachPoints.other;
+                        leftWeaponLine.startNode = thisUnit.attachPoints.other;
+                        rightWeaponLine.startNode = thisUnit.attachPoints.other;
                
 
-                        l1.endNode = target.attachPoints.chest;
-                        l2.endNode = target.attachPoints.leftWeapon;
-                        l3.endNode = target.attachPoints.rightWeapon;
+                        chestLine.endNode = target.attachPoints.chest;
+                        leftWeaponLine.endNode = target.attachPoints.leftWeapon;
+                        rightWeaponLine.endNode = target.attachPoints.rightWeapon;
 
-                        InkBladeLineList.Add(l1);
-                        InkBladeLineList.Add(l2);
-                        InkBladeLineList.Add(l3);
+                        InkBladeLineList.Add(chestLine);
+                        InkBladeLineList.Add(leftWeaponLine);
+                        InkBladeLineList.Add(rightWeaponLine);
                     }
                     else
                     {
@@ -1313,7 +1313,7 @@ public class BossKokoro : MonoBehaviour
                     case 0:
                         MultiShotBoss(BulletType.BulletKokoroFinal, EffectType.KokoroBlueExp, transform.rotation, 0, 8, 45, thisUnit.attachPoints.shootPoint.position, finalDamage, DamageType.Ranged, 500);
                         // EffectType.count stands for no muzzle effect in MultiShotBoss, so a
-                        // second volley from the same point does not spawn effects twice.
+                        // second volley does not spawn effects twice.
                         MultiShotBoss(BulletType.BulletKokoroAngryFace, EffectType.count, transform.rotation, 0, 8, 45, thisUnit.attachPoints.overhead.position, multiShot3Damage, DamageType.Ranged, 500, target.transform);
                         break;
                     case 1:
@@ -1398,11 +1398,11 @@ public class BossKokoro : MonoBehaviour
                     // The orbit angle comes from Time.time, so all three faces stay 120° apart and
                     // keep the same phase between frames. The tilt axis itself turns at 20° per
                     // second.
-                    float dir = Time.time * faceRotateSpeed;
+                    float orbitAngle = Time.time * faceRotateSpeed;
                     Vector3 axis = Quaternion.AngleAxis(Time.time * 20, Vector3.right) * Vector3.up;
-                    Vector3 pos1 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(0 + dir, axis) * Vector3.right * faceDistance;
-                    Vector3 pos2 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(120 + dir, axis) * Vector3.right * faceDistance;
-                    Vector3 pos3 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(240 + dir, axis) * Vector3.right * faceDistance;
+                    Vector3 pos1 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(0 + orbitAngle, axis) * Vector3.right * faceDistance;
+                    Vector3 pos2 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(120 + orbitAngle, axis) * Vector3.right * faceDistance;
+                    Vector3 pos3 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(240 + orbitAngle, axis) * Vector3.right * faceDistance;
                     // Exponential smoothing toward the orbit point, so a face returning from
                     // another state glides back instead of jumping.
                     happyFace.transform.position = Vector3.Lerp(happyFace.transform.position, pos1, Time.deltaTime * faceDamping);
@@ -1418,12 +1418,12 @@ public class BossKokoro : MonoBehaviour
                 }
                 break;
             case FaceState.GoAway:
-                float dir2 = Time.time * faceRotateSpeed * 0.1f;
+                float awayOrbitAngle = Time.time * faceRotateSpeed * 0.1f;
                 // In GoAway the faces circle gotoPoint at radius 12 and a fixed height of 1, at a
                 // tenth of the normal spin speed, and face the player's chest.
-                Vector3 pos1_2 = gotoPoint.transform.position + Quaternion.AngleAxis(0 + dir2, Vector3.up) * Vector3.right * 12;
-                Vector3 pos2_2 = gotoPoint.transform.position + Quaternion.AngleAxis(120 + dir2, Vector3.up) * Vector3.right * 12;
-                Vector3 pos3_2 = gotoPoint.transform.position + Quaternion.AngleAxis(240 + dir2, Vector3.up) * Vector3.right * 12;
+                Vector3 pos1_2 = gotoPoint.transform.position + Quaternion.AngleAxis(0 + awayOrbitAngle, Vector3.up) * Vector3.right * 12;
+                Vector3 pos2_2 = gotoPoint.transform.position + Quaternion.AngleAxis(120 + awayOrbitAngle, Vector3.up) * Vector3.right * 12;
+                Vector3 pos3_2 = gotoPoint.transform.position + Quaternion.AngleAxis(240 + awayOrbitAngle, Vector3.up) * Vector3.right * 12;
                 pos1_2.y = 1.0f;
                 pos2_2.y = 1.0f;
                 pos3_2.y = 1.0f;
@@ -1455,12 +1455,12 @@ public class BossKokoro : MonoBehaviour
                 {
                     faceTimer = 0;
 
-                    float dir = Time.time * faceRotateSpeed;
+                    float orbitAngle = Time.time * faceRotateSpeed;
                     // Flat is the same orbit as Normal but in the horizontal plane, with no
                     // tilting axis.
-                    Vector3 pos1 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(0 + dir, Vector3.up) * Vector3.right * faceDistance;
-                    Vector3 pos2 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(120 + dir, Vector3.up) * Vector3.right * faceDistance;
-                    Vector3 pos3 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(240 + dir, Vector3.up) * Vector3.right * faceDistance;
+                    Vector3 pos1 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(0 + orbitAngle, Vector3.up) * Vector3.right * faceDistance;
+                    Vector3 pos2 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(120 + orbitAngle, Vector3.up) * Vector3.right * faceDistance;
+                    Vector3 pos3 = thisUnit.attachPoints.spine.position + Quaternion.AngleAxis(240 + orbitAngle, Vector3.up) * Vector3.right * faceDistance;
                     happyFace.transform.position = Vector3.Lerp(happyFace.transform.position, pos1, Time.deltaTime * faceDamping);
                     angryFace.transform.position = Vector3.Lerp(angryFace.transform.position, pos2, Time.deltaTime * faceDamping);
                     sadFace.transform.position = Vector3.Lerp(sadFace.transform.position, pos3, Time.deltaTime * faceDamping);
