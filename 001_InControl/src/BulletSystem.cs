@@ -62,7 +62,7 @@ public class BulletSystem : MonoBehaviour
         // may not be needed on this path.
         if (hitOnlyObjects)
         {
-            bullet.layer = 15;
+            bullet.layer = Bullet.BulletHitOnlyObjectsLayer;
         }
         else
         {
@@ -73,13 +73,13 @@ public class BulletSystem : MonoBehaviour
                 switch (owner.unitForce)
                 {
                     case UnitForce.CREEP:
-                        bullet.layer = 13;
+                        bullet.layer = Bullet.BulletCreepLayer;
                         break;
                     case UnitForce.PLAYER:
-                        bullet.layer = 12;
+                        bullet.layer = Bullet.BulletPlayerLayer;
                         break;
                     case UnitForce.NEUTRAL:
-                        bullet.layer = 14;
+                        bullet.layer = Bullet.BulletNeutralLayer;
                         break;
                     default:
                         Debug.Log("CreateBullet: owner.unitForce error");
@@ -88,7 +88,7 @@ public class BulletSystem : MonoBehaviour
             }
             else
             {
-                bullet.layer = 18;
+                bullet.layer = Bullet.BulletCrazy;
             }
 
             // Prevents the bullet from hitting the unit that fired it at spawn.
