@@ -504,7 +504,7 @@ public class BossRemilia : MonoBehaviour
             transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir), turnSpeed * Time.deltaTime);
 
             // Each successive throw gathers with a faster animation. Example: counts 0, 1, 2 give
-            // speeds 0.37, 0.56, 0.91.
+            // speeds 0.37, 0.56, 0.93.
             animator.speed = 0.37f + gungnirCount * 0.10f + gungnirCount * gungnirCount * 0.09f;
             if (!GatherEffected)
             {
@@ -602,8 +602,8 @@ public class BossRemilia : MonoBehaviour
         ray.origin = transform.position;
         ray.direction = jumpDir;
 
-        // The layer mask is taken as given. A hit shortens the jump to the distance of the
-        // blocking surface so the boss does not leap through it.
+        // A hit shortens the jump to the distance of the blocking surface so the boss does not
+        // leap through it.
         if (Physics.SphereCast(ray, 0.5f, out hit, maxJumpDistance, 536870913))
         {
             jumpDist = hit.distance;
