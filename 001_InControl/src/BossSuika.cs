@@ -351,8 +351,8 @@ public class BossSuika : MonoBehaviour {
 
 
 	void SpellUpdate() {
-		// A spell that ended last frame leaves the state at Stop. This restarts the loop one frame
-		// later, so there is a single idle frame between spells.
+		// A spell that ended last frame leaves the state at Stop. This restarts the loop on the
+		// next frame, so no idle frame passes between spells.
 		if (autoLoop && bossState == State.Stop) {
 			bossState = State.Start;
 		}
@@ -447,13 +447,13 @@ public class BossSuika : MonoBehaviour {
 		} else {
 			// Prevents a second exit in the same frame when stay returns false after the exit time
 			// has also passed.
-			bool flag = false;
+			bool hasExited = false;
 			if (!onSpellStay()) {
 				BaseOnSpellExit();
-				flag = true;
+				hasExited = true;
 			}
 			// Every spell that always returns true from stay ends only here, at spellExitTime.
-			if (!flag && spellTimer > spellExitTime) {
+			if (!hasExited && spellTimer > spellExitTime) {
 				BaseOnSpellExit();
 			}
 		}
@@ -754,7 +754,7 @@ public class BossSuika : MonoBehaviour {
 						NavMesh.SamplePosition(jumpAttackTargetPos, out hit, Mathf.Infinity, 1);
 					}
 					jumpAttackTargetPos = hit.position;
-					shadowGo = Instantiate(shadowObj, transform.position, Quaternion.identity) as GameObject;
+					shadowGo = Instantiate(shadowObj, transform.position, Quaternion.identity);
 					if (enlarged) {
 						shadowGo.transform.localScale = new Vector3(3, 1, 3);
 					}
@@ -1142,7 +1142,7 @@ public class BossSuika : MonoBehaviour {
 					}
 				}
 				for (int i = 0; i < stompRockNumber; ++i) {
-					// 12 rocks at random points within 12 units, spawned 8-12 units up and sent
+					// 12 rocks at random points within 12 units, spawned 8 to 11 units up and sent
 					// straight down at 12 units/s.
 					Vector2 randomPos = UnityEngine.Random.insideUnitCircle * stompRockRandomRadius;
 					Bullet temp = BulletSystem.CreateBullet(thisUnit, BulletType.BulletSuikaRockLarge, transform.position + new Vector3(randomPos.x, UnityEngine.Random.Range(8, 12), randomPos.y), Quaternion.LookRotation(Vector3.down), true);
