@@ -25,8 +25,8 @@ public class BossRemiliaDeath : MonoBehaviour
 		thisAnimator.CrossFadeInFixedTime("Spell_Loop", 0.3f);
 		timer = 0f;
 		// Unlike the delayed bat effect, this one follows the chest as the boss moves.
-		GameObject gameObject = EffectSystem.CreateEffect(EffectType.BossRemiliaBatDisappear, thisUnit.attachPoints.chest.position, Quaternion.identity);
-		gameObject.GetComponent<Effect>().attachToTarget = thisUnit.attachPoints.chest;
+		GameObject batEffect = EffectSystem.CreateEffect(EffectType.BossRemiliaBatDisappear, thisUnit.attachPoints.chest.position, Quaternion.identity);
+		batEffect.GetComponent<Effect>().attachToTarget = thisUnit.attachPoints.chest;
 	}
 
 	private void Update()
