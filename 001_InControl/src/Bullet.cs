@@ -119,8 +119,8 @@ public class Bullet : MonoBehaviour
                     // 命中单位时不可反弹
                     if (Unit.IsInUnitLayer(collision.gameObject))
                     {
-                        Unit component = collision.gameObject.GetComponent<Unit>();
-                        if (ownerUnit.IsEnemy(component) || !damageEnemyOnly)
+                        Unit hitUnit = collision.gameObject.GetComponent<Unit>();
+                        if (ownerUnit.IsEnemy(hitUnit) || !damageEnemyOnly)
                         {
                             bounceCounter = 0;
                             UnitStatus status1 = null;
@@ -131,33 +131,33 @@ public class Bullet : MonoBehaviour
                             {
                                 if (stunTime > 0)
                                 {
-                                    status1 = new StunStatus(component, stunTime, ownerUnit);
-                                    component.AddStatus(status1);
+                                    status1 = new StunStatus(hitUnit, stunTime, ownerUnit);
+                                    hitUnit.AddStatus(status1);
                                 }
                                 if (knockBackTime > 0)
                                 {
                                     // Knockback pushes into the surface, against the contact
                                     // normal.
-                                    status1 = new KnockbackStatus(component, knockBackSpeed, knockBackUpSpeed, -collision.contacts[0].normal, knockBackTime, ownerUnit);
-                                    component.AddStatus(status1);
+                                    status1 = new KnockbackStatus(hitUnit, knockBackSpeed, knockBackUpSpeed, -collision.contacts[0].normal, knockBackTime, ownerUnit);
+                                    hitUnit.AddStatus(status1);
                                 }
                             }
                             if (freezeTime > 0 && Random.Range(0f, 1f) <= freezeChance)
                             {
-                                status1 = new FreezeStatus(component, freezeTime, ownerUnit);
-                                component.AddStatus(status1);
+                                status1 = new FreezeStatus(hitUnit, freezeTime, ownerUnit);
+                                hitUnit.AddStatus(status1);
                             }
                             if (crazyTime > 0 && Random.Range(0f, 1f) <= crazyChance)
                             {
-                                status1 = new CrazyStatus(component, crazyTime, ownerUnit);
-                                component.AddStatus(status1);
+                                status1 = new CrazyStatus(hitUnit, crazyTime, ownerUnit);
+                                hitUnit.AddStatus(status1);
                             }
                             if (slowTime > 0 && (Random.Range(0f, 1f) <= slowChance))
                             {
-                                status1 = new SlowStatus(component, slowTime, slowRate, Color.cyan, ownerUnit);
-                                component.AddStatus(status1);
+                                status1 = new SlowStatus(hitUnit, slowTime, slowRate, Color.cyan, ownerUnit);
+                                hitUnit.AddStatus(status1);
                             }
-                            DamageSystem.UnitDamageTarget(ownerUnit, component, damageType, damageValue, damageForce, collision.contacts[0].point, -collision.contacts[0].normal, target_Parried: true);
+                            DamageSystem.UnitDamageTarget(ownerUnit, hitUnit, damageType, damageValue, damageForce, collision.contacts[0].point, -collision.contacts[0].normal, target_Parried: true);
                         }
                     }
                     break;
@@ -345,13 +345,13 @@ public class Bullet : MonoBehaviour
                 {
                     case BulletExplosiveType.Penetrate:
 
-                        Unit component = other.gameObject.GetComponent<Unit>();
+                        Unit hitUnit = other.gameObject.GetComponent<Unit>();
 
-                        if (ownerUnit.IsEnemy(component) || !damageEnemyOnly)
+                        if (ownerUnit.IsEnemy(hitUnit) || !damageEnemyOnly)
                         {
-                            if (!unitList.Contains(component))
+                            if (!unitList.Contains(hitUnit))
                             {
-                                unitList.Add(component);
+                                unitList.Add(hitUnit);
                                 Vector3 pos;
                                 Quaternion rot;
                                 pos = transform.position;
@@ -367,33 +367,33 @@ public class Bullet : MonoBehaviour
                                 {
                                     if (stunTime > 0)
                                     {
-                                        status1 = new StunStatus(component, stunTime, ownerUnit);
-                                        component.AddStatus(status1);
+                                        status1 = new StunStatus(hitUnit, stunTime, ownerUnit);
+                                        hitUnit.AddStatus(status1);
                                     }
                                     if (knockBackTime > 0)
                                     {
                                         // Piercing knockback follows the bullet's own velocity,
                                         // not a contact normal.
-                                        status1 = new KnockbackStatus(component, knockBackSpeed, knockBackUpSpeed, thisRigidbidy.velocity, knockBackTime, ownerUnit);
-                                        component.AddStatus(status1);
+                                        status1 = new KnockbackStatus(hitUnit, knockBackSpeed, knockBackUpSpeed, thisRigidbidy.velocity, knockBackTime, ownerUnit);
+                                        hitUnit.AddStatus(status1);
                                     }
                                 }
                                 if (freezeTime > 0 && Random.Range(0f, 1f) <= freezeChance)
                                 {
-                                    status1 = new FreezeStatus(component, freezeTime, ownerUnit);
-                                    component.AddStatus(status1);
+                                    status1 = new FreezeStatus(hitUnit, freezeTime, ownerUnit);
+                                    hitUnit.AddStatus(status1);
                                 }
                                 if (crazyTime > 0 && Random.Range(0f, 1f) <= crazyChance)
                                 {
-                                    status1 = new CrazyStatus(component, crazyTime, ownerUnit);
-                                    component.AddStatus(status1);
+                                    status1 = new CrazyStatus(hitUnit, crazyTime, ownerUnit);
+                                    hitUnit.AddStatus(status1);
                                 }
                                 if (slowTime > 0 && (Random.Range(0f, 1f) <= slowChance))
                                 {
-                                    status1 = new SlowStatus(component, slowTime, slowRate, Color.cyan, ownerUnit);
-                                    component.AddStatus(status1);
+                                    status1 = new SlowStatus(hitUnit, slowTime, slowRate, Color.cyan, ownerUnit);
+                                    hitUnit.AddStatus(status1);
                                 }
-                                DamageSystem.UnitDamageTarget(ownerUnit, component, damageType, damageValue, damageForce, transform.position, thisRigidbidy.velocity, target_Parried: true);
+                                DamageSystem.UnitDamageTarget(ownerUnit, hitUnit, damageType, damageValue, damageForce, transform.position, thisRigidbidy.velocity, target_Parried: true);
                             }
                         }
                         break;
