@@ -143,11 +143,11 @@ public class BulletShotGun : Bullet
 
 
         float newDamage = originDamage;
-        // Count is at least 1 here, so index - 1 never goes negative.
-        int index = shootGunList.unitDamageCountList[targetIndex];
-        if (index < damageReduceModifier.Length)
+        // Count is at least 1 here, so damageCount - 1 never goes negative.
+        int damageCount = shootGunList.unitDamageCountList[targetIndex];
+        if (damageCount < damageReduceModifier.Length)
         {
-            newDamage = originDamage * damageReduceModifier[index - 1];
+            newDamage = originDamage * damageReduceModifier[damageCount - 1];
         }
         else
         {

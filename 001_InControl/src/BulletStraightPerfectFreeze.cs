@@ -93,9 +93,9 @@ public class BulletStraightPerfectFreeze : MonoBehaviour
                     }
                     else
                     {
-                        float random = Random.Range(0f, 360f);
-                        transform.rotation = Quaternion.AngleAxis(random, Vector3.up);
-                        randomDir = Quaternion.AngleAxis(random, Vector3.up) * Vector3.forward;
+                        float randomAngle = Random.Range(0f, 360f);
+                        transform.rotation = Quaternion.AngleAxis(randomAngle, Vector3.up);
+                        randomDir = Quaternion.AngleAxis(randomAngle, Vector3.up) * Vector3.forward;
                     }
 
 

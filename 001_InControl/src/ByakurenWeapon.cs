@@ -149,16 +149,16 @@ public class ByakurenWeapon : MonoBehaviour, IWeaponBase
                 // shootPoint, and so on.
                 if (fireCount >= fireNumber)
                     fireCount = 0;
-                Transform attachPoints;
+                Transform firePoint;
                 Vector3 shootPos;
                 if (fireCount == 0)
                 {
-                    attachPoints = playerUnit.attachPoints.shootPoint;
+                    firePoint = playerUnit.attachPoints.shootPoint;
                     shootPos = playerUnit.attachPoints.shootPoint.position;
                 }
                 else
                 {
-                    attachPoints = playerUnit.attachPoints.other;
+                    firePoint = playerUnit.attachPoints.other;
                     shootPos = playerUnit.attachPoints.other.position;
                 }
 
@@ -178,7 +178,7 @@ public class ByakurenWeapon : MonoBehaviour, IWeaponBase
                 //生成枪火
                 Effect bulletFire = EffectSystem.CreateEffect(EffectType.ByakurenBulletFire, shootPos, playerRotation).GetComponent<Effect>();
                 // The muzzle effect follows whichever point fired.
-                bulletFire.attachToTarget = attachPoints;
+                bulletFire.attachToTarget = firePoint;
 
                 fireCount++;
             }
