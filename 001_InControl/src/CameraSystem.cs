@@ -89,7 +89,7 @@ public class CameraSystem : MonoBehaviour
         }
 
         Quaternion rotation = Quaternion.Euler(toGround, angleYAxis, 0);
-        // Camera sits toToarget units back along the view direction; at 60 degrees and 25 units it
+        // Camera sits toTarget units back along the view direction; at 60 degrees and 25 units it
         // is about 21.7 above and 12.5 behind the target.
         Vector3 targetPos = rotation * Vector3.forward * (-toTarget) + target.position + targetOffset;
         // Frame-rate dependent exponential smoothing: each frame closes deltaTime * damping of the
