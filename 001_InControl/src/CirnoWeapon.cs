@@ -97,7 +97,7 @@ public class CirnoWeapon : MonoBehaviour, IWeaponBase
     //开火
     public bool Fire()
     {
-        bool hit = false;
+        bool fireTrigger = false;
         if (OnFire == false)
         {
             OnFire = true;
@@ -118,39 +118,39 @@ public class CirnoWeapon : MonoBehaviour, IWeaponBase
                         isInstant = true;
                         roundTimer = 0;
                         // Every round start reports true, so each shot counts as an attack.
-                        hit = true;
+                        fireTrigger = true;
                     }
                     else
                     {
-                        hit = false;
+                        fireTrigger = false;
                     }
                 }
                 else
                 {
-                    hit = false;
+                    fireTrigger = false;
                 }
             }
             else
             {
-                hit = false;
+                fireTrigger = false;
             }
         }
         else
         {
-            hit = false;
+            fireTrigger = false;
         }
 
         //开火
-        if (OnRound == true)
+        if (OnRound)
             OnRound = Round();
 
         //传回是否开火（判定在角色攻击循环里）
-        return hit;
+        return fireTrigger;
     }
 
     private bool Round()
     {
-        bool hit = true;
+        bool roundSet = true;
 
         // No shot is fired until firePrepareTime has passed, but the round stays open.
         if (roundTimer < firePrepareTime)                                                //Perparation Time 开枪前延时
@@ -159,7 +159,7 @@ public class CirnoWeapon : MonoBehaviour, IWeaponBase
         //Instant Fire 初始化开枪
         else
         {
-            if (isInstant == true)
+            if (isInstant)
             {
                 // Cleared after the shot, so each round fires exactly one bullet.
                 isInstant = false;
@@ -240,16 +240,16 @@ public class CirnoWeapon : MonoBehaviour, IWeaponBase
         //退出开火循环如果超过开火时间
         if (roundTimer > firePrepareTime + firingTime)            //firing duration
         {
-            hit = false;
+            roundSet = false;
         }
-        return hit;
+        return roundSet;
     }
 
     //停火
     public bool Cease()
     {
         // Returns true only if firing was actually stopped; any round in progress is dropped.
-        if (OnFire == true)
+        if (OnFire)
         {
             OnFire = false;
             OnRound = false;

@@ -186,9 +186,9 @@ public class MarisaWeapon : MonoBehaviour, IWeaponBase
         // start a new round once cooldown allows.
         if(OnRound)
         {
-            bool t;
-            OnRound = Round(out t);
-            if (t == true)
+            bool roundFired;
+            OnRound = Round(out roundFired);
+            if (roundFired)
             {
                 fireTrigger = true;
             }
