@@ -34,7 +34,7 @@ public class KeyButton : MonoBehaviour
 
     void Awake()
     {
-        button = GetComponent<Button>() as Button;
+        button = GetComponent<Button>();
         targetGraphic = GetComponent<Graphic>();
 
         // A real click also sets the shared flag, so a hotkey on another button cannot fire in the
