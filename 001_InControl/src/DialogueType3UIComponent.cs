@@ -44,8 +44,8 @@ public class DialogueType3UIComponent {
 		content.DOKill();
 		content.text = string.Empty;
 		// Timing counts only visible characters, so rich-text tags add no typing time.
-		var progress = StringUtility.GetLengthWithoutRichText(contentText);
-		content.DOText(contentText, progress * DialogueConfig.typeingSpeed);
+		var visibleLength = StringUtility.GetLengthWithoutRichText(contentText);
+		content.DOText(contentText, visibleLength * DialogueConfig.typeingSpeed);
 	}
 
 	public void SetImage(DialogueSprite sprite, bool IsLeft) {

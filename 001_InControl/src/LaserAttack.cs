@@ -261,9 +261,9 @@ public class LaserAttack : ChannelSkill {
 			if (beamAudioSource != null)
 			beamAudioSource.Stop();
 
-			ParticleSystem[] listSys = LaserBeam.GetComponentsInChildren<ParticleSystem>();
-			for(int i = 0; i < listSys.Length; i++)
-				listSys[i].Stop();
+			ParticleSystem[] particles = LaserBeam.GetComponentsInChildren<ParticleSystem>();
+			for(int i = 0; i < particles.Length; i++)
+				particles[i].Stop();
 
 			Destroy(LaserBeam.gameObject, 1f);
 			LaserBeam = null;

@@ -84,11 +84,11 @@ public class Level0 : MonoBehaviour
         levelGroup[id].SetActive(true);
         current = levelGroup[id];
 
-        var aa = levelGroup.FindAll((x) => x.activeSelf == false).ToArray();
-        for (int i = 0, j = aa.Length; i < j; i++)
+        var inactiveGroups = levelGroup.FindAll((x) => x.activeSelf == false).ToArray();
+        for (int i = 0, j = inactiveGroups.Length; i < j; i++)
         {
-            levelGroup.Remove(aa[i]);
-            Destroy(aa[i]);
+            levelGroup.Remove(inactiveGroups[i]);
+            Destroy(inactiveGroups[i]);
         }
 
         // If the chosen group has a PlayerStartPos child, that child overrides the inspector start

@@ -34,15 +34,15 @@ public class LevelInfo
     {
         get
         {
-            int checkInt = 0;
+            int pieceCount = 0;
             for (int i = 0; i < checkPieceId.Length; i++)
             {
                 if (PlayerData.Piece[checkPieceId[i]])
                 {
-                    checkInt += 1;
+                    pieceCount += 1;
                 }
             }
-            return checkInt;
+            return pieceCount;
         }
     }
 }
