@@ -8,17 +8,17 @@ public class Power : MonoBehaviour
 	/// </summary>
 	void Awake()
 	{
-		amountList = new float[17];
-		amountList [8] = reimuAmount;
-		amountList [9] = marisaAmount;
-		amountList [10] = tenshiAmount;
-		amountList [11] = byakurenAmount;
-		amountList [12] = cirnoAmount;
-		amountList [13] = reisenAmount;
-		amountList [14] = remiliaAmount;
-		amountList [15] = mystiaAmount;
-		amountList [16] = utsuhoAmount;
-		amountList [0]= bombAmount;
+		amountList = new float[(int)PowerUpType.count];
+		amountList [(int)PowerUpType.REIMU_YUKKURI] = reimuAmount;
+		amountList [(int)PowerUpType.MARISA_YUKKURI] = marisaAmount;
+		amountList [(int)PowerUpType.TENSHI_YUKKURI] = tenshiAmount;
+		amountList [(int)PowerUpType.BYAKUREN_YUKKURI] = byakurenAmount;
+		amountList [(int)PowerUpType.CIRNO_YUKKURI] = cirnoAmount;
+		amountList [(int)PowerUpType.REISEN_YUKKURI] = reisenAmount;
+		amountList [(int)PowerUpType.REMILIA_YUKKURI] = remiliaAmount;
+		amountList [(int)PowerUpType.MYSTIA_YUKKURI] = mystiaAmount;
+		amountList [(int)PowerUpType.UTSUHO_YUKKURI] = utsuhoAmount;
+		amountList [(int)PowerUpType.BOMB]= bombAmount;
 	}
 
 	public float[] amountList;
