@@ -30,13 +30,13 @@ public static class PlayerData {
 	/// </summary>
 	public static int PieceCount {
 		get{
-			int temp = 0;
+			int count = 0;
 			for (int i = 0;i < Piece.Length;i++) {
 				if (Piece [i]) {
-					temp++;	
+					count++;	
 				}
 			}
-			return temp;
+			return count;
 		}
 	}
 
@@ -75,7 +75,7 @@ public static class PlayerData {
     /// Column 0 holds the first upgrade level of a weapon and column 1 the second. Each cell is
     /// passed to the matching kogasaSystemProxy setter, which accepts only 0, 1 or 2.
     /// </summary>
-    public static int[,] KogasaSystemSaveData = new int [KOGASA_SYSTEM_DATA_MAX, 2];
+    public static int[,] KogasaSystemSaveData = new int [KOGASA_SYSTEM_DATA_MAX, KOGASA_SYSTEM_DATA_ITEM_MAX];
 
     /// <summary>
     /// Its dimensions must match KogasaSystemSaveData, since LoadKogasaSystem indexes both with the
@@ -284,8 +284,8 @@ public static class PlayerData {
             // Gives "/config//audio/master" for node "master". The doubled slash is the XPath
             // descendant axis, so it matches an audio element anywhere under config.
             string xmlName = rootName + "/audio/" + node;
-            XmlNode tempXmlNode = doc.SelectSingleNode(xmlName);
-            dataText = tempXmlNode.InnerText;
+            XmlNode audioNode = doc.SelectSingleNode(xmlName);
+            dataText = audioNode.InnerText;
         }
         return float.Parse(dataText);
 	}
@@ -301,10 +301,10 @@ public static class PlayerData {
             XmlDocument doc = new XmlDocument();
             doc.Load(filePath);
             string xmlName = rootName + "/audio/" + node;
-            XmlNode tempXmlNode = doc.SelectSingleNode(xmlName);
+            XmlNode audioNode = doc.SelectSingleNode(xmlName);
             // value.ToString() uses the current culture, matching the float.Parse in
             // LoadAudioData.
-            tempXmlNode.InnerText = value.ToString();
+            audioNode.InnerText = value.ToString();
 			doc.Save(filePath);
         }	
 	}
@@ -329,7 +329,7 @@ public static class PlayerData {
         #region Skill1
         byakurenSystemProxy[0, 0].setProxy = delegate(bool on)
         {
-            if (on == true)
+            if (on)
             {
                 ps.gameObject.GetComponent<DropItemWhenHit>().functionEnabled = true;
             }
@@ -340,7 +340,7 @@ public static class PlayerData {
         };
 
         byakurenSystemProxy[0, 1].setProxy = delegate (bool on) {
-            if (on == true)
+            if (on)
             {
                 // Each switched-off branch writes the baseline value back, so loading with a skill
                 // off undoes the effect left by a previous level.
@@ -354,7 +354,7 @@ public static class PlayerData {
 
         byakurenSystemProxy[0, 2].setProxy = delegate (bool on)
         {
-            if (on == true)
+            if (on)
             {
                 ps.gameObject.GetComponent<Unit>().meleeDamageReduce = 0.25f;
             }
@@ -369,7 +369,7 @@ public static class PlayerData {
         #region Skill2
         byakurenSystemProxy[1, 0].setProxy = delegate (bool on)
         {
-            if (on == true)
+            if (on)
             {
                 ps.gameObject.GetComponent<DropItemByTime>().functionEnabled = true;
             }
@@ -381,7 +381,7 @@ public static class PlayerData {
 
         byakurenSystemProxy[1, 1].setProxy = delegate (bool on)
         {
-            if (on == true)
+            if (on)
             {
                 ps.gameObject.GetComponent<Unit>().dpRechargeSpeed = 100f;
             }
@@ -393,7 +393,7 @@ public static class PlayerData {
 
         byakurenSystemProxy[1, 2].setProxy = delegate (bool on)
         {
-            if (on == true)
+            if (on)
             {
                 ps.gameObject.GetComponent<Unit>().dpRechargeTime = 4.5f;
             }
@@ -407,7 +407,7 @@ public static class PlayerData {
         #region Skill3
         byakurenSystemProxy[2, 0].setProxy = delegate (bool on)
         {
-            if (on == true)
+            if (on)
             {
                 ps.gameObject.GetComponent<DropBombByTime>().functionEnabled = true;
             }
@@ -419,7 +419,7 @@ public static class PlayerData {
 
         byakurenSystemProxy[2, 1].setProxy = delegate (bool on)
         {
-            if (on == true)
+            if (on)
             {
                 ps.gameObject.GetComponent<PlayerActionBar>().actionRecoverySpeed = 1.5f;
             }
@@ -431,7 +431,7 @@ public static class PlayerData {
 
         byakurenSystemProxy[2, 2].setProxy = delegate (bool on)
         {
-            if (on == true)
+            if (on)
             {
                 ps.gameObject.GetComponent<PlayerActionBar>().actionMaxValue = 20f;
             }
