@@ -16,7 +16,7 @@ public class PoisonStatus : UnitStatus
     public PoisonStatus(Unit unit, float duration, Unit attacker, float damagePerSecond, Color poisonColor) :
         base(unit, duration, attacker)
     {
-        AttribMask = 257u;
+        AttribMask = (uint)(UnitStatusAttrib.Poison | UnitStatusAttrib.Negative);
         this.damagePerSecond = damagePerSecond;
         mat = unit.GetComponent<UnitMaterialManager>();
         this.poisonColor = poisonColor;
@@ -54,18 +54,18 @@ public class PoisonStatus : UnitStatus
 
     public override void Refresh(UnitStatus other)
     {
-        PoisonStatus otherSlow = other as PoisonStatus;
-        attacker = otherSlow.attacker;
+        PoisonStatus otherPoison = other as PoisonStatus;
+        attacker = otherPoison.attacker;
 
-        poisonColor = otherSlow.poisonColor;
+        poisonColor = otherPoison.poisonColor;
 
-        if (otherSlow.Duration >= Duration)
+        if (otherPoison.Duration >= Duration)
         {
-            Duration = otherSlow.Duration;
+            Duration = otherPoison.Duration;
         }
-        else if (GetTimeLeft() <= otherSlow.Duration)
+        else if (GetTimeLeft() <= otherPoison.Duration)
         {
-            Duration = otherSlow.Duration;
+            Duration = otherPoison.Duration;
         }
         if (mat)
         {

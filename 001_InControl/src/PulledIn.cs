@@ -19,7 +19,7 @@ public class PulledIn : UnitStatus
     public PulledIn(Unit unit, float duration, Vector3 center, float strength, bool enableStun, Unit attacker) :
         base(unit, duration, attacker)
     {
-        AttribMask = 129u;
+        AttribMask = (uint)(UnitStatusAttrib.Push | UnitStatusAttrib.Negative);
 
         if (enableStun)
         {
