@@ -25,7 +25,7 @@ public class NormalAttack : ChannelSkill
 	public float totalAttackTime
 	{
 		// The attack is a single hit, so the channel length is just precast plus backswing.
-		get { return (attackPrecastTime + attackBackswingTime) * 1; }
+		get { return attackPrecastTime + attackBackswingTime; }
 	}
 	
 	private float attackTimer;

@@ -18,7 +18,7 @@ public class ObjectPool : MonoBehaviour
         {
             for (int i = 0; i < preLoadNumber; i++)
             {
-                GameObject go = (GameObject)GameObject.Instantiate(protoObj);
+                GameObject go = GameObject.Instantiate(protoObj);
                 // Instances are not added to poolList here: deactivating one runs its OnDisable,
                 // which hands it to Recycle.
                 go.transform.parent = transform;    // 空间坐标，保持原始系统中的坐标不变
@@ -39,7 +39,7 @@ public class ObjectPool : MonoBehaviour
             // Creates extendNumber + 1 copies so at least one is made even when extendNumber is 0.
             for (int i = 0; i < extendNumber + 1; i++)
             {
-                GameObject go = (GameObject)GameObject.Instantiate(protoObj);
+                GameObject go = GameObject.Instantiate(protoObj);
                 go.transform.parent = transform;
                 go.GetComponent<Bullet>().bulletType = type;
                 go.SetActive(false);
@@ -56,7 +56,7 @@ public class ObjectPool : MonoBehaviour
         {
             for (int i = 0; i < extendNumber + 1; i++)
             {
-                GameObject go = (GameObject)GameObject.Instantiate(protoObj);
+                GameObject go = GameObject.Instantiate(protoObj);
                 go.transform.parent = transform;
                 go.GetComponent<Effect>().effectType = type;
                 go.SetActive(false);

@@ -250,7 +250,7 @@ public class PlayerSystem : MonoBehaviour
         IWeaponBase oldWeapon = old.character.GetComponent<IWeaponBase>();
         if (old.characterPowerUp != null && oldWeapon.CurrentAmmo > 0)
         {
-            GameObject obj = Instantiate(old.characterPowerUp.gameObject, transform.position, transform.rotation) as GameObject;
+            GameObject obj = Instantiate(old.characterPowerUp.gameObject, transform.position, transform.rotation);
             obj.GetComponent<PowerUp>().value = oldWeapon.CurrentAmmo;
             oldWeapon.CurrentAmmo = 0;
         }
