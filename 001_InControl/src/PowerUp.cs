@@ -50,7 +50,7 @@ public class PowerUp : MonoBehaviour {
 		// below still executes on the doomed PowerUp.
 		if(type == PowerUpType.PIECE && PlayerData.Piece[pieceId] && replaceObj != null)
 		{
-			GameObject obj = Instantiate(replaceObj) as GameObject;
+			GameObject obj = Instantiate(replaceObj);
 			obj.transform.position = gameObject.transform.position;
 			if(pickedMission != null)
 			{
@@ -248,15 +248,15 @@ public class PowerUp : MonoBehaviour {
 				{
 					// The dim phase scales RGB by 0.8; alpha comes from the Color constructor
 					// default, not the cached colour.
-					Color t = new Color(thisColorList[i].r * 0.8f,thisColorList[i].g * 0.8f,thisColorList[i].b * 0.8f);
+					Color dimColor = new Color(thisColorList[i].r * 0.8f,thisColorList[i].g * 0.8f,thisColorList[i].b * 0.8f);
 					
 					if(thisRendererList[i].material.HasProperty("_Color"))
 					{
-						thisRendererList[i].material.SetColor("_Color",t);
+						thisRendererList[i].material.SetColor("_Color",dimColor);
 					}
 					else if(thisRendererList[i].material.HasProperty("_TintColor"))
 					{
-						thisRendererList[i].material.SetColor("_TintColor",t);
+						thisRendererList[i].material.SetColor("_TintColor",dimColor);
 					}
 				}
 				
