@@ -110,18 +110,18 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 			{
 				Vector3 AimRayDirection;
 
-				PlayerInputs tmpPlayerInputs = PlayerInputsManager.instance.playerInputs;
+				PlayerInputs playerInputs = PlayerInputsManager.instance.playerInputs;
 
 				// A centred stick falls straight down at 0.6 of the range in front, e.g. 3 when
 				// maxBombDistance is 5.
-				if(tmpPlayerInputs.Aim.X == 0 && tmpPlayerInputs.Aim.Y == 0)
+				if(playerInputs.Aim.X == 0 && playerInputs.Aim.Y == 0)
 				{
 					aimRay = new Ray(transform.position + (transform.forward * maxBombDistance * 0.6f) + new Vector3(0, 100f, 0), Vector3.down);
 				}
 				else
 				{
 					// 炸弹吊篮瞄准使用相机角度-》相机瞄准角度等于瞄准角 + 相机角度
-					float CamAim = tmpPlayerInputs.Aim.Angle + Camera.main.transform.rotation.eulerAngles.y;
+					float CamAim = playerInputs.Aim.Angle + Camera.main.transform.rotation.eulerAngles.y;
 
 					// The y of 100 lifts the ray start high above the ground. The z of 1 becomes
 					// the horizontal offset after rotation by the stick angle plus the camera yaw.
@@ -144,22 +144,22 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 			{
 				//射向视角中心，返回投影点
 				Plane aimPlane = new Plane(Vector3.up, -transform.position.y);
-				float tmpFloat;
-				aimPlane.Raycast(aimRay, out tmpFloat);
-				hitPoint = aimRay.GetPoint(tmpFloat);
+				float distanceToGround;
+				aimPlane.Raycast(aimRay, out distanceToGround);
+				hitPoint = aimRay.GetPoint(distanceToGround);
 			}
 
 			//检测射弹距离
-			Vector3 x1 = new Vector3(playerUnit.attachPoints.shootPoint.position.x, 0, playerUnit.attachPoints.shootPoint.position.z);
-			Vector3 x2 = new Vector3(hitPoint.x, 0, hitPoint.z);
+			Vector3 shootOriginPosition = new Vector3(playerUnit.attachPoints.shootPoint.position.x, 0, playerUnit.attachPoints.shootPoint.position.z);
+			Vector3 hitPointInXZ = new Vector3(hitPoint.x, 0, hitPoint.z);
 			//求出炸弹落点距离玩家的距离
-			xLength = Vector3.Distance(x1, x2);
+			xLength = Vector3.Distance(shootOriginPosition, hitPointInXZ);
 			
 			// An out-of-range target is pulled back to exactly maxBombDistance horizontally, then
 			// dropped again from height 100 to find the ground.
 			if(xLength > maxBombDistance)
 			{
-				hitPoint = Vector3.Lerp(x1, x2, maxBombDistance / xLength);
+				hitPoint = Vector3.Lerp(shootOriginPosition, hitPointInXZ, maxBombDistance / xLength);
 				hitPoint.y = 100f;
 				aimRay = new Ray(hitPoint, Vector3.down);
 
@@ -171,9 +171,9 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 				{
 					//射向视角中心，返回投影点
 					Plane aimPlane = new Plane(Vector3.up, -transform.position.y);
-					float tmpFloat;
-					aimPlane.Raycast(aimRay, out tmpFloat);
-					hitPoint = aimRay.GetPoint(tmpFloat);
+					float distanceToGround;
+					aimPlane.Raycast(aimRay, out distanceToGround);
+					hitPoint = aimRay.GetPoint(distanceToGround);
 				}
 
 				xLength = maxBombDistance;
@@ -190,7 +190,7 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 			}
 
 			//调整角色朝向
-			Vector3 characterLookAt = x2 - characterSystem.transform.position;
+			Vector3 characterLookAt = hitPointInXZ - characterSystem.transform.position;
 			characterLookAt.y = 0;
 			characterSystem.targetRotation = Quaternion.LookRotation(characterLookAt);
 		}
@@ -201,7 +201,7 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 
 		}
 		//用于对炸弹施加作用力
-		else if(isInstant != false)
+		else if(isInstant)
 		{
 			isInstant = false;
 
@@ -209,35 +209,35 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 
 			////////////////////////////炸弹子弹
 
-            Vector3 tempVector3 = hitPoint - transform.position;
-            tempVector3.y = 0;
-            Bullet b1 = BulletSystem.CreateBullet(
+            Vector3 shootForward = hitPoint - transform.position;
+            shootForward.y = 0;
+            Bullet bullet = BulletSystem.CreateBullet(
                 playerUnit,
 				BulletType.BulletMystiaBomb,
 				playerUnit.attachPoints.shootPoint.position,
-                Quaternion.LookRotation(tempVector3),
+                Quaternion.LookRotation(shootForward),
                 isMine: true,
                 hasEffect: false
 			);
 			
-			b1.SetBulletDamage(damageValue, damageType, damageForce);
+			bullet.SetBulletDamage(damageValue, damageType, damageForce);
 
-			float tempx = Vector3.Distance(
+			float horizontalDistance = Vector3.Distance(
 				new Vector3(playerUnit.attachPoints.shootPoint.position.x, 0.5f, playerUnit.attachPoints.shootPoint.position.z), 
 				new Vector3(hitPoint.x, 0.5f, hitPoint.z)
 			);
 
 			// The horizontal distance is capped again because it is measured at height 0.5 from
 			// the possibly re-cast hitPoint.
-			if(tempx > maxBombDistance)
+			if(horizontalDistance > maxBombDistance)
 			{
-				tempx = maxBombDistance;
+				horizontalDistance = maxBombDistance;
 			}
 
 			// A positive value means the landing point is below the shoot point.
-			float tempyv1 = playerUnit.attachPoints.shootPoint.position.y - hitPoint.y;
+			float dropHeight = playerUnit.attachPoints.shootPoint.position.y - hitPoint.y;
 
-			UtilityFunctions.SetVelocity(minL, yv, upAngel, tempyv1, tempx, b1);
+			UtilityFunctions.SetVelocity(minL, yv, upAngel, dropHeight, horizontalDistance, bullet);
 
 			//播放手部特效
 			Effect effect =  EffectSystem.CreateEffect(EffectType.MystiaBombFire, playerUnit.attachPoints.shootPoint.position, playerUnit.attachPoints.shootPoint.rotation).GetComponent<Effect>();
@@ -250,16 +250,16 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 			//如果存在炸弹瞄准物
 			if(bombCrosshair)
 			{
-				GameObject tempGameObject = Instantiate(
+				GameObject crosshair = Instantiate(
 					bombCrosshair,
                     hitPoint,
                     Quaternion.LookRotation(Vector3.down)
 				) as GameObject;
 
                 // The marker is sized from the damage radius, so it shows the blast area.
-                tempGameObject.GetComponent<Projector>().orthographicSize = b1.damageRadius;
+                crosshair.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
 
-				b1.GetComponent<BulletBombCrosshair>().bombCrosshair = tempGameObject;
+				bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = crosshair;
 			}
 
 			//播放音效
