@@ -104,9 +104,9 @@ public class ReimuBomb : MonoBehaviour, IBombBase
             {
                 // No ground hit: fall back to a horizontal plane. Plane(normal, d) holds points
                 // with y = -d.
-                Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
+                Plane groundPlane = new Plane(Vector3.up, -transform.position.y);
                 float distanceToGround = 0;
-                groundPlayer.Raycast(ray, out distanceToGround);
+                groundPlane.Raycast(ray, out distanceToGround);
                 hitPoint = ray.GetPoint(distanceToGround);
             }
 
@@ -128,9 +128,9 @@ public class ReimuBomb : MonoBehaviour, IBombBase
                 }
                 else
                 {
-                    Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
+                    Plane groundPlane = new Plane(Vector3.up, -transform.position.y);
                     float distanceToGround = 0;
-                    groundPlayer.Raycast(ray, out distanceToGround);
+                    groundPlane.Raycast(ray, out distanceToGround);
                     hitPoint = ray.GetPoint(distanceToGround);
                 }
                 xLength = maxBombDistance;
@@ -181,12 +181,12 @@ public class ReimuBomb : MonoBehaviour, IBombBase
         playerSystem.currentBomb--;
         if (bombCrosshair)
         {
-            GameObject bc = Instantiate(bombCrosshair, hitPoint, Quaternion.LookRotation(Vector3.down)) as GameObject;
+            GameObject crosshair = Instantiate(bombCrosshair, hitPoint, Quaternion.LookRotation(Vector3.down)) as GameObject;
             // Marker size follows the bullet's blast radius. The prefab needs a Projector and the
             // bullet a BulletBombCrosshair.
-            bc.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
+            crosshair.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
             // The bullet now holds the marker.
-            bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = bc;
+            bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = crosshair;
         }
         if (shootSound)
         {

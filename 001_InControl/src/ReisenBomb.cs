@@ -100,9 +100,9 @@ public class ReisenBomb : MonoBehaviour, IBombBase
             else
             {
                 // Fallback plane. Plane(up, d) is the surface y = -d.
-                Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
+                Plane groundPlane = new Plane(Vector3.up, -transform.position.y);
                 float distanceToGround = 0;
-                groundPlayer.Raycast(ray, out distanceToGround);
+                groundPlane.Raycast(ray, out distanceToGround);
                 hitPoint = ray.GetPoint(distanceToGround);
             }
 
@@ -123,9 +123,9 @@ public class ReisenBomb : MonoBehaviour, IBombBase
                 }
                 else
                 {
-                    Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
+                    Plane groundPlane = new Plane(Vector3.up, -transform.position.y);
                     float distanceToGround = 0;
-                    groundPlayer.Raycast(ray, out distanceToGround);
+                    groundPlane.Raycast(ray, out distanceToGround);
                     hitPoint = ray.GetPoint(distanceToGround);
                 }
                 xLength = maxBombDistance;
@@ -176,11 +176,11 @@ public class ReisenBomb : MonoBehaviour, IBombBase
         playerSystem.currentBomb--;
         if (bombCrosshair)
         {
-            GameObject bc = Instantiate(bombCrosshair, hitPoint, Quaternion.LookRotation(Vector3.down)) as GameObject;
+            GameObject crosshair = Instantiate(bombCrosshair, hitPoint, Quaternion.LookRotation(Vector3.down)) as GameObject;
             // The marker matches the blast radius. It requires a Projector on the prefab and a
             // BulletBombCrosshair on the bullet.
-            bc.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
-            bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = bc;
+            crosshair.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
+            bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = crosshair;
         }
         EffectSystem.CreateEffect(EffectType.ReisenBombFire, playerUnit.attachPoints.leftWeapon.position, Quaternion.identity);
         if (shootSound)
