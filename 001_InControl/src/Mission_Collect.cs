@@ -40,11 +40,11 @@ public class Mission_Collect : Mission
     public override void MissionUpdate()
     {
         base.MissionUpdate();
-        float num = PlayerSystem.instance.missionItemGet;
+        float collectedNumber = PlayerSystem.instance.missionItemGet;
         if (showExtraMessage)
         {
             // Ceil hides fractional counts; 2.3 of 4 shows "(3 / 4)".
-            extraMessage = "(" + Mathf.Ceil(num) + " / " + Mathf.Ceil(itemNumber) + ")";
+            extraMessage = "(" + Mathf.Ceil(collectedNumber) + " / " + Mathf.Ceil(itemNumber) + ")";
         }
         else
         {
@@ -62,8 +62,8 @@ public class Mission_Collect : Mission
 
     public override bool CheckMission()
     {
-        float num = PlayerSystem.instance.missionItemGet;
-        if (num >= itemNumber)
+        float collectedNumber = PlayerSystem.instance.missionItemGet;
+        if (collectedNumber >= itemNumber)
         {
             return true;
         }

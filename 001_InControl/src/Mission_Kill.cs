@@ -78,12 +78,12 @@ public class Mission_Kill : Mission
             {
                 if (!targetList[i].GetComponent<Unit>().isAlive)
                 {
-                    UnitDeathRebirth unit = targetList[i].GetComponent<Unit>().GetComponent<UnitDeathRebirth>();    // 再重生组件
-                    if (unit)
+                    UnitDeathRebirth deathRebirth = targetList[i].GetComponent<Unit>().GetComponent<UnitDeathRebirth>();    // 再重生组件
+                    if (deathRebirth)
                     {
                         // A target with a rebirth component counts only once rebirthCount is at or
                         // below zero.
-                        if (unit.rebirthCount <= 0)    // 不再可复活
+                        if (deathRebirth.rebirthCount <= 0)    // 不再可复活
                         {
                             list.Add(targetList[i]);
                         }
