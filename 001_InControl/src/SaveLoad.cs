@@ -76,12 +76,12 @@ public static class SaveLoad {
 		XmlElement pointSkills = xmlDoc.CreateElement("pointSkills");
 		root.AppendChild(pointSkills);
 		// 11 characters by 2 skills must match the int[11,2] read by GetKogasaSystemData.
-		for(int i = 0; i < 11; i ++)//各个机体
+		for(int i = 0; i < PlayerData.KOGASA_SYSTEM_DATA_MAX; i ++)//各个机体
 		{
 			XmlElement character = xmlDoc.CreateElement("character");
 			character.SetAttribute("id", XmlConvert.ToString(i));
 			//各个技能
-			for(int z = 0; z < 2;z ++)
+			for(int z = 0; z < PlayerData.KOGASA_SYSTEM_DATA_ITEM_MAX;z ++)
 			{
 				XmlElement skill = xmlDoc.CreateElement("skill");
 				skill.SetAttribute("id", XmlConvert.ToString(z));
@@ -98,8 +98,8 @@ public static class SaveLoad {
 		root.AppendChild(allowCharacterList);
 		// Default allowed characters are stored as a comma-separated list of CharacterType
 		// numbers.
-		allowCharacterList.InnerText = 2.ToString() + "," +
-			6.ToString();
+		allowCharacterList.InnerText = ((int)CharacterType.TENSHI).ToString() + "," +
+			((int)CharacterType.MYSTIA).ToString();
 		
 		//有命机体的机体解锁情况
 		XmlElement unlockCharacterList = xmlDoc.CreateElement("unlockCharacterList");
@@ -207,7 +207,7 @@ public static class SaveLoad {
 		bool[] tmpList = new bool[50];//存储一个列表
 		for(int i = 0; i < 50; i ++)
 		{
-			if(SaveLoad.GetPiece(i) == true)//如果获得过
+			if(SaveLoad.GetPiece(i))//如果获得过
 			{
 				tmpList[i] = true;
 			}
@@ -285,7 +285,7 @@ public static class SaveLoad {
 			int num = 0;//怕有空值
 			for(int z = 0; z < 3; z ++)
 			{
-				if(PlayerData.ByakurenSystemSaveData[i,z] == true)
+				if(PlayerData.ByakurenSystemSaveData[i,z])
 				{
 					// The last true column wins, so a row with several true entries saves the
 					// highest level.
@@ -307,9 +307,9 @@ public static class SaveLoad {
 		xmlDoc.XmlResolver = null;
 		xmlDoc.Load(filePath+fileName);//Load里的string是路径
 		
-		for(int i = 0; i < 11; i ++)
+		for(int i = 0; i < PlayerData.KOGASA_SYSTEM_DATA_MAX; i ++)
 		{
-			for(int z = 0; z < 2; z ++)
+			for(int z = 0; z < PlayerData.KOGASA_SYSTEM_DATA_ITEM_MAX; z ++)
 			{
 				// Children are matched by position; the id attributes are not consulted.
 				XmlNode node = xmlDoc.SelectSingleNode("/root/pointSkills").ChildNodes[i];
@@ -327,14 +327,14 @@ public static class SaveLoad {
 	{
 		CheckSaveFileExists();
 
-		int[,] returnSaveData = new int[11,2];
+		int[,] returnSaveData = new int[PlayerData.KOGASA_SYSTEM_DATA_MAX,PlayerData.KOGASA_SYSTEM_DATA_ITEM_MAX];
 		
 		XmlDocument xmlDoc = new XmlDocument();
 		xmlDoc.XmlResolver = null;
 		xmlDoc.Load(filePath+fileName);//Load里的string是路径
-		for(int i = 0; i < 11; i ++)
+		for(int i = 0; i < PlayerData.KOGASA_SYSTEM_DATA_MAX; i ++)
 		{
-			for(int z = 0; z < 2; z ++)
+			for(int z = 0; z < PlayerData.KOGASA_SYSTEM_DATA_ITEM_MAX; z ++)
 			{
 				XmlNode node = xmlDoc.SelectSingleNode("/root/pointSkills").ChildNodes[i];
 				returnSaveData[i,z] = XmlConvert.ToInt32(node.ChildNodes[z].InnerText);
@@ -426,7 +426,7 @@ public static class SaveLoad {
 		for(int i = 0; i < intArr.Length; i ++)
 		{
 			// Only values 0 to 8 are kept, matching the nine characters that have pickups.
-			if(!returnCharacter.Exists(x=> (int)x == intArr[i]) && intArr[i] >= 0 && intArr[i] < 9)
+			if(!returnCharacter.Exists(x=> (int)x == intArr[i]) && intArr[i] >= 0 && intArr[i] < (int)CharacterType.count)
 				returnCharacter.Add((CharacterType)intArr[i]);
 
 		}	
