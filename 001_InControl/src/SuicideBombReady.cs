@@ -29,7 +29,7 @@ public class SuicideBombReady : UnitStatus
 	public SuicideBombReady(Unit unit, float speedUpPercentage, float explodeDelay, float explodeTriggerRange, AudioSource litAudioSource):
         base(unit, explodeDelay, unit)
     {
-        AttribMask = 2u;
+        AttribMask = (uint)(UnitStatusAttrib.Suicide);
 
         speedMultiplier = speedUpPercentage;
         explodeRange = explodeTriggerRange;
