@@ -82,16 +82,16 @@ public class StunStatus : UnitStatus
     /// </summary>
     public override void Refresh(UnitStatus other)
     {
-        StunStatus otherSlow = other as StunStatus;
+        StunStatus otherStun = other as StunStatus;
 
-        attacker = otherSlow.attacker;
-        if (otherSlow.Duration >= Duration)
+        attacker = otherStun.attacker;
+        if (otherStun.Duration >= Duration)
         {
-            Duration = otherSlow.Duration;
+            Duration = otherStun.Duration;
         }
-        else if (GetTimeLeft() <= otherSlow.Duration)
+        else if (GetTimeLeft() <= otherStun.Duration)
         {
-            Duration = otherSlow.Duration;
+            Duration = otherStun.Duration;
         }
 
         if (agent != null)
