@@ -23,7 +23,7 @@ public class TrapTrigger : MonoBehaviour
     {
         if(other.gameObject.layer==8)
         {
-            if(magicWallFlag==true)
+            if(magicWallFlag)
             {
                 magicWall.Activate();
             }
