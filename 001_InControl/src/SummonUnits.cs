@@ -146,7 +146,7 @@ public class SummonUnits : ChannelSkill
         {
             EffectSystem.CreateEffect(summonEffect, summonPoints[i].position, Quaternion.LookRotation(transform.up));
 
-            var go = Instantiate(summonPrototype, summonPoints[i].position, transform.rotation) as GameObject;
+            var go = Instantiate(summonPrototype, summonPoints[i].position, transform.rotation);
 
             // The summon inherits the owner's force and layer so it is on the owner's side.
             go.GetComponent<Unit>().unitForce = owner.unitForce;
