@@ -29,7 +29,7 @@ public static class StringUtility
         // its percent signs.
         strList = input.Split(keycodeSymbol);
         string str;
-        StringBuilder str1 = new StringBuilder();
+        StringBuilder output = new StringBuilder();
         for (int i = 0; i < strList.Length; i++)
         {
             str = strList[i];
@@ -39,10 +39,9 @@ public static class StringUtility
                 str = TranslateString(str);
                 str = "<color=orange>" + str + "</color>";
             }
-            str1.Append(str);
+            output.Append(str);
         }
-        string input1 = str1.ToString();
-        return input1;
+        return output.ToString();
     }
 
     /// <summary>
@@ -53,11 +52,11 @@ public static class StringUtility
     {
         keyDict = new Dictionary<string, string>();
         //遍历目前的所有action
-        ReadOnlyCollection<PlayerAction> act = PlayerInputsManager.instance.playerInputs.Actions;
-        for (int i = 0; i < act.Count; i++)
+        ReadOnlyCollection<PlayerAction> actions = PlayerInputsManager.instance.playerInputs.Actions;
+        for (int i = 0; i < actions.Count; i++)
         {
             //将action的名字和第一个识别到的action binding加入字典
-            keyDict.Add(act[i].Name, act[i].Bindings[0].Name);
+            keyDict.Add(actions[i].Name, actions[i].Bindings[0].Name);
         }
     }
 
