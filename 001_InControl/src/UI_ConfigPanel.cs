@@ -116,9 +116,9 @@ public class UI_ConfigPanel : MonoBehaviour
     {
         // Linear slider value to decibels; e.g. val 1 gives (0 - 1) * 60 - 60 = -120, val 10 gives
         // -60, and val 0 gives negative infinity; any result at or below -60 is muted to -80.
-        float a = (Mathf.Log10(val) - 1) * 60 - 60;
-        if(a <= -60) a = -80;
-        return a;
+        float decibel = (Mathf.Log10(val) - 1) * 60 - 60;
+        if(decibel <= -60) decibel = -80;
+        return decibel;
     }
 
     private UnityAction<float> SliderOnChange(Slider slider)
@@ -127,23 +127,23 @@ public class UI_ConfigPanel : MonoBehaviour
         (float val) =>
         {
             // 静音 at or below -60 is done by VolumeChange.
-            float a = VolumeChange(val);
+            float decibel = VolumeChange(val);
 
             if(slider == bgmVolume)
             {
                 PlayerData.bgmVolume = val;
-                AudioManager.instance.SetBGMVolume(a);
+                AudioManager.instance.SetBGMVolume(decibel);
             }
             else if(slider == seVolume)
             {
                 PlayerData.sfxVolume = val;
-                AudioManager.instance.SetSFXVolume(a);
+                AudioManager.instance.SetSFXVolume(decibel);
             }
             else
             {
                 // Any slider other than bgm or se is treated as master.
                 PlayerData.masterVolume = val;
-                AudioManager.instance.SetMasterVolume(a);
+                AudioManager.instance.SetMasterVolume(decibel);
             }
         };
         return temp;
