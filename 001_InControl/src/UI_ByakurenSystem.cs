@@ -92,10 +92,10 @@ public class Equipment : MonoBehaviour
         allowIndex = pieceValue / 10;
         // Pieces needed to open rows 1 to 5. For example, 20 pieces passes 1, 6 and 15, giving
         // allowIndex 3 so three rows open; below 1 piece no row opens.
-        int[] x = new int[] { 1, 6, 15, 24, 40 };
-        for (int i = 0; i < x.Length; i++)
+        int[] piecesToOpenRow = new int[] { 1, 6, 15, 24, 40 };
+        for (int i = 0; i < piecesToOpenRow.Length; i++)
         {
-            if (pieceValue >= x[i])
+            if (pieceValue >= piecesToOpenRow[i])
                 allowIndex = i + 1;
         }
         if (lines.Length > 0)
