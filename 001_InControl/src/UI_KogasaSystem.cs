@@ -58,8 +58,8 @@ public class UI_KogasaSystem : MonoBehaviour {
   public GameObject selectedOutlineObj;
   private GameObject _selectedOutlineObj;
 
-  public KogasaSystemData[] data = new KogasaSystemData[11];
-  public KogasaContent[] contentActiveList = new KogasaContent[9];
+  public KogasaSystemData[] data = new KogasaSystemData[DATA_MAX];
+  public KogasaContent[] contentActiveList = new KogasaContent[(int)CharacterType.count];
 
   // Use this for initialization
   void Start() {
