@@ -24,12 +24,12 @@ public class UI_Location : MonoBehaviour
     /// </summary>
     public void ShowLocation(){
         thisCanvasGroup.DOFade(1, 0.3f);
-        Vector3 _temp = title.rectTransform.anchoredPosition;
-        Vector3 _temp2 = subTitle.rectTransform.anchoredPosition;
-        _temp.x = -50;
-        _temp2.x = 50;
-        title.rectTransform.anchoredPosition = _temp;
-        subTitle.rectTransform.anchoredPosition = _temp2;
+        Vector3 titlePosition = title.rectTransform.anchoredPosition;
+        Vector3 subTitlePosition = subTitle.rectTransform.anchoredPosition;
+        titlePosition.x = -50;
+        subTitlePosition.x = 50;
+        title.rectTransform.anchoredPosition = titlePosition;
+        subTitle.rectTransform.anchoredPosition = subTitlePosition;
 
         title.rectTransform.DOAnchorPosX(0, 0.5f);
         subTitle.rectTransform.DOAnchorPosX(0, 0.5f);
