@@ -74,7 +74,7 @@ public class UI_Menu : MonoBehaviour
     /*0-重新游戏   1-传送回要塞   2-回到主菜单*/
     public UnityEngine.Events.UnityAction ShowConfirm(int modal){
         // An unknown modal keeps the previous modalState and text, yet still toggles the panel.
-        UnityEngine.Events.UnityAction _action = () => {
+        return () => {
             switch (modal)
             {
 
@@ -97,8 +97,6 @@ public class UI_Menu : MonoBehaviour
             }
             ShowExitConfirm();
         };
-
-        return _action;
     }
 
     public void ShowExitConfirm(){
@@ -117,11 +115,11 @@ public class UI_Menu : MonoBehaviour
             exitPanel.gameObject.SetActive(true);
             exitMask.SetActive(true);
 
-            Tweener tpl_tweener = exitPanel.DOScale(new Vector3(1f, 1f, 1f), 0.3f);
+            Tweener scaleTweener = exitPanel.DOScale(new Vector3(1f, 1f, 1f), 0.3f);
 
             // SetUpdate(true) makes these tweens ignore time scale, so they still play while the
             // game is paused.
-            tpl_tweener.SetUpdate(true);
+            scaleTweener.SetUpdate(true);
             exitPanel.GetComponent<CanvasGroup>().DOFade(1, 0.3f).SetUpdate(true);
             
             // The menu behind the dialog takes no input while the dialog is open.
@@ -137,11 +135,11 @@ public class UI_Menu : MonoBehaviour
             exitMask.SetActive(false);
             // Closing stretches X to 2 while fading; the panel is deactivated and the menu
             // restored only when the scale tween completes.
-            Tweener tpl_tweener = exitPanel.DOScale(new Vector3(2f, 1f, 1f), 0.3f);
-            tpl_tweener.SetUpdate(true);
+            Tweener scaleTweener = exitPanel.DOScale(new Vector3(2f, 1f, 1f), 0.3f);
+            scaleTweener.SetUpdate(true);
             exitPanel.GetComponent<CanvasGroup>().DOFade(0, 0.3f).SetUpdate(true);
 
-            tpl_tweener.OnComplete(() =>
+            scaleTweener.OnComplete(() =>
             {
                 exitPanel.gameObject.SetActive(false);
                 menuArea.interactable = true;
