@@ -21,7 +21,7 @@ public class UI_Modal : MonoBehaviour
     public UI_MapAudioCTL uiMapAudioCtl;
 
     public CanvasGroup[] unableCanvas;
-    private bool[] canvasBool;
+    private bool[] interactableSaved;
 
     /// <summary>
     /// Uses the menu controller when one is assigned, otherwise the map one; one of the two must be
@@ -66,10 +66,10 @@ public class UI_Modal : MonoBehaviour
         // runs.
         yesButton.onClick.AddListener(ExitModal);
         yesButton.onClick.AddListener(action);
-        canvasBool = new bool[unableCanvas.Length];
+        interactableSaved = new bool[unableCanvas.Length];
         for (int i = 0; i < unableCanvas.Length; i++)
         {
-            canvasBool[i] = unableCanvas[i].interactable;
+            interactableSaved[i] = unableCanvas[i].interactable;
             unableCanvas[i].interactable = false;
         }
         return this;
@@ -96,7 +96,7 @@ public class UI_Modal : MonoBehaviour
             // Restored only once the fade-out completes.
             for (int i = 0; i < unableCanvas.Length; i++)
             {
-                unableCanvas[i].interactable = canvasBool[i];
+                unableCanvas[i].interactable = interactableSaved[i];
             }
         });
     }
