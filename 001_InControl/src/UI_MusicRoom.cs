@@ -90,9 +90,9 @@ public class UI_MusicRoom : MonoBehaviour
                 // rows.
                 if (i % 2 == 0)
                 {
-                    ColorBlock bc = mc.button.colors;
-                    bc.normalColor = new Color(62f/255f, 62f / 255f, 62f / 255f, 0f);
-                    mc.button.colors = bc;
+                    ColorBlock colors = mc.button.colors;
+                    colors.normalColor = new Color(62f/255f, 62f / 255f, 62f / 255f, 0f);
+                    mc.button.colors = colors;
                 }
                 // The index is captured per row, so each button plays and highlights its own
                 // track.
@@ -138,10 +138,10 @@ public class UI_MusicRoom : MonoBehaviour
         {
             musicContentList[begin].gameObject.SetActive(true);
         }
-        SetNacigation();
+        SetNavigation();
     }
 
-    private void SetNacigation()
+    private void SetNavigation()
     {
         // maxIndex is the last visible row on the current page; for example, page 3 of 11 tracks
         // gives 10.
@@ -164,17 +164,17 @@ public class UI_MusicRoom : MonoBehaviour
 
         pageList[0].navigation = JumpBtnCustomNavigation;
 
-        Navigation musiceCustomNavigation = new Navigation();   //New Navigation
-        musiceCustomNavigation.mode = UnityEngine.UI.Navigation.Mode.Explicit;
-        musiceCustomNavigation.selectOnDown = pageList[0];
+        Navigation musicCustomNavigation = new Navigation();   //New Navigation
+        musicCustomNavigation.mode = UnityEngine.UI.Navigation.Mode.Explicit;
+        musicCustomNavigation.selectOnDown = pageList[0];
         // With one row on the last page, maxIndex - 1 would point at a hidden row of the previous
         // page, so no up link is set. For example, with 11 tracks and pageStep 5, page 3 holds
         // only row 10.
         if (nowPage != maxPage || (nowPage == maxPage && musicContentList.Count % pageStep != 1))
         {
-            musiceCustomNavigation.selectOnUp = musicContentList[maxIndex - 1].button;
+            musicCustomNavigation.selectOnUp = musicContentList[maxIndex - 1].button;
         }
-        musicContentList[maxIndex].button.navigation = musiceCustomNavigation;
+        musicContentList[maxIndex].button.navigation = musicCustomNavigation;
     }
 
     /// <summary>
@@ -185,7 +185,7 @@ public class UI_MusicRoom : MonoBehaviour
     /// <returns></returns>
     private UnityEngine.Events.UnityAction PlayMusic(BGMAudioSource music, int index)
     {
-        UnityEngine.Events.UnityAction OnEnt = () =>
+        return () =>
         {
             // Clear the highlight on the previous track; -1 means no track has been picked.
             if (playingIndex >= 0 && playingIndex < musicList.Count)
@@ -204,16 +204,14 @@ public class UI_MusicRoom : MonoBehaviour
             musicContentList[index].origin.color = new Color(1, 196f / 255f, 39f / 255f);
             musicContentList[index].desc.color = new Color(1, 196f / 255f, 39f / 255f);
         };
-        return OnEnt;
     }
 
     private UnityEngine.Events.UnityAction PageClick(int page)
     {
-        UnityEngine.Events.UnityAction OnEnt = () =>
+        return () =>
         {
             SetPage(page);
         };
-        return OnEnt;
     }
 
     public void ShowUI()
