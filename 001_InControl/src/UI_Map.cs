@@ -50,7 +50,7 @@ public class UI_Map : MonoBehaviour
             }
             else
             {
-                customNav.selectOnDown = buttons[i + 1];   //Top button down arrow navigation is the one right below it
+                customNav.selectOnDown = buttons[i + 1];   //Down arrow navigation is the one right below it
                 customNav.selectOnUp = buttons[i - 1];
             }
 
@@ -75,15 +75,14 @@ public class UI_Map : MonoBehaviour
 
     EventTriggerListener.VoidDelegate OnEnter(int buttonIndex)
     {
-        EventTriggerListener.VoidDelegate del = (GameObject gameObj) => 
+        return (GameObject gameObj) => 
         {
         };
-        return del;
     }
 
     UnityEngine.Events.UnityAction OnClick(int buttonIndex)
     {
-        UnityEngine.Events.UnityAction del = () =>
+        return () =>
         {
             // A repeat click on the already selected level opens the store instead of reselecting
             // it.
@@ -118,7 +117,6 @@ public class UI_Map : MonoBehaviour
                 ShowStartButton();
             }
         };
-        return del;
     }
 
     public void OnInit(int index)
