@@ -149,8 +149,6 @@ public class UI_Level0Comic : MonoBehaviour {
           });
         }
       }
-    } else {
-
     }
   }
 }
