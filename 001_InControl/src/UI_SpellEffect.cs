@@ -35,12 +35,12 @@ public class UI_SpellEffect : MonoBehaviour
     public float spellTime4 = 3;
     public float spellTime5 = 0.2f;
     public float pauseTime = 0.5f;
+    private Coroutine coroutine1;
+    private Coroutine coroutine2;
     /// <summary>
     /// Stopped and cleared on every new cut-in so waits left over from an earlier call cannot start
     /// exit tweens on the fresh one.
     /// </summary>
-    private Coroutine coroutine1;
-    private Coroutine coroutine2;
     private List<Coroutine> coroutineList = new List<Coroutine>();
     /// <summary>
     /// Eight fixed slots indexed 0 to 7, one per tween in the sequence; the coroutines index into
@@ -58,7 +58,7 @@ public class UI_SpellEffect : MonoBehaviour
         null,
     };
     // cutIn通过这个方法来调用
-    public void CutIn(Image cutInGo = null, string spellString = null, AudioSource audio = null)
+    public void CutIn(Image cutInImage = null, string spellString = null, AudioSource audio = null)
     {
         // The object must be active before StartCoroutine is called below, or Unity refuses to
         // start the coroutines.
@@ -68,12 +68,12 @@ public class UI_SpellEffect : MonoBehaviour
             AudioManager.instance.AudioPlay(gameObject, audio);
         }
 
-        if (cutInGo != null)
+        if (cutInImage != null)
         {
-            cutIn.sprite = cutInGo.sprite;
-            cutIn.rectTransform.anchoredPosition = cutInGo.rectTransform.anchoredPosition;
-            cutIn.rectTransform.sizeDelta = cutInGo.rectTransform.sizeDelta; //大小设置
-            cutIn.rectTransform.localScale = cutInGo.rectTransform.localScale; //缩放
+            cutIn.sprite = cutInImage.sprite;
+            cutIn.rectTransform.anchoredPosition = cutInImage.rectTransform.anchoredPosition;
+            cutIn.rectTransform.sizeDelta = cutInImage.rectTransform.sizeDelta; //大小设置
+            cutIn.rectTransform.localScale = cutInImage.rectTransform.localScale; //缩放
         }
         if(spellString != null)
         {
