@@ -410,16 +410,16 @@ public class Unit : MonoBehaviour
     {
         // return value = 缺少的 HpPoint
 
-        float valueChanged = 0;
+        float overflow = 0;
         
         currentHp += amount;
         if (currentHp > maxHp)
         {
-            valueChanged = currentHp - maxHp;
+            overflow = currentHp - maxHp;
             currentHp = maxHp;
         }
 
-        return valueChanged;
+        return overflow;
     }
 
     /// <summary>
@@ -476,16 +476,16 @@ public class Unit : MonoBehaviour
     {
         // return value = 缺少的 DpPoint
 
-        float valueChanged = 0;
+        float overflow = 0;
 
         currentDp += amount;
         if (currentDp > MaxDp)
         {
-            valueChanged = currentDp - MaxDp;
+            overflow = currentDp - MaxDp;
             currentDp = MaxDp;
         }
 
-        return valueChanged;
+        return overflow;
     }
 
     /// <summary>
