@@ -63,7 +63,7 @@ public class UI_Store : MonoBehaviour
     public float[] freeAmmo = new float[2];
 
     //修改列表
-    private List<UI_Store_Item> tmpList;
+    private List<UI_Store_Item> itemList;
 
     //计算费用用临时变量
     public int[] _costPoint = new int[2];
@@ -102,7 +102,7 @@ public class UI_Store : MonoBehaviour
         // Point is truncated to int. For example, 12.7 points shows as 12, and StartGame then
         // writes back 12 minus the spend.
         currentPoint = (int)PlayerData.Point;
-        Reflesh();
+        Refresh();
 
         //如果不是普通关卡，自动开始，或者跳转至商店界面
         int nowLevel = StageLevelManager.instance().loadingPanel.nowSelectedLevel;
@@ -129,7 +129,7 @@ public class UI_Store : MonoBehaviour
         uiAudioCtl.AddButtonClickAudio(buttons);
         //item模板
         itemTpl.gameObject.SetActive(false);
-        tmpList = new List<UI_Store_Item>();
+        itemList = new List<UI_Store_Item>();
         //计算费用用临时变量
         currentPoint = (int)PlayerData.Point;
         _costPoint[0] = 0;
@@ -164,7 +164,7 @@ public class UI_Store : MonoBehaviour
     private void Start()
     {
         // ShowStore redraws the icons and point text too, each time the store opens.
-        Reflesh();
+        Refresh();
         ShowStore();
     }
 
@@ -180,7 +180,7 @@ public class UI_Store : MonoBehaviour
     /// <returns></returns>
     private UnityAction ShowChangePanel(bool isMain)
     {
-        UnityAction action = () =>
+        return () =>
         {
             changePanel.gameObject.SetActive(true);
             //按钮消失
@@ -193,7 +193,7 @@ public class UI_Store : MonoBehaviour
                 //剔除正副射手
                 int length = 2;
                 if (mainCh == subCh) length = 1;
-                CharacterType[] cOut = new CharacterType[
+                CharacterType[] otherChs = new CharacterType[
                     allowChList.Count - length
                 ];
                 int j = 0;
@@ -201,17 +201,17 @@ public class UI_Store : MonoBehaviour
                 {
                     if (allowChList[i] != mainCh && allowChList[i] != subCh)
                     {
-                        cOut[j] = allowChList[i];
+                        otherChs[j] = allowChList[i];
                         j++;
                     }
                 }
                 //生成物品列表
-                for (int i = 0; i < cOut.Length; i++)
+                for (int i = 0; i < otherChs.Length; i++)
                 {
                     UI_Store_Item tmpItem = Instantiate(itemTpl);
                     // Copied into a local so each item's listener keeps its own type and not the
                     // loop variable.
-                    CharacterType tmpType = cOut[i];
+                    CharacterType tmpType = otherChs[i];
                     tmpItem.gameObject.SetActive(true);
                     // Copies the template's scale before SetParent, which by default keeps the
                     // world transform.
@@ -228,8 +228,7 @@ public class UI_Store : MonoBehaviour
                         tmpItem.button.interactable = false;
                     }
                     //设置按钮功能
-                    Button[] buttons = new Button[] { tmpItem.button };
-                    uiAudioCtl.AddButtonClickAudio(buttons);
+                    uiAudioCtl.AddButtonClickAudio(new Button[] { tmpItem.button });
                     tmpItem.button.onClick.AddListener(() =>
                     {
                         if (isMain)
@@ -247,17 +246,15 @@ public class UI_Store : MonoBehaviour
 
                         // Redraws before closing so the icons and the red spend text match the new
                         // pick.
-                        Reflesh();
+                        Refresh();
                         CloseChangePanel();
                         return;
                     });
                     //添加至列表
-                    tmpList.Add(tmpItem);
+                    itemList.Add(tmpItem);
                 }
             });
         };
-
-        return action;
     }
 
     /// <summary>
@@ -338,7 +335,7 @@ public class UI_Store : MonoBehaviour
         return cost;
     }
 
-    private void Reflesh()
+    private void Refresh()
     {
         mainIcon.sprite = GetChIcon(mainCh);
         subIcon.sprite = GetChIcon(subCh);
@@ -359,11 +356,11 @@ public class UI_Store : MonoBehaviour
             changePanel.gameObject.SetActive(false);
             // Destroys the list items only after the scale-out finishes, then clears the list so
             // the next open starts empty.
-            for (int i = 0; i < tmpList.Count; i++)
+            for (int i = 0; i < itemList.Count; i++)
             {
-                Destroy(tmpList[i].gameObject);
+                Destroy(itemList[i].gameObject);
             }
-            tmpList.Clear();
+            itemList.Clear();
             startButton.gameObject.SetActive(true);
             backToMenuButton.gameObject.SetActive(true);
         });
@@ -536,7 +533,7 @@ public class UI_TutorialPage : MonoBehaviour
     public List<GameObject> pageList;
     public GameObject DialogueType1;
     public GameObject DialogueType2;
-    int i;
+    int pageIndex;
     bool enableControlSaved = true;
     float timeScaleSaved = 1f;
     private void Update()
@@ -546,13 +543,13 @@ public class UI_TutorialPage : MonoBehaviour
         // turn the page.
         if (UI_Controller.instance.uiMenu.areaObj.activeSelf == false && (inputs.Fire.WasPressed || inputs.FireJoystick.WasPressed || inputs.Action.WasPressed))
         {
-            pageList[i].SetActive(false);
-            i++;
+            pageList[pageIndex].SetActive(false);
+            pageIndex++;
             // After the last page, restores the timeScale and control saved in StartPage and hides
             // both masks.
-            if (i < pageList.Count)
+            if (pageIndex < pageList.Count)
             {
-                pageList[i].SetActive(true);
+                pageList[pageIndex].SetActive(true);
             }
             else
             {
@@ -565,18 +562,18 @@ public class UI_TutorialPage : MonoBehaviour
         }
         // Hides both dialogue types while any tutorial page is active and shows them again once
         // none is.
-        bool active = true;
+        bool noPageActive = true;
         for (int j = 0; j < pageList.Count; j++)
         {
             if (pageList[j].activeSelf)
             {
                 DialogueType2.SetActive(false);
                 DialogueType1.SetActive(false);
-                active = false;
+                noPageActive = false;
                 break;
             }
         }
-        if (active)
+        if (noPageActive)
         {
             DialogueType2.SetActive(true);
             DialogueType1.SetActive(true);
