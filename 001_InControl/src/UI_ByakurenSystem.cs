@@ -70,13 +70,11 @@ public class Equipment : MonoBehaviour
 
     private UnityEngine.Events.UnityAction<bool> ShowInfo(SkillInfo info)
     {
-        UnityEngine.Events.UnityAction<bool> action = (value) =>
+        return (value) =>
         {
             infoTitl.text = info.title;
             infoText.text = info.text;
         };
-
-        return action;
     }
 
     public void RefreshInfo()

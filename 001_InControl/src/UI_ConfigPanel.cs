@@ -123,7 +123,7 @@ public class UI_ConfigPanel : MonoBehaviour
 
     private UnityAction<float> SliderOnChange(Slider slider)
     {
-        UnityAction<float> temp =
+        return
         (float val) =>
         {
             // 静音 at or below -60 is done by VolumeChange.
@@ -146,17 +146,15 @@ public class UI_ConfigPanel : MonoBehaviour
                 AudioManager.instance.SetMasterVolume(decibel);
             }
         };
-        return temp;
     }
 
     private UnityAction SliderAction(Slider slider, bool isUp)
     {
-        UnityAction temp =
+        return
         () =>
         {
             SliderButton(slider, isUp);
         };
-        return temp;
     }
 
     private void SliderButton(Slider slider, bool isUp)

@@ -170,12 +170,11 @@ public class UI_IkuSystem : MonoBehaviour {
   /// The item is captured by value per button, so each button shows its own entry.
   /// </summary>
   private UnityAction ShowInfo(IkuItem item) {
-    UnityAction fun = () => {
+    return () => {
       infoTitle.text = item.title;
       infoContent.text = item.content;
       infoPrice.text = ((int)item.cost).ToString();
     };
-    return fun;
   }
 
   private void RefreshInfo() {
@@ -252,14 +251,13 @@ public class UI_IkuSystem : MonoBehaviour {
   }
 
   private UnityAction SetSelected(GameObject thisObj, IkuItem itemData) {
-    UnityAction fun = () => {
+    return () => {
       if (selectedObj == thisObj) {
       } else {
         selectedObj = thisObj;
         SetButtonSelected(thisObj.GetComponentInChildren<Button>().transform);
       }
     };
-    return fun;
   }
 
   /// <summary>
@@ -267,7 +265,7 @@ public class UI_IkuSystem : MonoBehaviour {
   /// not-enough-points dialog.
   /// </summary>
   private UnityAction CostPoint(GameObject thisObj, IkuItem itemData) {
-    UnityAction fun = () => {
+    return () => {
       if (selectedObj == thisObj) {
         if (currentPoint >= itemData.cost) {
           modal.Modal(_Cost(itemData)).SetTitle(itemData.title).SetContent("购买此角色将" + "\n花费<color=red>" + itemData.cost + "</color>蓝P点！");
@@ -279,7 +277,6 @@ public class UI_IkuSystem : MonoBehaviour {
         SetButtonSelected(thisObj.GetComponentInChildren<Button>().transform);
       }
     };
-    return fun;
   }
 
   /// <summary>
@@ -287,7 +284,7 @@ public class UI_IkuSystem : MonoBehaviour {
   /// button becomes select-only.
   /// </summary>
   private UnityAction _Cost(IkuItem itemData) {
-    UnityAction fun = () => {
+    return () => {
       // add point cost memory
       costedPoint += itemData.cost;
       currentPoint -= itemData.cost;
@@ -298,7 +295,6 @@ public class UI_IkuSystem : MonoBehaviour {
 
       RefreshContent();
     };
-    return fun;
   }
 
   /// <summary>

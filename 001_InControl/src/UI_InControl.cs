@@ -112,7 +112,7 @@ public class UI_InControl : MonoBehaviour
 
     UnityEngine.Events.UnityAction ChangeKeySet(PlayerAction playerAction, Button thisButton)
     {
-        UnityEngine.Events.UnityAction _action = () =>
+        return () =>
         {
             // Clears every highlight and pending listen first, so only one action listens at a
             // time.
@@ -126,8 +126,6 @@ public class UI_InControl : MonoBehaviour
             playerAction.ListenForBindingReplacing(FindSetableBinding(playerAction));
 
         };
-
-        return _action;
     }
     /// <summary>
     /// Returns the first action with a matching name, or null if none matches.

@@ -143,38 +143,35 @@ public class UI_KogasaSystem : MonoBehaviour {
   }
 
   private UnityAction ShowInfo(KogasaSystemData.Item item, int btnIndex) {
-    UnityAction fun = () => {
+    return () => {
       infoTitle.text = item.title[btnIndex];
       infoContent.text = item.content[btnIndex];
       infoPrice.text = ((int)item.cost[btnIndex]).ToString();
     };
-    return fun;
   }
 
   private UnityAction MaxLvInfo(GameObject thisObj) {
-    UnityAction fun = () => {
+    return () => {
       if (selectedObj == thisObj) {
         modal.Modal(VoidFun).SetTitle("信 息").SetContent("该技能已经满级，无法继续升级！");
       } else {
         selectedObj = thisObj;
       }
     };
-    return fun;
   }
 
   private UnityAction SetSelected(GameObject thisObj, KogasaSystemData.Item itemData) {
-    UnityAction fun = () => {
+    return () => {
       if (selectedObj == thisObj) {
       } else {
         selectedObj = thisObj;
         SetButtonSelected(thisObj.GetComponentInChildren<Button>().transform);
       }
     };
-    return fun;
   }
 
   private UnityAction CostPoint(GameObject thisObj, KogasaSystemData.Item itemData) {
-    UnityAction fun = () => {
+    return () => {
       if (selectedObj == thisObj) {
         // cost is indexed by the current level, so level 0 buys step one and level 1 buys step
         // two.
@@ -188,11 +185,10 @@ public class UI_KogasaSystem : MonoBehaviour {
         SetButtonSelected(thisObj.GetComponentInChildren<Button>().transform);
       }
     };
-    return fun;
   }
 
   private UnityAction _Cost(KogasaSystemData.Item itemData) {
-    UnityAction fun = () => {
+    return () => {
       // add point cost memory
       costedPoint += itemData.cost[itemData.level];
       currentPoint -= itemData.cost[itemData.level];
@@ -201,7 +197,6 @@ public class UI_KogasaSystem : MonoBehaviour {
       itemData.level++;
       RefreshContent();
     };
-    return fun;
   }
 
   private void VoidFun() { }
