@@ -96,18 +96,18 @@ public class ByakurenBomb : MonoBehaviour, IBombBase
 			{
 				Vector3 AimRayDirection;
 
-				PlayerInputs tmpPlayerInputs = PlayerInputsManager.instance.playerInputs;
+				PlayerInputs playerInputs = PlayerInputsManager.instance.playerInputs;
 
 				// A centred stick gives no direction, so the aim falls straight down at 0.6 of the
 				// maximum range in front of the character, e.g. 4.8 when maxBombDistance is 8.
-				if(tmpPlayerInputs.Aim.X == 0 && tmpPlayerInputs.Aim.Y == 0)
+				if(playerInputs.Aim.X == 0 && playerInputs.Aim.Y == 0)
 				{
 					aimRay = new Ray(transform.position + (transform.forward * maxBombDistance * 0.6f) + new Vector3(0, 100f, 0), Vector3.down);
 				}
 				else
 				{
 					// 炸弹吊篮瞄准使用相机角度-》相机瞄准角度等于瞄准角 + 相机角度
-					float CamAim = tmpPlayerInputs.Aim.Angle + Camera.main.transform.rotation.eulerAngles.y;
+					float CamAim = playerInputs.Aim.Angle + Camera.main.transform.rotation.eulerAngles.y;
 
 					// The y of 100 lifts the ray start high above the ground. The z of 1 becomes
 					// the horizontal offset once the vector is rotated by the stick angle plus the
@@ -131,23 +131,23 @@ public class ByakurenBomb : MonoBehaviour, IBombBase
 			{
 				//射向视角中心，返回投影点
 				Plane aimPlane = new Plane(Vector3.up, -transform.position.y);
-				float tmpFloat;
-				aimPlane.Raycast(aimRay, out tmpFloat);
-				hitPoint = aimRay.GetPoint(tmpFloat);
+				float distanceToGround;
+				aimPlane.Raycast(aimRay, out distanceToGround);
+				hitPoint = aimRay.GetPoint(distanceToGround);
 			}
 
 			//检测射弹距离
-			Vector3 x1 = new Vector3(playerUnit.attachPoints.shootPoint.position.x, 0, playerUnit.attachPoints.shootPoint.position.z);
-			Vector3 x2 = new Vector3(hitPoint.x, 0, hitPoint.z);
+			Vector3 shootOriginPosition = new Vector3(playerUnit.attachPoints.shootPoint.position.x, 0, playerUnit.attachPoints.shootPoint.position.z);
+			Vector3 hitPointInXZ = new Vector3(hitPoint.x, 0, hitPoint.z);
 			//求出炸弹落点距离玩家的距离
-			xLength = Vector3.Distance(x1, x2);
+			xLength = Vector3.Distance(shootOriginPosition, hitPointInXZ);
 			
 			// A target that is too far is pulled back along the horizontal line to exactly
 			// maxBombDistance. The drop is then cast again from height 100 to find the ground at
 			// that point.
 			if(xLength > maxBombDistance)
 			{
-				hitPoint = Vector3.Lerp(x1, x2, maxBombDistance / xLength);
+				hitPoint = Vector3.Lerp(shootOriginPosition, hitPointInXZ, maxBombDistance / xLength);
 				hitPoint.y = 100f;
 				aimRay = new Ray(hitPoint, Vector3.down);
 
@@ -159,9 +159,9 @@ public class ByakurenBomb : MonoBehaviour, IBombBase
 				{
 					//射向视角中心，返回投影点
 					Plane aimPlane = new Plane(Vector3.up, -transform.position.y);
-					float tmpFloat;
-					aimPlane.Raycast(aimRay, out tmpFloat);
-					hitPoint = aimRay.GetPoint(tmpFloat);
+					float distanceToGround;
+					aimPlane.Raycast(aimRay, out distanceToGround);
+					hitPoint = aimRay.GetPoint(distanceToGround);
 				}
 
 				xLength = maxBombDistance;
@@ -178,7 +178,7 @@ public class ByakurenBomb : MonoBehaviour, IBombBase
 			}
 
 			//调整角色朝向
-			Vector3 characterLookAt = x2 - characterSystem.transform.position;
+			Vector3 characterLookAt = hitPointInXZ - characterSystem.transform.position;
 			characterLookAt.y = 0;
 			characterSystem.targetRotation = Quaternion.LookRotation(characterLookAt);
 		}
@@ -193,40 +193,39 @@ public class ByakurenBomb : MonoBehaviour, IBombBase
 		{
 			isInstant = false;
 
-            Vector3 tempVector3 = hitPoint - transform.position;
-            tempVector3.y = 0;
-            Bullet b1 = BulletSystem.CreateBullet(
+            Vector3 shootForward = hitPoint - transform.position;
+            shootForward.y = 0;
+            Bullet bullet = BulletSystem.CreateBullet(
                 playerUnit,
 				BulletType.BulletByakurenBomb,
 				playerUnit.attachPoints.shootPoint.position,
-                Quaternion.LookRotation(tempVector3),
+                Quaternion.LookRotation(shootForward),
                 isMine: true,
                 hasEffect: false
 			);
 			
-			b1.SetBulletDamage(damageValue, damageType, damageForce);
+			bullet.SetBulletDamage(damageValue, damageType, damageForce);
 
 
-			float tempx = Vector3.Distance(
+			float sxLength = Vector3.Distance(
 				new Vector3(playerUnit.attachPoints.shootPoint.position.x, 0.5f, playerUnit.attachPoints.shootPoint.position.z), 
 				new Vector3(hitPoint.x, 0.5f, hitPoint.z)
 			);
 
 			// The horizontal distance is capped again because it is measured at height 0.5 from
 			// the possibly re-cast hitPoint.
-			if(tempx > maxBombDistance)
+			if(sxLength > maxBombDistance)
 			{
-				tempx = maxBombDistance;
+				sxLength = maxBombDistance;
 			}
 
 			// A positive value means the landing point is below the shoot point.
-			float tempyv1 = playerUnit.attachPoints.shootPoint.position.y - hitPoint.y;
+			float syLength = playerUnit.attachPoints.shootPoint.position.y - hitPoint.y;
 
-			UtilityFunctions.SetVelocity(minL, yv, upAngel, tempyv1, tempx, b1);
+			UtilityFunctions.SetVelocity(minL, yv, upAngel, syLength, sxLength, bullet);
 
 			//旋转炸弹子弹（强迫症发作）
-			Rigidbody tempRig = b1.GetComponent<Rigidbody>();
-			tempRig.angularVelocity = new Vector3(Random.Range(-30, 30), Random.Range(-30, 30), Random.Range(-30, 30));
+			bullet.GetComponent<Rigidbody>().angularVelocity = new Vector3(Random.Range(-30, 30), Random.Range(-30, 30), Random.Range(-30, 30));
 
 			// The bomb count drops once per launch; no lower bound is checked here.
 			playerSystem.currentBomb--;
@@ -234,16 +233,16 @@ public class ByakurenBomb : MonoBehaviour, IBombBase
 			//如果存在炸弹瞄准物
 			if(bombCrosshair)
 			{
-				GameObject tempGameObject = Instantiate(
+				GameObject crosshair = Instantiate(
 					bombCrosshair,
                     hitPoint,
                     Quaternion.LookRotation(Vector3.down)
 				) as GameObject;
 
                 // The marker is sized from the bullet's damage radius, so it shows the blast area.
-                tempGameObject.GetComponent<Projector>().orthographicSize = b1.damageRadius;
+                crosshair.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
 
-				b1.GetComponent<BulletBombCrosshair>().bombCrosshair = tempGameObject;
+				bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = crosshair;
 			}
 
 			//播放音效

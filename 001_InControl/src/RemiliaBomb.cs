@@ -98,9 +98,9 @@ public class RemiliaBomb : MonoBehaviour, IBombBase
             else
             {
                 // Fallback plane at y = -d, per Plane(normal, d).
-                Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
+                Plane groundPlane = new Plane(Vector3.up, -transform.position.y);
                 float distanceToGround = 0;
-                groundPlayer.Raycast(ray, out distanceToGround);
+                groundPlane.Raycast(ray, out distanceToGround);
                 hitPoint = ray.GetPoint(distanceToGround);
             }
 
@@ -121,9 +121,9 @@ public class RemiliaBomb : MonoBehaviour, IBombBase
                 }
                 else
                 {
-                    Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
+                    Plane groundPlane = new Plane(Vector3.up, -transform.position.y);
                     float distanceToGround = 0;
-                    groundPlayer.Raycast(ray, out distanceToGround);
+                    groundPlane.Raycast(ray, out distanceToGround);
                     hitPoint = ray.GetPoint(distanceToGround);
                 }
                 xLength = maxBombDistance;
@@ -178,10 +178,10 @@ public class RemiliaBomb : MonoBehaviour, IBombBase
         rigid.angularVelocity = new Vector3(Random.Range(-10, 10), Random.Range(-10, 10), Random.Range(-10, 10));
         if (bombCrosshair)
         {
-            GameObject bc = Instantiate(bombCrosshair, hitPoint, Quaternion.LookRotation(Vector3.down)) as GameObject;
+            GameObject crosshair = Instantiate(bombCrosshair, hitPoint, Quaternion.LookRotation(Vector3.down)) as GameObject;
             // Projector size equals the blast radius. Both components must exist.
-            bc.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
-            bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = bc;
+            crosshair.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
+            bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = crosshair;
         }
         EffectSystem.CreateEffect(EffectType.RemiliaBombFire, playerUnit.attachPoints.shootPoint.position, Quaternion.identity);
         if (shootSound)

@@ -99,9 +99,9 @@ public class TenshiBomb : MonoBehaviour, IBombBase
             else
             {
                 // Fallback surface y = -d from Plane(up, d).
-                Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
+                Plane groundPlane = new Plane(Vector3.up, -transform.position.y);
                 float distanceToGround = 0;
-                groundPlayer.Raycast(ray, out distanceToGround);
+                groundPlane.Raycast(ray, out distanceToGround);
                 hitPoint = ray.GetPoint(distanceToGround);
             }
 
@@ -122,9 +122,9 @@ public class TenshiBomb : MonoBehaviour, IBombBase
                 }
                 else
                 {
-                    Plane groundPlayer = new Plane(Vector3.up, -transform.position.y);
+                    Plane groundPlane = new Plane(Vector3.up, -transform.position.y);
                     float distanceToGround = 0;
-                    groundPlayer.Raycast(ray, out distanceToGround);
+                    groundPlane.Raycast(ray, out distanceToGround);
                     hitPoint = ray.GetPoint(distanceToGround);
                 }
                 xLength = maxBombDistance;
@@ -180,11 +180,11 @@ public class TenshiBomb : MonoBehaviour, IBombBase
         }
         if (bombCrosshair)
         {
-            GameObject bc = Instantiate(bombCrosshair, hitPoint, Quaternion.LookRotation(Vector3.down)) as GameObject;
+            GameObject crosshair = Instantiate(bombCrosshair, hitPoint, Quaternion.LookRotation(Vector3.down)) as GameObject;
             // Marker radius follows the blast radius. The prefab and bullet need the named
             // components.
-            bc.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
-            bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = bc;
+            crosshair.GetComponent<Projector>().orthographicSize = bullet.damageRadius;
+            bullet.GetComponent<BulletBombCrosshair>().bombCrosshair = crosshair;
         }
     }
 
