@@ -73,7 +73,7 @@ public class ByakurenWeapon : MonoBehaviour, IWeaponBase
     //开火
     public bool Fire()
     {
-        bool hit = false;
+        bool fireTrigger = false;
         if (OnFire == false)
         {
             OnFire = true;
@@ -97,39 +97,39 @@ public class ByakurenWeapon : MonoBehaviour, IWeaponBase
                         // 2, that is every second round, fired from the other point.
                         if (fireCount == 1)
                         {
-                            hit = true;
+                            fireTrigger = true;
                         }
                     }
                     else
                     {
-                        hit = false;
+                        fireTrigger = false;
                     }
                 }
                 else
                 {
-                    hit = false;
+                    fireTrigger = false;
                 }
             }
             else
             {
-                hit = false;
+                fireTrigger = false;
             }
         }
         else
         {
-            hit = false;
+            fireTrigger = false;
         }
 
         // An open round keeps running on every call, even when the cooldown or ammo checks above
         // fail.
         if (OnRound == true)
             OnRound = Round();
-        return hit;
+        return fireTrigger;
     }
 
     private bool Round()
     {
-        bool hit = true;
+        bool roundSet = true;
 
         // During the preparation time nothing is fired, but the round stays open.
         if (roundTimer < firePrepareTime)                                                //perparation
@@ -187,9 +187,9 @@ public class ByakurenWeapon : MonoBehaviour, IWeaponBase
         //退出开火循环如果超过开火时间
         if (roundTimer > firePrepareTime + firingTime)            //firing duration
         {
-            hit = false;
+            roundSet = false;
         }
-        return hit;
+        return roundSet;
     }
 
     //停火
