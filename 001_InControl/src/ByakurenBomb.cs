@@ -189,7 +189,7 @@ public class ByakurenBomb : MonoBehaviour, IBombBase
 
 		}
 		//生成炸弹子弹
-		else if(isInstant != false)
+		else if(isInstant)
 		{
 			isInstant = false;
 

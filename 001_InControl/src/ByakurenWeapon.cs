@@ -122,7 +122,7 @@ public class ByakurenWeapon : MonoBehaviour, IWeaponBase
 
         // An open round keeps running on every call, even when the cooldown or ammo checks above
         // fail.
-        if (OnRound == true)
+        if (OnRound)
             OnRound = Round();
         return fireTrigger;
     }
@@ -138,7 +138,7 @@ public class ByakurenWeapon : MonoBehaviour, IWeaponBase
         else
         {
             // isInstant limits each round to a single shot.
-            if (isInstant == true)
+            if (isInstant)
             {
                 isInstant = false;
 
@@ -196,7 +196,7 @@ public class ByakurenWeapon : MonoBehaviour, IWeaponBase
     public bool Cease()
     {
         // Returns true only if firing was actually stopped; any round in progress is dropped.
-        if (OnFire == true)
+        if (OnFire)
         {
             OnFire = false;
             OnRound = false;
