@@ -222,22 +222,22 @@ public class MystiaBomb : MonoBehaviour, IBombBase
 			
 			bullet.SetBulletDamage(damageValue, damageType, damageForce);
 
-			float horizontalDistance = Vector3.Distance(
+			float sxLength = Vector3.Distance(
 				new Vector3(playerUnit.attachPoints.shootPoint.position.x, 0.5f, playerUnit.attachPoints.shootPoint.position.z), 
 				new Vector3(hitPoint.x, 0.5f, hitPoint.z)
 			);
 
 			// The horizontal distance is capped again because it is measured at height 0.5 from
 			// the possibly re-cast hitPoint.
-			if(horizontalDistance > maxBombDistance)
+			if(sxLength > maxBombDistance)
 			{
-				horizontalDistance = maxBombDistance;
+				sxLength = maxBombDistance;
 			}
 
 			// A positive value means the landing point is below the shoot point.
-			float dropHeight = playerUnit.attachPoints.shootPoint.position.y - hitPoint.y;
+			float syLength = playerUnit.attachPoints.shootPoint.position.y - hitPoint.y;
 
-			UtilityFunctions.SetVelocity(minL, yv, upAngel, dropHeight, horizontalDistance, bullet);
+			UtilityFunctions.SetVelocity(minL, yv, upAngel, syLength, sxLength, bullet);
 
 			//播放手部特效
 			Effect effect =  EffectSystem.CreateEffect(EffectType.MystiaBombFire, playerUnit.attachPoints.shootPoint.position, playerUnit.attachPoints.shootPoint.rotation).GetComponent<Effect>();
